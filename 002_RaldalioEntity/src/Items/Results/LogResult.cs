@@ -1,0 +1,13 @@
+using Raldalio.Entity.Entity;
+using Raldalio.Shared.Enums.Logging;
+
+namespace Raldalio.Entity.Items.Results
+{
+    /// <summary>
+    /// No access modifier, so this is internal to its assembly.
+    /// </summary>
+    class LogResult
+    {
+
+    }
+}
