@@ -464,7 +464,7 @@ namespace Raldalio.Entity
         /// forever. With ignore true, the set is neither created nor checked here, and the same
         /// flag is passed on to MapClaim.
         /// </summary>
-        public static ServiceDocument MapServiceDocument(ServiceDocumentEntity serviceDocument, bool mapClaims = true, HashSet<object> hashSet = null, bool ignore = false)
+        public static ServiceDocument MapServiceDocument(this ServiceDocumentEntity serviceDocument, bool mapClaims = true, HashSet<object> hashSet = null, bool ignore = false)
         {
             // When ignore is true, hashSet can still be null when it reaches MapClaim. Each claim
             // then has to cope with a null set itself.

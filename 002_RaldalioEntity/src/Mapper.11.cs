@@ -12,7 +12,7 @@ namespace Raldalio.Entity
 		/// Copies the stored document into its entity form, including every claim and attached
 		/// document; returns null for a null input.
 		/// </summary>
-		public static ServiceDocumentEntity MapServiceDocument(ServiceDocument serviceDocument)
+		public static ServiceDocumentEntity MapServiceDocument(this ServiceDocument serviceDocument)
 		{
 			if (serviceDocument != null)
 			{
@@ -59,7 +59,7 @@ namespace Raldalio.Entity
 		/// The hash set tracks objects already visited in one mapping pass so cyclic references
 		/// between limits and service types stop instead of recursing forever.
 		/// </summary>
-		public static Limit MapLimit(LimitEntity limit, HashSet<Object> hashSet = null, bool ignore = false)
+		public static Limit MapLimit(this LimitEntity limit, HashSet<Object> hashSet = null, bool ignore = false)
 		{
 			// Passing ignore as true skips the visited check entirely, so the caller then owns
 			// cycle protection.
@@ -103,7 +103,7 @@ namespace Raldalio.Entity
 		/// Reverse mapping copies only scalar fields; ServiceType is left unset and must be
 		/// resolved from ServiceTypeId.
 		/// </summary>
-		public static LimitEntity MapLimit(Limit limit)
+		public static LimitEntity MapLimit(this Limit limit)
 		{
 			if (limit != null)
 			{

@@ -2,7 +2,6 @@ namespace Raldalio.Entity
 {
     using Raldalio.Entity.Entity;
     using Raldalio.Entity.Items;
-    using Raldalio.Entity.Items.Supports;
     using System;
     using System.Dynamic;
     using System.Linq;
@@ -39,7 +38,7 @@ namespace Raldalio.Entity
         /// Builds the working cancel form. When includeForm is false, the linked Form is left
         /// unset. The nested MapForm call always gets false.
         /// </summary>
-        public static CancelForm MapCancelForm(CancelFormEntity form, bool includeForm = true)
+        public static CancelForm MapCancelForm(this CancelFormEntity form, bool includeForm = true)
         {
             if (form != null)
             {
@@ -69,7 +68,7 @@ namespace Raldalio.Entity
         /// Maps only the scalar fields. The linked Form is never written back from here, so saving
         /// relies on FormId alone.
         /// </summary>
-        public static CancelFormEntity MapCancelForm(CancelForm form)
+        public static CancelFormEntity MapCancelForm(this CancelForm form)
         {
             if (form != null)
             {
@@ -259,7 +258,7 @@ namespace Raldalio.Entity
         /// Admin percentages map one to one in both directions. FundingId links each one to its
         /// funding record.
         /// </summary>
-        public static AdminPercentage MapAdminPercentage(AdminPercentageEntity admin)
+        public static AdminPercentage MapAdminPercentage(this AdminPercentageEntity admin)
         {
             if (admin != null)
             {
@@ -811,7 +810,7 @@ namespace Raldalio.Entity
         /// Builds the full working agreement with author, client, service line, body and signees.
         /// Body and Signees must be non-null, because they are enumerated without a check.
         /// </summary>
-        public static ServiceAgreement MapServiceAgreement(ServiceAgreementEntity agreement)
+        public static ServiceAgreement MapServiceAgreement(this ServiceAgreementEntity agreement)
         {
             if (agreement != null)
             {
@@ -824,7 +823,7 @@ namespace Raldalio.Entity
                     Status = agreement.Status,
                     DateCreated = agreement.DateCreated,
                     ServiceLineId = agreement.ServiceLineId,
-                    ServiceLine = Mapper.MapServiceLine(agreement.ServiceLine, null, ignoreServiceLine: true),
+                    ServiceLine = Mapper.MapServiceLine(agreement.ServiceLine, null, mapUser: false),
                     DateSubmitted = agreement.DateSubmitted,
                     User = MapUser(agreement.User),
                     UserId = agreement.UserId,
@@ -844,7 +843,7 @@ namespace Raldalio.Entity
         /// Writes only keys and scalar fields. Author, User, ServiceLine, Body and Signees are not
         /// copied, so child rows need their own saves.
         /// </summary>
-        public static ServiceAgreementEntity MapServiceAgreement(ServiceAgreement agreement)
+        public static ServiceAgreementEntity MapServiceAgreement(this ServiceAgreement agreement)
         {
             if (agreement != null)
             {
@@ -889,7 +888,7 @@ namespace Raldalio.Entity
             return null;
         }
 
-        public static ServiceAgreementSigneeEntity MapServiceAgreementSignee(Items.ServiceAgreementSignee signee)
+        public static ServiceAgreementSigneeEntity MapServiceAgreementSignee(this Items.ServiceAgreementSignee signee)
         {
             if (signee != null)
             {
@@ -952,7 +951,7 @@ namespace Raldalio.Entity
         /// Template body parts carry Order, which sets where they appear under their title. TitleId
         /// links each part to its title template.
         /// </summary>
-        public static ServiceAgreementBodyTemplate MapServiceAgreementBody(ServiceAgreementBodyTemplateEntity component)
+        public static ServiceAgreementBodyTemplate MapServiceAgreementBody(this ServiceAgreementBodyTemplateEntity component)
         {
             if (component != null)
             {
@@ -969,7 +968,7 @@ namespace Raldalio.Entity
             return null;
         }
 
-        public static ServiceAgreementBodyTemplateEntity MapServiceAgreementBody(ServiceAgreementBodyTemplate component)
+        public static ServiceAgreementBodyTemplateEntity MapServiceAgreementBody(this ServiceAgreementBodyTemplate component)
         {
             if (component != null)
             {

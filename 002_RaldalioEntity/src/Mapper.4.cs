@@ -483,7 +483,7 @@ namespace Raldalio.Entity
             }
             return null;
         }
-        public static ServiceClaimDocument MapServiceClaimDocument(ServiceClaimDocumentEntity Document)
+        public static ServiceClaimDocument MapServiceClaimDocument(this ServiceClaimDocumentEntity Document)
         {
             if (Document != null)
             {

@@ -558,7 +558,7 @@ namespace Raldalio.Entity {
         /// gets null. Only Contractor is mapped with the extra true argument; User is not. Null
         /// input gives null.
         /// </summary>
-        public static PaymentInformation MapPaymentInformation(PaymentInformationEntity information, System.Collections.Generic.HashSet<object> hashSet = null) {
+        public static PaymentInformation MapPaymentInformation(this PaymentInformationEntity information, System.Collections.Generic.HashSet<object> hashSet = null) {
             if (information != null) {
                 return new PaymentInformation() {
                     BankAccount = information.BankAccount,

@@ -4,7 +4,6 @@ using Raldalio.Shared;
 using System;
 using System.Linq;
 using System.Security.Cryptography;
-using Raldalio.Shared.Dto;
 using Raldalio.Utilities;
 
 namespace Raldalio.Entity

@@ -1,17 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using Raldalio.Entity.Entity;
-using Raldalio.Entity.Entity.Forms;
-using Raldalio.Entity.Entity.History;
-using Raldalio.Entity.Entity.Safeguarding;
-using Raldalio.Entity.Extensions;
 using Raldalio.Entity.Items;
-using Raldalio.Entity.Items.Forms;
-using Raldalio.Entity.Items.Properties;
-using Raldalio.Entity.Items.Roster;
-using Raldalio.Entity.Items.Safeguarding;
 using Raldalio.Shared.Enums.Forms;
-using Raldalio.Entity.Items.Roster.Internal;
 
 namespace Raldalio.Entity
 {
@@ -640,7 +631,7 @@ namespace Raldalio.Entity
         /// <summary>
         /// Reverse of the agency mapping. A null input gives null.
         /// </summary>
-        public static NASC MapNASC(NASCEntity nasc)
+        public static NASC MapNASC(this NASCEntity nasc)
         {
             if(nasc != null)
             {

@@ -501,7 +501,7 @@ namespace Raldalio.Entity
                     ReferralDate = serviceLine.ReferralDate,
                     ServiceType = serviceLine.ServiceType.MapServiceType(),
                     NascEmail = serviceLine.NascEmail,
-                    Documents = serviceLine.ServiceDocuments?.Select(p => p.MapServiceDocument(ignore: true, hashSet: hashSet, mapUser: true)).ToList(),
+                    Documents = serviceLine.ServiceDocuments?.Select(p => p.MapServiceDocument(ignore: true, hashSet: hashSet, mapClaims: true)).ToList(),
 
                     // When we map a service line, we need to map the user...
                     // But when we map a user (which we do in a bunch of places)

@@ -722,7 +722,7 @@ namespace Raldalio.Entity
                 ReasonsForExit = exit.ReasonsForExit,
                 ReferralDate = exit.ReferralDate,
                 ServiceCode = exit.ServiceCode.MapServiceType(),
-                TaikuraCoordinator = exit.TaikuraCoordinator,
+                DalrifenCoordinator = exit.DalrifenCoordinator,
                 UserId = exit.UserId,
             } : null;
         }
@@ -743,7 +743,7 @@ namespace Raldalio.Entity
                 ReasonsForExit = exit.ReasonsForExit,
                 ReferralDate = exit.ReferralDate,
                 ServiceCode = exit.ServiceCode.MapServiceType(),
-                TaikuraCoordinator = exit.TaikuraCoordinator,
+                DalrifenCoordinator = exit.DalrifenCoordinator,
                 UserId = exit.UserId,
             } : null;
         }

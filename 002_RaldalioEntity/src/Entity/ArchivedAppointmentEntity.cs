@@ -62,7 +62,6 @@ namespace Raldalio.Entity.Entity
         /// SequenceId is a plain int and, with LinkedId, groups archived rows from the same
         /// sequence.
         /// </summary>
-        [ForeignKey("SequenceId")]
         public int SequenceId { get; set; }
         public Guid LinkedId { get; set; }
 

@@ -1,4 +1,3 @@
-using Raldalio.Entity.Entity.Sites;
 using Raldalio.Entity.Items;
 using Raldalio.Shared.Enums.User;
 using System;

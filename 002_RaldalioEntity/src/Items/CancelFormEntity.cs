@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.Serialization;
 using Raldalio.Entity.Entity;
-using Raldalio.Shared.Enums.Contact;
 using Raldalio.Shared.Enums.Forms;
 
 namespace Raldalio.Entity.Items

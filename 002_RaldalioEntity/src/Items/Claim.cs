@@ -1,4 +1,3 @@
-using Raldalio.Shared.Enums.Claim;
 using Raldalio.Shared.Enums.Service;
 using Raldalio.Shared.Enums.User;
 using Raldalio.Utilities;

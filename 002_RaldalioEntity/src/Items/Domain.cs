@@ -1,6 +1,4 @@
-using Raldalio.Shared.Enums.Pickers;
 using Raldalio.Shared.Enums.User;
-using Raldalio.Shared.Enums.Skills;
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;

@@ -26,7 +26,7 @@ namespace Raldalio.Entity.Items
         [DataMember]
         public string Coordinator { get; set; }
         [DataMember]
-        public string TaikuraCoordinator { get; set; }
+        public string DalrifenCoordinator { get; set; }
         [DataMember]
         public ReasonForExit ReasonsForExit { get; set; }
         [DataMember]

@@ -1,5 +1,4 @@
 using Raldalio.Entity.Entity;
-using Raldalio.Shared.Enums.Documents;
 
 namespace Raldalio.Entity.Items
 {

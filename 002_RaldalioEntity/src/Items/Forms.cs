@@ -1,6 +1,4 @@
-using Raldalio.Shared.Enums.Claim;
 using Raldalio.Shared.Enums.Forms;
-using Raldalio.Shared.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;

@@ -1,5 +1,4 @@
 using Raldalio.Entity.Entity;
-using Raldalio.Entity.Entity.Service;
 using Raldalio.Entity.Items;
 using Raldalio.Shared.Enums.Service;
 using System;

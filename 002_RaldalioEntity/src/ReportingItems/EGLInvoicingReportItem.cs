@@ -1,5 +1,4 @@
 using Raldalio.Entity.Items;
-using Raldalio.Shared.QUAVAVANExtensions;
 using Raldalio.Shared.Enums.Service;
 using System;
 using System.Collections.Generic;

@@ -1,0 +1,9 @@
+namespace Raldalio.Entity.Entity
+{
+    public class FunderEntity
+    {
+        public int Id { get; set; }
+
+        public string Name { get; set; }
+    }
+}

@@ -1,0 +1,69 @@
+using System.Runtime.Serialization;
+
+namespace Raldalio.Entity.Entity
+{
+    /// <summary>
+    /// Roster permissions for one role. Each flag is independent. Under DataContract, only members
+    /// marked DataMember are serialized.
+    /// </summary>
+    [DataContract]
+    public class RosterPermissionsEntity
+    {
+        [DataMember]
+        public int Id { get; set; }
+
+        [DataMember]
+        public virtual RoleEntity Role { get; set; }
+
+        [DataMember]
+        public bool ViewRoster { get; set; }
+
+        [DataMember]
+        public bool ViewMultiverse { get; set; }
+
+        [DataMember]
+        public bool GenerateMultiRoster { get; set; }
+
+        [DataMember]
+        public bool UpdateAppointments { get; set; }
+
+        [DataMember]
+        public bool DeleteAppointments { get; set; }
+
+        [DataMember]
+        public bool LockAppointments { get; set; }
+
+        [DataMember]
+        public bool AcceptOwnAppointments { get; set; }
+
+        [DataMember]
+        public bool AcceptOtherAppointments { get; set; }
+
+        [DataMember]
+        public bool AcceptAllAppointments { get; set; }
+
+        [DataMember]
+        public bool ViewUnclaimedAppointments { get; set; }
+
+        [DataMember]
+        public bool UpdateUnclaimedAppointments { get; set; }
+
+        [DataMember]
+        public bool ViewInternalNotes { get; set; }
+
+        [DataMember]
+        public bool EditLastPayrollPeriod { get; set; }
+
+        [DataMember]
+        public bool GenerateTimesheetReport { get; set; }
+
+        [DataMember]
+        public bool GenerateMasterTimesheetReport { get; set; }
+
+        [DataMember]
+        public bool GenerateCoordinatorReport { get; set; }
+
+        [DataMember]
+        public bool GenerateAllCoordinatorReports { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using System.Runtime.Serialization;
+
+namespace Raldalio.Entity.Items
+{
+    [DataContract]
+    public class BasicSkillsQuizForm : Forms
+    {
+    }
+}

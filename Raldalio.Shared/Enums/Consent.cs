@@ -1,0 +1,7 @@
+namespace Raldalio.Shared.Enums.Consent
+{
+    public enum TypeOfConsent
+    {
+        None = 0
+    }
+}

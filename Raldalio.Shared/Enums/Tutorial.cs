@@ -1,0 +1,7 @@
+namespace Raldalio.Shared.Enums.Tutorial
+{
+    public enum TutorialPageId
+    {
+        None = 0
+    }
+}
