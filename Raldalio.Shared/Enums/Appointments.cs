@@ -201,4 +201,13 @@ namespace Raldalio.Shared.Enums.Appointments
         TimeWithMileage = 6,
         Time = 7
     }
+
+    public enum ClientAvailability
+    {
+        BothAttended = 0,
+        ClientNotHome = 1,
+        ClientRefusedSupport = 2,
+        CancelledWithoutNotice = 3,
+        StaffDidNotAttend = 4
+    }
 }

@@ -15,4 +15,17 @@ namespace Raldalio.Shared.Enums.Leave
         LongService = 8,
         Compensation = 9
     }
+
+    public enum SetLeaveTypes
+    {
+        AnnualLeave = 0,
+        SickLeave = 1,
+        BereavementLeave = 2,
+        AlternativeLeave = 3,
+        PublicHoliday = 4,
+        UnpaidLeave = 5,
+        ParentalLeave = 6,
+        BirthdayLeave = 7,
+        CancelledWithNotice = 8
+    }
 }

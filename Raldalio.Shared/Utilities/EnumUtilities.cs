@@ -22,5 +22,16 @@ namespace Raldalio.Utilities
         {
             return !HasAny(value, flags);
         }
+
+        /// <summary>
+        /// True when value has none of the bits of any of flags.
+        /// </summary>
+        public static bool HasNoneOf(this Enum value, params Enum[] flags)
+        {
+            foreach (var flag in flags)
+                if (HasAny(value, flag))
+                    return false;
+            return true;
+        }
     }
 }
