@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Runtime.Serialization;
 
 namespace Raldalio.Entity.Items
@@ -19,9 +20,54 @@ namespace Raldalio.Entity.Items
         public DateTime EndDate { get; set; }
 
         [DataMember]
-        public User Users { get; set; }
+        public List<User> Users { get; set; }
 
         [DataMember]
         public ServiceType ServiceType { get; set; }
+
+        [DataMember]
+        public float PlannedHours { get; set; }
+
+        [DataMember]
+        public float PlannedCoordinationHours { get; set; }
+
+        [DataMember]
+        public float PlannedSLFHours { get; set; }
+
+        [DataMember]
+        public float TotalHours { get; set; }
+
+        [DataMember]
+        public float AcceptedlHoursTotal { get; set; }
+
+        [DataMember]
+        public float ClientHours { get; set; }
+
+        [DataMember]
+        public float AcceptedHoursClient { get; set; }
+
+        [DataMember]
+        public float CoordinationHours { get; set; }
+
+        [DataMember]
+        public float OfficeCoordinationHours { get; set; }
+
+        [DataMember]
+        public float VisitCoordinationHours { get; set; }
+
+        [DataMember]
+        public float CoordinatorReviewHours { get; set; }
+
+        [DataMember]
+        public float SLFReviewHours { get; set; }
+
+        [DataMember]
+        public float SLFHours { get; set; }
+
+        [DataMember]
+        public string PlannedHoursDebug { get; set; }
+
+        [DataMember]
+        public string TotalHoursDebug { get; set; }
     }
 }

@@ -13,7 +13,6 @@ using Raldalio.Utilities;
 using System.ServiceModel;
 using Raldalio.Shared.Enums.Administration;
 using Raldalio.Shared.Enums.Appointments;
-using static Raldalio.Utilities.Constants;
 
 namespace Raldalio.WCF.Services
 {
@@ -282,6 +281,8 @@ namespace Raldalio.WCF.Services
                     context.Entry(r).State = EntityState.Modified;
                 context.SaveChanges();
             }
+            if (role.Id == 0)
+                return r.Id; // a new role's permission rows were inserted with it
 
             if (role.AdministrationPermissions != null)
             {
@@ -780,13 +781,13 @@ namespace Raldalio.WCF.Services
         /// <returns>Fortnightly Period</returns>
         public Entity.Items.TimePeriod GetFortnightPeriod(DateTime date)
         {
-            Entity.Items.TimePeriod[] FourWeekPeriod = new Entity.Items.TimePeriod[4];
+            Entity.Items.TimePeriod[] FourWeekPeriod = new Entity.Items.TimePeriod[2];
             Entity.Items.TimePeriod CurrentBiWeeklyPeriod = GetCurrentPeriod(date);
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < 2; i++)
             {
                 FourWeekPeriod[i] = new Entity.Items.TimePeriod();
-                FourWeekPeriod[i].Start = CurrentBiWeeklyPeriod.Start.AddDays(7 * i);
-                FourWeekPeriod[i].End = FourWeekPeriod[i].Start.AddDays(6).AddHours(23).AddMinutes(59).AddSeconds(59);
+                FourWeekPeriod[i].Start = CurrentBiWeeklyPeriod.Start.AddDays(14 * i);
+                FourWeekPeriod[i].End = FourWeekPeriod[i].Start.AddDays(13).AddHours(23).AddMinutes(59).AddSeconds(59);
             }
 
             Entity.Items.TimePeriod FortnightPeriod = FourWeekPeriod.Where(p => p.Start <= date && p.End >= date).SingleOrDefault();
@@ -826,14 +827,14 @@ namespace Raldalio.WCF.Services
                 {
                     context.DateRanges.Add(entity);
                     context.SaveChanges();
-                    AuditTrail.Audit(context, auditUserId, entityId: entity.Id, objectType: AuditObject.DateRange, auditType: AuditType.Add);
+                    AuditTrail.Audit(context, auditUserId, objectId: entity.Id, auditObject: AuditObject.DateRange, auditType: AuditType.Add);
                 }
                 else
                 {
                     var previousVersion = context.DateRanges.AsNoTracking().SingleOrDefault(p => p.Id == entity.Id).Clone();
                     context.Entry(entity).State = EntityState.Modified;
                     context.SaveChanges();
-                    AuditTrail.Audit(context, auditUserId, entityId: entity.Id, objectType: AuditObject.DateRange, auditType: AuditType.Edit, previous: previousVersion, current: entity);
+                    AuditTrail.Audit(context, auditUserId, objectId: entity.Id, auditObject: AuditObject.DateRange, auditType: AuditType.Edit, oldData: previousVersion, newData: entity);
                 }
             }
         }
@@ -891,7 +892,8 @@ namespace Raldalio.WCF.Services
 
             using (var context = DbContextFactory.Create())
             {
-
+                context.Versions.Add(v);
+                context.SaveChanges();
             }
             return v.Id;
         }
@@ -994,10 +996,16 @@ namespace Raldalio.WCF.Services
 
         public Raldalio.Entity.Items.Version PublishBuild(int versionId)
         {
+            Raldalio.Entity.Items.Version retVal = null;
             using (var context = DbContextFactory.Create())
             {
+                var versionEntity = context.Versions.SingleOrDefault(p => p.Id == versionId);
+                versionEntity.Published = true;
+                versionEntity.DatePublished = DateTime.Now;
+                context.SaveChanges();
+                retVal = Mapper.MapVersion(versionEntity);
             }
-            return null;
+            return retVal;
         }
         #endregion
 
@@ -1155,13 +1163,13 @@ namespace Raldalio.WCF.Services
                         holdt.HolidayType = ph.Type;
                         if (ph.IsMondayized)
                         {
-                            if (ph.Date.DayOfWeek == DayOfWeek.Saturday)
+                            if (holdt.Date.DayOfWeek == DayOfWeek.Saturday)
                             {
-                                ph.Date.AddDays(2);
+                                holdt.MondayDate = holdt.Date.AddDays(2);
                             }
-                            else if (ph.Date.DayOfWeek == DayOfWeek.Sunday)
+                            else if (holdt.Date.DayOfWeek == DayOfWeek.Sunday)
                             {
-                                ph.Date.AddDays(1);
+                                holdt.MondayDate = holdt.Date.AddDays(1);
                             }
                         }
                     }
