@@ -14,6 +14,9 @@ namespace Raldalio.Entity.Items
         public int UserId { get; set; }
 
         [DataMember]
+        public User User { get; set; }
+
+        [DataMember]
         public List<HazardAssessmentQuestion> Questions { get; set; }
 
         [DataMember]

@@ -13,7 +13,6 @@ using System.Linq.Expressions;
 using System.Drawing.Text;
 using Raldalio.Utilities;
 using Raldalio.Entity;
-using Raldalio.Utilities.Extensions;
 using Raldalio.WCF.Contracts;
 
 
