@@ -1,13 +1,16 @@
 namespace Raldalio.Shared.Enums.NeedsAndRisk
 {
     // The members of the *Type enums below are the items of each domain (one DomainItem
-    // is created per member); none is named in the code apart from Maori.
+    // is created per member); none is named in the code apart from Maori. General stands for the
+    // whole domain, so that an item's Type has a member to be sent as.
     public enum ChoiceAndControlType
     {
+        General = 0
     }
 
     public enum CommunityAccessAndSocialParticipationType
     {
+        General = 0
     }
 
     public enum CulturalAndRelationshipsType
@@ -17,6 +20,7 @@ namespace Raldalio.Shared.Enums.NeedsAndRisk
 
     public enum DailyLivingTypes
     {
+        General = 0
     }
 
     public enum DomainType
@@ -33,10 +37,12 @@ namespace Raldalio.Shared.Enums.NeedsAndRisk
 
     public enum EmotionalBehaviourWellbeingType
     {
+        General = 0
     }
 
     public enum EmploymentDomainType
     {
+        General = 0
     }
 
     public enum LevelOfSupport
@@ -46,6 +52,7 @@ namespace Raldalio.Shared.Enums.NeedsAndRisk
 
     public enum LivingSituationType
     {
+        General = 0
     }
 
     public enum MyLifeCommunityParticipation
@@ -65,6 +72,7 @@ namespace Raldalio.Shared.Enums.NeedsAndRisk
 
     public enum PhysicalHealthType
     {
+        General = 0
     }
 
     public enum RiskProbability

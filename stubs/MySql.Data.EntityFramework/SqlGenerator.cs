@@ -214,7 +214,7 @@ namespace MySql.Data.EntityFramework
                 {
                     var set = ((DbScanExpression)e).Target;
                     var alias = NewAlias();
-                    var s = new Select { From = Q(TableName(set)) + " AS " + Q(alias), Shape = TableShape(set.ElementType, Q(alias) + ".") };
+                    var s = new Select { From = Q(TableName(set)) + " AS " + Q(alias), Shape = TableShape(set.ElementType, Q(alias) + "."), Marker = Q(alias) + "." + Q(set.ElementType.KeyMembers[0].Name) };
                     s.Aliases.Add(alias);
                     return s;
                 }
@@ -392,7 +392,7 @@ namespace MySql.Data.EntityFramework
 
         static Select Combine(Select l, Select r, string join, string on, Shape shape)
         {
-            var s = new Select { FromIsJoin = true, Shape = shape };
+            var s = new Select { FromIsJoin = true, Shape = shape, Marker = l.Marker };
             s.Aliases.AddRange(l.Aliases);
             s.Aliases.AddRange(r.Aliases);
             s.Where.AddRange(l.Where);
@@ -441,8 +441,13 @@ namespace MySql.Data.EntityFramework
                 shape.Add(a.Apply.VariableName, r.Shape);
                 return Combine(l, r, outer ? "LEFT OUTER JOIN" : "CROSS JOIN", null, shape);
             }
-            if (!r.Grouped && !r.Bounded && !r.Distinct && !Refers(r.From) && (!outer || r.Shape.Leaves().All(c => c.IsColumn)))
+            if (!r.Grouped && !r.Bounded && !r.Distinct && !Refers(r.From) && (!outer || r.Marker != null || r.Shape.Leaves().All(c => c.IsColumn)))
             {
+                // On the outer side a computed field must turn NULL when no row joins, as a column does.
+                if (outer && r.Marker != null)
+                {
+                    r.Shape = Rebuild(r.Shape, c => c.IsColumn ? c : new ColumnShape("CASE WHEN " + r.Marker + " IS NULL THEN NULL ELSE " + c.Sql + " END", false));
+                }
                 r.OrderBy = null;
                 shape.Add(a.Apply.VariableName, r.Shape);
                 return Combine(l, r, outer ? "LEFT OUTER JOIN" : "INNER JOIN", null, shape);
@@ -457,6 +462,16 @@ namespace MySql.Data.EntityFramework
                 }
                 l.Shape = shape;
                 return l;
+            }
+            // A left side of at most one row (First) is read again, under new aliases, in one scalar subquery
+            // per field, so the right side no longer refers to it and joins it on nothing.
+            if (a.Input.Expression is DbLimitExpression limit && limit.Limit is DbConstantExpression one && Convert.ToInt64(one.Value) == 1)
+            {
+                var again = Rel(a.Input.Expression);
+                var fields = Rebuild(again.Shape, c => new ColumnShape("(" + Render(again, new List<string> { c.Sql }, null) + ")", false));
+                r = Operand(Bind(a.Input.VariableName, fields, () => Rel(a.Apply.Expression)), outer);
+                shape.Add(a.Apply.VariableName, r.Shape);
+                return Combine(l, r, outer ? "LEFT OUTER JOIN" : "CROSS JOIN", null, shape);
             }
             throw new NotSupportedException("MariaDB has no LATERAL join: a correlated APPLY that yields several rows cannot be written.");
         }

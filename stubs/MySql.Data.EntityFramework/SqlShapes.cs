@@ -61,6 +61,9 @@ namespace MySql.Data.EntityFramework
         public bool Distinct;
         public Shape Shape;
 
+        // A column that is NULL on no row of this SELECT (the key of the table every row comes from), or null.
+        public string Marker;
+
         public bool Grouped => GroupBy != null;
         public bool Bounded => Limit != null || Offset != null;
     }

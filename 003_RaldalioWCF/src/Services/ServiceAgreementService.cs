@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Data.Entity;
 using System.Data.Entity.Validation;
 using System.IO;
@@ -334,17 +335,17 @@ namespace Raldalio.WCF.Services
 
         public SigneeDocumentEntity AddSigneeDocument(SigneeDocument document, User user, byte[] fileData, int auditUserId)
         {
-            var rootPath = "E:\\";
+            var rootPath = ConfigurationManager.AppSettings["SignatureRoot"] ?? Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Signatures") + Path.DirectorySeparatorChar;
             var savePath = rootPath;
 
             if (user != null)
             {
                 var folderName = string.Join("_", (user.FullName ?? string.Empty).Split(Path.GetInvalidFileNameChars()));
-                savePath += $"{folderName}\\Signee Documents\\";
+                savePath += Path.Combine(folderName, "Signee Documents") + Path.DirectorySeparatorChar;
             }
             else
             {
-                savePath += "General\\";
+                savePath += "General" + Path.DirectorySeparatorChar;
             }
 
             document.FileName = Path.GetFileName(document.FileName);
