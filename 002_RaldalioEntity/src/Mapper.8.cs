@@ -714,6 +714,7 @@ namespace Raldalio.Entity
                     SundayizeEndDate = serviceType.SundayizeEndDate,
                     MondayizeStartDate = serviceType.MondayizeStartDate,
                     CanAddClaims = serviceType.CanAddClaims,
+                    ProgramCode = serviceType.ProgramCode,
                 };
 
             return null;
@@ -747,6 +748,7 @@ namespace Raldalio.Entity
                     SundayizeEndDate = serviceType.SundayizeEndDate,
                     MondayizeStartDate = serviceType.MondayizeStartDate,
                     CanAddClaims = serviceType.CanAddClaims,
+                    ProgramCode = serviceType.ProgramCode,
                 };
 
             return null;

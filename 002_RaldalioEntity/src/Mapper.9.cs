@@ -34,6 +34,7 @@ namespace Raldalio.Entity
                 MondayizeStartDate = serviceType.MondayizeStartDate,
                 PayrollCode = serviceType.PayrollCode.MapPayrollCode(),
                 CanAddClaims = serviceType.CanAddClaims,
+                ProgramCode = serviceType.ProgramCode,
             } : null;
         }
 

@@ -51,7 +51,8 @@ namespace Raldalio.Shared.Enums.User
 
     public enum ReasonForExit
     {
-        Uncommunicative = 0
+        Uncommunicative = 0,
+        Error = 1
     }
 
     public enum SearchEthnicity

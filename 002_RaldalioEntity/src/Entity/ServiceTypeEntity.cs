@@ -59,5 +59,7 @@ namespace Raldalio.Entity.Entity
         public bool SundayizeEndDate { get; set; }
 
         public bool IsResidential { get; set; }
+
+        public string ProgramCode { get; set; }
     }
 }

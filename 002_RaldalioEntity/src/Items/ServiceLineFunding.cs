@@ -88,6 +88,9 @@ namespace Raldalio.Entity.Items
         [DataMember]
         public List<AdminPercentage> AdminPercentages { get; set; }
 
+        [DataMember]
+        public float AdminPercentage { get; set; }
+
         /// <summary>
         /// The percentage (10 means ten percent) whose StartDate..EndDate holds the date, today
         /// when no date is given; 0 when no admin percentage covers it.

@@ -65,6 +65,9 @@ namespace Raldalio.Entity.Items
         [DataMember]
         public bool SundayizeEndDate { get; set; }
 
+        [DataMember]
+        public string ProgramCode { get; set; }
+
         /// <summary>
         /// The name is what claims and reports show for the service type.
         /// </summary>

@@ -1,6 +1,5 @@
 using Raldalio.Data;
 using Raldalio.Entity.Entity;
-using Raldalio.Entity.Extensions;
 using Raldalio.Entity.Items;
 using Raldalio.Shared.Enums.Service;
 using Raldalio.WCF.Contracts;
@@ -17,10 +16,8 @@ namespace Raldalio.WCF.Services
     /// has ASP.NET compatibility turned off. PerCall gives every request its own instance, so
     /// nothing is shared between calls.
     /// </summary>
-    [System.ServiceModel.Activation.AspNetCompatibilityRequirements(RequirementsMode = System.ServiceModel.Activation.AspNetCompatibilityRequirementsMode.Allowed)]
-    [System.ServiceModel.ServiceBehavior(IncludeExceptionDetailInFaults = true, InstanceContextMode = System.ServiceModel.InstanceContextMode.PerCall)]
 
-    public class AsyncServiceManager : IAsyncServiceContract
+    public partial class AsyncServiceManager : IAsyncServiceContract
     {
         #region ServiceLine
         /// <summary>

@@ -12,9 +12,7 @@ using Raldalio.WCF.Contracts;
 
 namespace Raldalio.WCF.Services
 {
-    [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
-    [ServiceBehavior(IncludeExceptionDetailInFaults = true, InstanceContextMode = InstanceContextMode.PerCall)]
-    public class AsyncServiceManager : IAsyncServiceContract
+    public partial class AsyncServiceManager : IAsyncServiceContract
     {
         public async System.Threading.Tasks.Task<List<ServiceLine>> GetServiceLines(int id)
         {

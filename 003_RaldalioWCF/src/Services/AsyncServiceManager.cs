@@ -2,10 +2,9 @@ using Raldalio.Data;
 using Raldalio.Entity.Entity;
 using Raldalio.Entity.Items;
 using Raldalio.Shared.Enums.Administration;
-using Raldalio.Shared.Enums.Payroll;
-using Raldalio.Shared.Enums.Plan;
 using Raldalio.Shared.Enums.Service;
 using Raldalio.Shared.Enums.User;
+using TerminationReasons = Raldalio.Shared.Enums.User.ReasonForExit;
 using Raldalio.WCF.Contracts;
 using System;
 using System.Collections.Generic;
@@ -23,7 +22,7 @@ namespace Raldalio.WCF.Services
     /// </summary>
     [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerCall, IncludeExceptionDetailInFaults = true)]
-    public class AsyncServiceManager : IAsyncServiceContract
+    public partial class AsyncServiceManager : IAsyncServiceContract
     {
         /// <summary>
         /// Lists inactive service lines whose exit is still unprocessed: ExitProcessedDate still
@@ -113,14 +112,12 @@ namespace Raldalio.WCF.Services
         {
             using (RaldalioDevDB context = DbContextFactory.Create())
             {
-                ServiceLineEntity item = await context.ServiceLines.Include(p => p.ServiceType).Include(p => p.ServiceDocuments).AsNoTracking().Where(p => p.Id == id).SingleOrDefaultAsync();
+                ServiceLineEntity item = await context.ServiceLines.Include(p => p.ServiceType).Include(p => p.ServiceDocuments).Include(p => p.User).Include(p => p.Funding.AdminPercentages).Include(p => p.ServiceDocuments.Select(c => c.Claims)).AsNoTracking().Where(p => p.Id == id).SingleOrDefaultAsync();
 
                 if (item == null)
                     return null;
 
-                // Only the Id is copied into the result, although the type and documents are
-                // included in the query.
-                return new ServiceLine() { Id = item.Id };
+                return Entity.Mapper.MapServiceLine(item);
             }
         }
 
@@ -315,9 +312,9 @@ namespace Raldalio.WCF.Services
                     NHINumber = s.User.UserId,
                     TerminationDate = s.User.TerminationDate,
                     NascCoordinator = s.NascCoordinator,
-                    CoordinatorId = s.User.Coordinator != null ? (int?)s.User.Coordinator.Id : null,
-                    CoordinatorFirstName = s.User.Coordinator != null ? s.User.Coordinator.FirstName : null,
-                    CoordinatorLastName = s.User.Coordinator != null ? s.User.Coordinator.LastName : null,
+                    CoordinatorId = s.User.Parent != null ? (int?)s.User.Parent.Id : null,
+                    CoordinatorFirstName = s.User.Parent != null ? s.User.Parent.FirstName : null,
+                    CoordinatorLastName = s.User.Parent != null ? s.User.Parent.LastName : null,
                     ServiceTypeId = s.ServiceTypeId,
                     ServiceTypeCode = s.ServiceType != null ? s.ServiceType.Code : null,
                     ServiceTypeName = s.ServiceType != null ? s.ServiceType.Name : null,
@@ -453,7 +450,8 @@ namespace Raldalio.WCF.Services
                 // Example: a plan submitted on the 1st of a month moves the threshold to the 15th
                 // of the month ten months later. The line is counted from the 16th onward, because
                 // the comparison is strict.
-                return await context.ServiceLines.Where(p => p.Status == ServiceLineStatus.Active && p.LastPlanSubmitted.AddMonths(10).AddDays(14) < DateTime.Today && p.User.ParentId == userId && p.LastPlanSubmitted != DateTime.MinValue).CountAsync();
+                var expired = DateTime.Today.AddDays(-14).AddMonths(-10);
+                return await context.ServiceLines.Where(p => p.Status == ServiceLineStatus.Active && p.LastPlanSubmitted < expired && p.User.ParentId == userId && p.LastPlanSubmitted != DateTime.MinValue).CountAsync();
             }
         }
 

@@ -117,7 +117,7 @@ namespace Raldalio.WCF.Services
                 if (serviceEntity.Claims.Count() > 0 || serviceEntity.Documents.Count() > 0)
                 {
                     exception.Message = "Cannot Delete a service that has claims or documents on it";
-                    throw new FaultException<FailedDeleteException>(exception, new FaultReason("HasFlag Claims, cannot delete"));
+                    throw new FaultException<FailedDeleteException>(exception, new FaultReason("Has Claims, cannot delete"));
                 }
 
                 context.Entry(serviceEntity).State = EntityState.Deleted;
@@ -219,13 +219,13 @@ namespace Raldalio.WCF.Services
             }
         }
 
-        public List<ServiceLine> GetServiceLines(int id, bool getDocuments = true, bool getClaims = true)
+        public List<ServiceLine> GetServiceLines(int id, bool getDocuments = true, bool getFunding = false)
         {
             var response = new List<ServiceLine>();
             using (RaldalioDevDB context = DbContextFactory.Create())
             {
                 IQueryable<ServiceLineEntity> dbEntity = null;
-                if (getClaims)
+                if (getFunding)
                 {
                     dbEntity = context.ServiceLines.Include(p => p.User)
                                                    .Include(p => p.User.Parent)
