@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.Common;
 using System.Data.Entity.Core.Common.CommandTrees;
+using System.Data.Entity.Core.Common.CommandTrees.ExpressionBuilder;
 using System.Data.Entity.Core.Metadata.Edm;
 using System.Globalization;
 using System.Linq;
@@ -458,19 +459,64 @@ namespace MySql.Data.EntityFramework
                 l.Shape = shape;
                 return l;
             }
+            if (a.Apply.Expression.ExpressionKind == DbExpressionKind.UnionAll)
+            {
+                return ApplyUnion(a, outer);
+            }
             throw new NotSupportedException("MariaDB has no LATERAL join: a correlated APPLY that yields several rows cannot be written.");
+        }
+
+        // EF applies a UNION ALL of correlated branches when it includes two collections side by side.
+        // A APPLY (B1 UNION ALL B2) is (A CROSS APPLY B1) UNION ALL (A CROSS APPLY B2), plus, for OUTER APPLY,
+        // the rows of A for which no branch has a row, with NULLs on the right.
+        Select ApplyUnion(DbApplyExpression a, bool outer)
+        {
+            var branches = new List<DbExpression>();
+            void Flatten(DbExpression e)
+            {
+                if (e.ExpressionKind == DbExpressionKind.UnionAll)
+                {
+                    Flatten(((DbBinaryExpression)e).Left);
+                    Flatten(((DbBinaryExpression)e).Right);
+                }
+                else
+                {
+                    branches.Add(e);
+                }
+            }
+            Flatten(a.Apply.Expression);
+            var parts = branches.Select(b => Rel(a.Input.CrossApply(b.BindAs(a.Apply.VariableName)))).ToList();
+            if (outer)
+            {
+                var none = Operand(Rel(a.Input.Expression), false);
+                Bind(a.Input.VariableName, none.Shape, () =>
+                {
+                    foreach (var b in branches)
+                    {
+                        none.Where.Add("NOT EXISTS (" + Render(Rel(b), new List<string> { "1" }, null) + ")");
+                    }
+                    return 0;
+                });
+                none.Shape = new RowShape().Add(a.Input.VariableName, none.Shape)
+                    .Add(a.Apply.VariableName, NullShape(((CollectionType)a.Apply.Expression.ResultType.EdmType).TypeUsage));
+                parts.Add(none);
+            }
+            return SetOf(parts, "UNION ALL");
         }
 
         Select SetOperation(DbBinaryExpression b, string op)
         {
-            var l = Rel(b.Left);
-            var r = Rel(b.Right);
-            var names = Names(l.Shape.Leaves().Count());
+            return SetOf(new List<Select> { Rel(b.Left), Rel(b.Right) }, op);
+        }
+
+        Select SetOf(List<Select> parts, string op)
+        {
+            var names = Names(parts[0].Shape.Leaves().Count());
             var alias = NewAlias();
-            var s = new Select { From = "((" + Render(l, null, names) + ") " + op + " (" + Render(r, null, names) + ")) AS " + Q(alias) };
+            var s = new Select { From = "((" + string.Join(") " + op + " (", parts.Select(p => Render(p, null, names))) + ")) AS " + Q(alias) };
             s.Aliases.Add(alias);
             var k = 0;
-            s.Shape = Rebuild(l.Shape, c => new ColumnShape(Q(alias) + "." + Q(names[k++]), true));
+            s.Shape = Rebuild(parts[0].Shape, c => new ColumnShape(Q(alias) + "." + Q(names[k++]), true));
             return s;
         }
 

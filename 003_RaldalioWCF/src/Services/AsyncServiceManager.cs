@@ -112,7 +112,7 @@ namespace Raldalio.WCF.Services
         {
             using (RaldalioDevDB context = DbContextFactory.Create())
             {
-                ServiceLineEntity item = await context.ServiceLines.Include(p => p.ServiceType).Include(p => p.ServiceDocuments).Include(p => p.User).Include(p => p.Funding.AdminPercentages).Include(p => p.ServiceDocuments.Select(c => c.Claims)).AsNoTracking().Where(p => p.Id == id).SingleOrDefaultAsync();
+                ServiceLineEntity item = await context.ServiceLines.Include(p => p.ServiceType).Include(p => p.ServiceDocuments).Include(p => p.User).Include(p => p.Funding.AdminPercentages).Include(p => p.ServiceDocuments.Select(c => c.Claims)).Where(p => p.Id == id).SingleOrDefaultAsync();
 
                 if (item == null)
                     return null;
@@ -172,7 +172,7 @@ namespace Raldalio.WCF.Services
                         Name = p.NASC.Name,
                         Email = p.NASC.Email
                     } : null,
-                    Documents = !getDocuments ? null : p.ServiceDocuments.Select(d => new
+                    Documents = p.ServiceDocuments.Where(d => getDocuments).Select(d => new
                     {
                         Id = d.Id,
                         StartDate = d.StartDate,
@@ -185,7 +185,7 @@ namespace Raldalio.WCF.Services
                         PlanSubmittedDate = d.PlanSubmittedDate,
                         EffectiveDate = d.EffectiveDate,
                         ProcessedDate = d.ProcessedDate,
-                        Claims = getClaims == false ? null : d.Claims.Select(c => new
+                        Claims = d.Claims.Where(c => getClaims).Select(c => new
                                 {
                                     Id = c.Id,
                                     Amount = c.Amount,

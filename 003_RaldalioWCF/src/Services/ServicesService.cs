@@ -33,7 +33,7 @@ namespace Raldalio.WCF.Services
                                                    .ToList();
                 if(dBEntity.Count == 0)
                 {
-                    dBEntity = context.Appointments.Where(p => p.ClientId == userId || (p.StaffId == userId && p.ServiceLineId != null)).Select(p => p.ServiceLine).Include(p => p.ServiceType).Include(p => p.ServiceDocuments).ToList().DistinctBy(p => p.Id).ToList();
+                    dBEntity = context.Appointments.Where(p => (p.ClientId == userId || p.StaffId == userId) && p.ServiceLineId != null).Select(p => p.ServiceLine).Include(p => p.ServiceType).Include(p => p.ServiceDocuments).ToList().DistinctBy(p => p.Id).ToList();
                 }
                 if (dBEntity != null)
                 {
@@ -495,13 +495,13 @@ namespace Raldalio.WCF.Services
                 {
                     context.Limits.Add(dbEntity);
                     context.SaveChanges();
-                    AuditTrail.Audit(context, auditUserId, null, dbEntity.ServiceTypeId, dbEntity.Id, AuditObject.Limit, AuditType.New);
+                    AuditTrail.Audit(context, auditUserId, null, null, dbEntity.Id, AuditObject.Limit, AuditType.New);
                 }
                 else
                 {
                     context.Entry(dbEntity).State = EntityState.Modified;
                     context.SaveChanges();
-                    AuditTrail.Audit(context, auditUserId, null, dbEntity.ServiceTypeId, dbEntity.Id, AuditObject.Limit, AuditType.Update);
+                    AuditTrail.Audit(context, auditUserId, null, null, dbEntity.Id, AuditObject.Limit, AuditType.Update);
                 }
             }
             return dbEntity.Id;
