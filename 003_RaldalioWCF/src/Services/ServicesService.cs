@@ -33,7 +33,7 @@ namespace Raldalio.WCF.Services
                                                    .ToList();
                 if(dBEntity.Count == 0)
                 {
-                    dBEntity = context.Appointments.Where(p => p.ClientId == userId || (p.StaffId == userId && p.ServiceLineId != null)).Select(p => p.ServiceLine).Include(p => p.ServiceType).Include(p => p.ServiceDocuments).ToList().DistinctBy(p => p.Id).ToList();
+                    dBEntity = context.Appointments.Where(p => (p.ClientId == userId || p.StaffId == userId) && p.ServiceLineId != null).Select(p => p.ServiceLine).Include(p => p.ServiceType).Include(p => p.ServiceDocuments).ToList().DistinctBy(p => p.Id).ToList();
                 }
                 if (dBEntity != null)
                 {
@@ -117,7 +117,7 @@ namespace Raldalio.WCF.Services
                 if (serviceEntity.Claims.Count() > 0 || serviceEntity.Documents.Count() > 0)
                 {
                     exception.Message = "Cannot Delete a service that has claims or documents on it";
-                    throw new FaultException<FailedDeleteException>(exception, new FaultReason("HasFlag Claims, cannot delete"));
+                    throw new FaultException<FailedDeleteException>(exception, new FaultReason("Has Claims, cannot delete"));
                 }
 
                 context.Entry(serviceEntity).State = EntityState.Deleted;
@@ -219,13 +219,13 @@ namespace Raldalio.WCF.Services
             }
         }
 
-        public List<ServiceLine> GetServiceLines(int id, bool getDocuments = true, bool getClaims = true)
+        public List<ServiceLine> GetServiceLines(int id, bool getDocuments = true, bool getFunding = false)
         {
             var response = new List<ServiceLine>();
             using (RaldalioDevDB context = DbContextFactory.Create())
             {
                 IQueryable<ServiceLineEntity> dbEntity = null;
-                if (getClaims)
+                if (getFunding)
                 {
                     dbEntity = context.ServiceLines.Include(p => p.User)
                                                    .Include(p => p.User.Parent)
@@ -495,13 +495,13 @@ namespace Raldalio.WCF.Services
                 {
                     context.Limits.Add(dbEntity);
                     context.SaveChanges();
-                    AuditTrail.Audit(context, auditUserId, null, dbEntity.ServiceTypeId, dbEntity.Id, AuditObject.Limit, AuditType.New);
+                    AuditTrail.Audit(context, auditUserId, null, null, dbEntity.Id, AuditObject.Limit, AuditType.New);
                 }
                 else
                 {
                     context.Entry(dbEntity).State = EntityState.Modified;
                     context.SaveChanges();
-                    AuditTrail.Audit(context, auditUserId, null, dbEntity.ServiceTypeId, dbEntity.Id, AuditObject.Limit, AuditType.Update);
+                    AuditTrail.Audit(context, auditUserId, null, null, dbEntity.Id, AuditObject.Limit, AuditType.Update);
                 }
             }
             return dbEntity.Id;
