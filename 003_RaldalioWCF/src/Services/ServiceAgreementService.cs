@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Configuration;
 using System.Data.Entity;
 using System.Data.Entity.Validation;
 using System.IO;
@@ -335,17 +334,17 @@ namespace Raldalio.WCF.Services
 
         public SigneeDocumentEntity AddSigneeDocument(SigneeDocument document, User user, byte[] fileData, int auditUserId)
         {
-            var rootPath = ConfigurationManager.AppSettings["SignatureRoot"] ?? Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Signatures") + Path.DirectorySeparatorChar;
+            var rootPath = "E:\\";
             var savePath = rootPath;
 
             if (user != null)
             {
                 var folderName = string.Join("_", (user.FullName ?? string.Empty).Split(Path.GetInvalidFileNameChars()));
-                savePath += Path.Combine(folderName, "Signee Documents") + Path.DirectorySeparatorChar;
+                savePath += $"{folderName}\\Signee Documents\\";
             }
             else
             {
-                savePath += "General" + Path.DirectorySeparatorChar;
+                savePath += "General\\";
             }
 
             document.FileName = Path.GetFileName(document.FileName);
@@ -394,7 +393,7 @@ namespace Raldalio.WCF.Services
         private static bool IsInsideFolder(string path, string folder)
         {
             var fullFolder = Path.GetFullPath(folder);
-            if (!fullFolder.EndsWith(Path.DirectorySeparatorChar.ToString()))
+            if (!fullFolder.EndsWith(Path.DirectorySeparatorChar.ToString()) && !fullFolder.EndsWith("\\"))
             {
                 fullFolder += Path.DirectorySeparatorChar;
             }
