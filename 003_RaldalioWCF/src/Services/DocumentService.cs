@@ -50,7 +50,7 @@ namespace Raldalio.WCF.Services
           filePath = Path.Combine("E:\\", subDirectory);
           break;
       }
-      return filePath;
+      return Path.Combine(filePath, fileName ?? string.Empty);
     }
 
     private async Task WriteFileAsync(string fullPath, byte[] fileData)
@@ -73,7 +73,7 @@ namespace Raldalio.WCF.Services
     private static bool IsWithinFolder(string path, string folder)
     {
       string fullFolder = Path.GetFullPath(folder);
-      if (!fullFolder.EndsWith(Path.DirectorySeparatorChar.ToString()))
+      if (!fullFolder.EndsWith(Path.DirectorySeparatorChar.ToString()) && !fullFolder.EndsWith("\\"))
       {
         fullFolder += Path.DirectorySeparatorChar;
       }
@@ -102,7 +102,7 @@ namespace Raldalio.WCF.Services
 
         if (documentEntity != null)
         {
-          string fullPath = Path.Combine(documentEntity.FilePath, documentEntity.FileName);
+          string fullPath = documentEntity.FilePath + documentEntity.FileName;
           DeleteFileIfExists(fullPath);
 
           context.Set<DocumentEntity>().Remove(documentEntity);
@@ -120,7 +120,7 @@ namespace Raldalio.WCF.Services
 
         if (documentEntity != null)
         {
-          string fullPath = Path.Combine(documentEntity.FilePath, documentEntity.FileName);
+          string fullPath = documentEntity.FilePath + documentEntity.FileName;
           DeleteFileIfExists(fullPath);
 
           context.Set<DocumentEntity>().Remove(documentEntity);
@@ -138,7 +138,7 @@ namespace Raldalio.WCF.Services
           DocumentEntity documentEntity = await context.Documents.FirstOrDefaultAsync(p => p.Id == document.Id);
           if (documentEntity != null)
           {
-            string fullPath = Path.Combine(documentEntity.FilePath, documentEntity.FileName);
+            string fullPath = documentEntity.FilePath + documentEntity.FileName;
             DeleteFileIfExists(fullPath);
 
             context.Documents.Remove(documentEntity);
@@ -154,7 +154,7 @@ namespace Raldalio.WCF.Services
       using (RaldalioDevDB context = DbContextFactory.Create())
       {
         DocumentEntity document = await context.Documents.SingleAsync(p => p.Id == documentId);
-        string fullPath = Path.Combine(document.FilePath, document.FileName);
+        string fullPath = document.FilePath + document.FileName;
 
         if (File.Exists(fullPath))
         {
@@ -173,7 +173,7 @@ namespace Raldalio.WCF.Services
 
     public async Task<byte[]> DownloadFromFilePathAsync(string filePath, string fileName)
     {
-      string fullPath = Path.Combine(filePath, fileName);
+      string fullPath = filePath + fileName;
 
       if (IsInStorageFolder(fullPath) && File.Exists(fullPath))
       {
@@ -200,13 +200,14 @@ namespace Raldalio.WCF.Services
 
       // Ensure unique file name
       string uniqueFileName = GetUniqueFileName(filePath);
-      document.FileName = uniqueFileName;
+      document.FileName = Path.GetFileName(uniqueFileName);
 
       // Write file to disk
-      await WriteFileAsync(filePath, fileData);
+      Directory.CreateDirectory(Path.GetDirectoryName(uniqueFileName));
+      await WriteFileAsync(uniqueFileName, fileData);
 
       // Update document entity with file path
-      document.FilePath = filePath;
+      document.FilePath = Path.GetDirectoryName(uniqueFileName) + Path.DirectorySeparatorChar;
       ServiceClaimDocumentEntity entity = Mapper.MapServiceClaimDocument(document);
 
       using (RaldalioDevDB context = DbContextFactory.Create())
@@ -282,7 +283,13 @@ namespace Raldalio.WCF.Services
       EnsureWithinFolder(filePath, fileName);
       File.WriteAllBytes(filePath + fileName, fileData);
 
-      return null;
+      return new Document
+      {
+        FileName = fileName,
+        FilePath = filePath,
+        FileCategory = category,
+        Date = DateTime.Now
+      };
     }
 
     public void DeleteDocument(UserDocument document)
@@ -393,9 +400,9 @@ namespace Raldalio.WCF.Services
         userEntity.PhotoId = photoIdEntity;
 
         context.SaveChanges();
-      }
 
-      return null;
+        return Mapper.MapPhotoId(photoIdEntity);
+      }
     }
     public byte[] DownloadFile(int documentId)
     {
@@ -420,7 +427,7 @@ namespace Raldalio.WCF.Services
     {
       using (RaldalioDevDB context = DbContextFactory.Create())
       {
-        string existingFilePath = Path.Combine(filePath, fileName);
+        string existingFilePath = filePath + fileName;
 
         if (IsInStorageFolder(existingFilePath) && File.Exists(existingFilePath))
         {
@@ -434,6 +441,12 @@ namespace Raldalio.WCF.Services
     public List<Document> GetDocuments(int id)
     {
       List<Document> documents = new List<Document>();
+      using (RaldalioDevDB context = DbContextFactory.Create())
+      {
+        documents.AddRange(context.Documents.OfType<UserDocumentEntity>().
+          Where(p => p.UserId == id).ToList().
+          Select(p => Mapper.MapDocument(p)));
+      }
 
       return documents;
     }
@@ -573,6 +586,12 @@ namespace Raldalio.WCF.Services
     public List<Document> GetDocumentsByType(int id, FileCategory fileCategory)
     {
       List<Document> documents = new List<Document>();
+      using (RaldalioDevDB context = DbContextFactory.Create())
+      {
+        documents.AddRange(context.Documents.OfType<UserDocumentEntity>().
+          Where(p => p.UserId == id && p.FileCategory == fileCategory).ToList().
+          Select(p => Mapper.MapDocument(p)));
+      }
 
       return documents;
     }
@@ -647,7 +666,7 @@ namespace Raldalio.WCF.Services
           count++;
         }
         EnsureWithinFolder(filePath, document.ServiceDocumentDocument.FileName);
-        File.WriteAllBytes(filePath + document.ServiceDocumentDocument.FileName, fileData);
+        File.WriteAllBytes(filePath + document.ServiceDocumentDocument.FileName, document.DocumntBytes);
 
         document.ServiceDocumentDocument.FilePath = filePath;
         ServiceDocumentDocumentEntity entity = Mapper.MapServiceDocumentDocument(document.ServiceDocumentDocument);
@@ -929,6 +948,7 @@ namespace Raldalio.WCF.Services
       EnsureWithinFolder(filePath, document.FileName);
       File.WriteAllBytes(filePath + document.FileName, fileData);
 
+      document.FilePath = filePath;
       ClientReviewDocumentEntity entity = Mapper.MapDocument(document);
 
       using (RaldalioDevDB context = DbContextFactory.Create())
