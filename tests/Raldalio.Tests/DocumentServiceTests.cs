@@ -67,12 +67,12 @@ namespace Raldalio.Tests
         }
 
         [Fact]
-        public void UploadsFilesAndPhotosAndDownloadsOnlyFromTheStorageFolder()
+        public async Task UploadsFilesAndPhotosAndDownloadsOnlyFromTheStorageFolder()
         {
             Document file = _service.UploadFile(Bytes("id card"), "id.png", FileCategory.SIGIDocuments, _user);
             Assert.Equal(FileCategory.SIGIDocuments, file.FileCategory);
             Assert.Equal("id card", Encoding.UTF8.GetString(_service.DownloadFromFilePath(file.FilePath, file.FileName)));
-            Assert.Equal("id card", Encoding.UTF8.GetString(_service.DownloadFromFilePathAsync(file.FilePath, file.FileName).Result));
+            Assert.Equal("id card", Encoding.UTF8.GetString(await _service.DownloadFromFilePathAsync(file.FilePath, file.FileName)));
             Assert.Null(_service.DownloadFromFilePath(Path.GetDirectoryName(GetType().Assembly.Location) + "/", "Raldalio.Tests.dll"));
 
             PhotoId photo = _service.UploadPhoto(Bytes("face"), "photo.jpg", _user);
@@ -143,7 +143,7 @@ namespace Raldalio.Tests
             Assert.False(Stored(plans[0]));
             Assert.Equal(2, _service.GetServiceDocumentDocuments(_serviceDocumentId).Count);
             _service.DeleteDocuments(plans.Skip(1).Concat<Document>(claims).Concat(new[] { sigi }).ToList());
-            Assert.False(plans.Concat<Document>(claims).Any(Stored));
+            Assert.DoesNotContain(plans.Concat<Document>(claims), Stored);
         }
 
         [Fact]
