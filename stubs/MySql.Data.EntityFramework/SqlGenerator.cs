@@ -420,6 +420,19 @@ namespace MySql.Data.EntityFramework
             var leftJoin = j.ExpressionKind == DbExpressionKind.LeftOuterJoin;
             var l = Operand(Rel(j.Left.Expression), false);
             var r = Operand(Rel(j.Right.Expression), leftJoin);
+            // MariaDB joins at most 61 tables in one SELECT (EF's spans of one-to-one links reach more):
+            // a side then becomes a derived table, the right one first as it is the smaller nested join.
+            while (l.Aliases.Count + r.Aliases.Count > 61)
+            {
+                if (r.Aliases.Count > 1)
+                {
+                    r = Wrap(r);
+                }
+                else
+                {
+                    l = Wrap(l);
+                }
+            }
             var shape = new RowShape().Add(j.Left.VariableName, l.Shape).Add(j.Right.VariableName, r.Shape);
             var on = Bind(j.Left.VariableName, l.Shape, () => Bind(j.Right.VariableName, r.Shape, () => Scalar(j.JoinCondition)));
             return Combine(l, r, leftJoin ? "LEFT OUTER JOIN" : "INNER JOIN", on, shape);

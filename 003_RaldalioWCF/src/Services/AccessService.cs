@@ -12,6 +12,7 @@ using Raldalio.Entity.Entity;
 using Raldalio.Entity.Exceptions;
 using Raldalio.Entity.Items;
 using Raldalio.Entity.Items.Settings;
+using Raldalio.Shared.Enums.Administration;
 using Raldalio.Shared.Enums.General;
 using Raldalio.Shared.Enums.Settings;
 using Raldalio.WCF.Contracts;
@@ -117,7 +118,7 @@ namespace Raldalio.WCF.Services
                     AuditTrail.Audit(ctx, auditUserId, loginEntity.LoginId, loginEntity.LoginId, loginEntity.LoginId, AuditObject.AccountInformation, AuditType.Modified, preChanges, loginEntity);
                 }
 
-                return ctx.SaveChanges();
+                return loginEntity.LoginId;
             }
         }
 

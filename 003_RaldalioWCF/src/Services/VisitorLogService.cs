@@ -11,8 +11,6 @@ namespace Raldalio.WCF.Services
     using System.ServiceModel;
     using System.ServiceModel.Activation;
     using System.Web.Security;
-    using Raldalio.Entity.Events;
-    using Raldalio.Entity.Enums;
     using Raldalio.Utilities;
     using Item = Raldalio.Entity;
 
