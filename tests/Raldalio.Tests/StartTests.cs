@@ -23,6 +23,7 @@ namespace Raldalio.Tests
             var hosts = Program.Open(FreePort());
             try
             {
+                Assert.NotEmpty(hosts);
                 foreach (var host in hosts)
                 {
                     var wsdl = new WebClient().DownloadString(host.BaseAddresses[0] + "?wsdl");
