@@ -13,9 +13,9 @@ namespace Raldalio.Data
     /// </summary>
     public static class AuditTrail
     {
-        public static void Audit(RaldalioDevDB db, int auditUserId, int? staffId = null, int? clientId = null, int objectId = 0, AuditObject auditObject = default, AuditType auditType = default)
+        public static void Audit(RaldalioDevDB db, int auditUserId, int? staffId = null, int? clientId = null, int? objectId = 0, AuditObject auditObject = default, AuditType auditType = default)
         {
-            db.Audits.Add(NewAudit(auditUserId, staffId, clientId, objectId, auditObject, auditType));
+            db.Audits.Add(NewAudit(auditUserId, staffId, clientId, objectId ?? 0, auditObject, auditType));
             db.SaveChanges();
         }
 

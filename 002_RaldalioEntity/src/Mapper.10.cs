@@ -260,6 +260,66 @@ namespace Raldalio.Entity
                 }
                 : null;
         }
+
+        public static SupportWorkerNominationForm MapSupportWorkerNominationForm(this SupportWorkerNominationFormEntity form)
+        {
+            return form != null
+                ? new SupportWorkerNominationForm
+                {
+                    FullName = form.User?.FullName, ClientId = form.ClientId, ClientName = form.Client?.FullName, Supervisor = form.User?.Parent?.FullName, Creator = form.User?.FullName, DateClosed = form.DateClosed, DateCreated = form.DateCreated, FormType = form.FormType, Id = form.Id, UserId = form.UserId, FormState = form.FormState, CancelFormState = form.CancelFormState, YourName = form.YourName, SupportWorkerName = form.SupportWorkerName, ReasonForNomination = form.ReasonForNomination, DateOfNomination = form.DateOfNomination
+                }
+                : null;
+        }
+
+        public static ChangeOfDetailsForm MapChangeOfDetailsForm(this ChangeOfDetailsFormEntity form)
+        {
+            return form != null
+                ? new ChangeOfDetailsForm
+                {
+                    FullName = form.User?.FullName, ClientId = form.ClientId, ClientName = form.Client?.FullName, Supervisor = form.User?.Parent?.FullName, Creator = form.User?.FullName, DateClosed = form.DateClosed, DateCreated = form.DateCreated, FormType = form.FormType, Id = form.Id, UserId = form.UserId, FormState = form.FormState, CancelFormState = form.CancelFormState, PhoneNumber = form.PhoneNumber, Email = form.Email, WhatHasChanged = form.WhatHasChanged
+                }
+                : null;
+        }
+
+        public static InductionInfoForm MapInductionInfoForm(this InductionInfoFormEntity form)
+        {
+            return form != null
+                ? new InductionInfoForm
+                {
+                    FullName = form.User?.FullName, ClientId = form.ClientId, ClientName = form.Client?.FullName, Supervisor = form.User?.Parent?.FullName, Creator = form.User?.FullName, DateClosed = form.DateClosed, DateCreated = form.DateCreated, FormType = form.FormType, Id = form.Id, UserId = form.UserId, FormState = form.FormState, CancelFormState = form.CancelFormState, EmployeeName = form.EmployeeName, EmployeeCode = form.EmployeeCode, DateCompleted = form.DateCompleted, HasReadInformation = form.HasReadInformation
+                }
+                : null;
+        }
+
+        public static HopCardRequestForm MapHopCardRequestForm(this HopCardRequestFormEntity form)
+        {
+            return form != null
+                ? new HopCardRequestForm
+                {
+                    FullName = form.User?.FullName, ClientId = form.ClientId, ClientName = form.Client?.FullName, Supervisor = form.User?.Parent?.FullName, Creator = form.User?.FullName, DateClosed = form.DateClosed, DateCreated = form.DateCreated, FormType = form.FormType, Id = form.Id, UserId = form.UserId, FormState = form.FormState, CancelFormState = form.CancelFormState
+                }
+                : null;
+        }
+
+        public static BasicSkillsQuizForm MapBasicSkillsQuizForm(this BasicSkillsQuizFormEntity form)
+        {
+            return form != null
+                ? new BasicSkillsQuizForm
+                {
+                    FullName = form.User?.FullName, ClientId = form.ClientId, ClientName = form.Client?.FullName, Supervisor = form.User?.Parent?.FullName, Creator = form.User?.FullName, DateClosed = form.DateClosed, DateCreated = form.DateCreated, FormType = form.FormType, Id = form.Id, UserId = form.UserId, FormState = form.FormState, CancelFormState = form.CancelFormState
+                }
+                : null;
+        }
+
+        public static ExitInterviewForm MapExitInterviewForm(this ExitInterviewFormEntity form)
+        {
+            return form != null
+                ? new ExitInterviewForm
+                {
+                    FullName = form.User?.FullName, ClientId = form.ClientId, ClientName = form.Client?.FullName, Supervisor = form.User?.Parent?.FullName, Creator = form.User?.FullName, DateClosed = form.DateClosed, DateCreated = form.DateCreated, FormType = form.FormType, Id = form.Id, UserId = form.UserId, FormState = form.FormState, CancelFormState = form.CancelFormState
+                }
+                : null;
+        }
         #endregion
 
         #region Goals

@@ -341,7 +341,7 @@ namespace Raldalio.Entity
 
         /// <summary>
         /// A null document matches no type pattern, so it falls to default and throws rather than
-        /// returning null. Any document subtype other than the two listed also throws.
+        /// returning null. Any document subtype other than those listed also throws.
         /// </summary>
         public static DocumentEntity MapToEntity(Document document)
         {
@@ -354,6 +354,10 @@ namespace Raldalio.Entity
                     return MapDocument(hazard);
                 case ExpenseDocument expense:
                     return MapDocument(expense);
+                case StaffReviewDocument review:
+                    return MapDocument(review);
+                case ServiceClaimDocument claim:
+                    return MapDocument(claim);
                 default:
                     throw new InvalidOperationException("Unknown document type");
             }

@@ -36,7 +36,12 @@ namespace Raldalio.Shared.Enums.Forms
 
     public enum FormType
     {
-        Cancel = 0
+        Cancel = 0,
+        Incident = 1,
+        Leave = 2,
+        HazardReport = 3,
+        EmployeeAccident = 4,
+        ClientReview = 5
     }
 
     public enum HazardType

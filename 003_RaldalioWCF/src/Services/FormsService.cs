@@ -12,8 +12,8 @@ using Raldalio.Data;
 using Raldalio.Entity;
 using Raldalio.Entity.Entity;
 using Raldalio.Entity.Items;
-using Raldalio.Shared.Enums.EntityAssociation;
 using Raldalio.WCF.Contracts;
+using Raldalio.WCF.Extensions;
 using Raldalio.Shared.Enums.General;
 using Raldalio.Shared.Enums.Forms;
 using Raldalio.Shared.Enums.Administration;
@@ -98,7 +98,7 @@ namespace Raldalio.WCF.Services
             }
         }
         /// <summary>
-        /// Takes a IncidentForm that has been created by a user, saves it to DB and returns the result of the final save
+        /// Takes a IncidentForm that has been created by a user, saves it to DB and return it's id
         /// </summary>
         /// <param name="form"></param>
         /// <returns></returns>
@@ -138,7 +138,7 @@ namespace Raldalio.WCF.Services
                             AuditType.Update
                         );
                     }
-                    return context.SaveChanges();
+                    return entity.Id;
 
                 }finally{
                     context.Configuration.AutoDetectChangesEnabled = true;
@@ -591,7 +591,7 @@ namespace Raldalio.WCF.Services
                 if (entityforms != null)
                 {
                     forms = entityforms.ToList().Select(p => Mapper.MapForm(p, true)).ToList();
-                    forms.Distinct();
+                    forms = forms.DistinctBy(p => p.Id).ToList();
                 }
             }
             return forms;
@@ -655,7 +655,7 @@ namespace Raldalio.WCF.Services
                 if (entityforms != null)
                 {
                     forms = entityforms.ToList().Select(p => Mapper.MapIncidentForm(p)).ToList();
-                    forms.Distinct();
+                    forms = forms.DistinctBy(p => p.Id).ToList();
                 }
             }
             return forms;
@@ -686,7 +686,7 @@ namespace Raldalio.WCF.Services
                 if (entityforms != null)
                 {
                     forms = entityforms.ToList().Select(p => Mapper.MapEmployeeAccidentForm(p)).ToList();
-                    forms.Distinct();
+                    forms = forms.DistinctBy(p => p.Id).ToList();
                 }
             }
             return forms;
@@ -717,7 +717,7 @@ namespace Raldalio.WCF.Services
                 if (entityforms != null)
                 {
                     forms = entityforms.ToList().Select(p => Mapper.MapHazardReportForm(p)).ToList();
-                    forms.Distinct();
+                    forms = forms.DistinctBy(p => p.Id).ToList();
                 }
             }
             return forms;
@@ -834,7 +834,7 @@ namespace Raldalio.WCF.Services
                 if (entityforms != null)
                 {
                     forms = entityforms.ToList().Select(p => Mapper.MapLeaveForm(p)).ToList();
-                    forms.Distinct();
+                    forms = forms.DistinctBy(p => p.Id).ToList();
                 }
             }
             return forms;
@@ -947,6 +947,7 @@ namespace Raldalio.WCF.Services
             {
                 if (form.Id == 0)
                 {
+                    entity.DateCreated = DateTime.Now;
                     context.Forms.Add(entity);
                     context.SaveChanges();
                     AuditTrail.Audit(context,

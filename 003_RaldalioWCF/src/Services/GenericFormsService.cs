@@ -4,6 +4,7 @@ using System.Data.Entity;
 using System.IO;
 using System.Text;
 using System.Threading.Tasks;
+using Raldalio.Data;
 using Raldalio.Shared.Enums.General;
 
 namespace Raldalio.WCF.Services
@@ -12,19 +13,20 @@ namespace Raldalio.WCF.Services
         where TDto : Entity.Items.Forms
         where TEntity : Entity.Entity.FormsEntity
     {
-        protected async Task<string> UpdateFormWithDocumentsAsync<TDocument, TDocumentEntity>(
+        protected async Task<Entity.Items.FormUpdateResult> UpdateFormWithDocumentsAsync<TDocument, TDocumentEntity>(
             TDto form,
             List<Entity.Items.UploadDocument> newDocuments,
             List<TDocument> deletedDocuments,
             int auditUserId,
             Func<TDto, Task<int>> updateFormFunc,
-            Func<TDocumentEntity, byte[], Task> addDocumentFunc,
-            Func<TDocument, Task> deleteDocumentFunc,
+            Func<TDocumentEntity, byte[], Data.RaldalioDevDB, Task> addDocumentFunc,
+            Func<TDocument, Data.RaldalioDevDB, Task> deleteDocumentFunc,
             Action<TDocumentEntity, int> setFormId)
             where TDocument : Entity.Items.Document
             where TDocumentEntity : Entity.Entity.DocumentEntity, new()
         {
             var log = new StringBuilder();
+            var result = new Entity.Items.FormUpdateResult();
             log.AppendLine("=== UpdateFormWithDocumentsAsync ===");
 
             using (var context = Data.DbContextFactory.Create())
@@ -34,6 +36,7 @@ namespace Raldalio.WCF.Services
                 {
                     log.AppendLine("Calling updateFormFunc...");
                     int formId = await updateFormFunc(form);
+                    result.SavedFormId = formId;
                     log.AppendLine($"Form saved with ID: {formId}");
 
                     log.AppendLine($"Processing {newDocuments?.Count ?? 0} document(s)...");
@@ -62,7 +65,7 @@ namespace Raldalio.WCF.Services
                         setFormId(documentEntity, formId);
 
                         log.AppendLine($"[ADD] Adding {upload.FileName}, size: {upload.FileData.Length} bytes...");
-                        await addDocumentFunc(documentEntity, upload.FileData);
+                        await addDocumentFunc(documentEntity, upload.FileData, context);
                         log.AppendLine($"[DONE] Document added: {upload.FileName}");
                     }
 
@@ -70,20 +73,23 @@ namespace Raldalio.WCF.Services
                     foreach (var doc in deletedDocuments ?? new List<TDocument>())
                     {
                         log.AppendLine($"[DELETE] {doc.FileName}");
-                        await deleteDocumentFunc(doc);
+                        await deleteDocumentFunc(doc, context);
                     }
 
                     transaction.Commit();
+                    result.Success = true;
                     log.AppendLine("Transaction committed successfully.");
                 }
                 catch (Exception ex)
                 {
                     transaction.Rollback();
+                    result.Message = ex.Message;
                     log.AppendLine($"[ERROR] Exception: {ex.Message}");
                     log.AppendLine(ex.StackTrace);
                 }
 
-                return log.ToString();
+                result.DebugInfo = log.ToString();
+                return result;
             }
         }
 
