@@ -178,12 +178,12 @@ namespace Raldalio.WCF.Services
         /// <summary>
         /// Gets all the forms of one kind with their user, the user's parent and the client, mapped by map
         /// </summary>
-        private static async Task<List<TForm>> GetAllFormsAsync<TEntity, TForm>(Func<RaldalioDevDB, IQueryable<TEntity>> forms, Func<TEntity, TForm> map)
+        private static async Task<List<TForm>> GetAllFormsAsync<TEntity, TForm>(Func<RaldalioDevDB, IQueryable<TEntity>> set, Func<TEntity, TForm> map)
             where TEntity : FormsEntity
         {
             using (var context = DbContextFactory.Create())
             {
-                return (await forms(context).Include(p => p.Client).Include(p => p.User).Include(p => p.User.Parent).ToListAsync())
+                return (await set(context).Include(p => p.Client).Include(p => p.User).Include(p => p.User.Parent).ToListAsync())
                     .Select(map).ToList();
             }
         }
