@@ -398,7 +398,10 @@ namespace Raldalio.Entity
                     ParentTeamId = team.ParentTeamId,
                     Type = Mapper.MapTeamType(team.Type),
                     TeamTypeId = team.TeamTypeId,
-                    Users = team.Users.Select(p => Mapper.MapUser(p)).ToList()
+                    Users = team.Users.Select(p => Mapper.MapUser(p)).ToList(),
+                    // Child teams carry their own ids only: mapping them whole would walk back up
+                    // through ParentTeam without end.
+                    ChildTeams = team.ChildTeams.Select(p => new Team { Id = p.Id, Name = p.Name, Rank = p.Rank, LeaderId = p.LeaderId, ParentTeamId = p.ParentTeamId, TeamTypeId = p.TeamTypeId }).ToList()
                 };
             }
             return null;

@@ -64,7 +64,8 @@ namespace Raldalio.Shared.Enums.Service
         ClockedIn = 0,
         Individual = 1,
         Entitlements = 2,
-        EGL = 3
+        EGL = 3,
+        MonthlySIL = 4
     }
 
     public enum PaymentInformationStatus

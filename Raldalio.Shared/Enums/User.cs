@@ -10,7 +10,8 @@ namespace Raldalio.Shared.Enums.User
     // 0 is the primary next of kin
     public enum ContactOrder
     {
-        Primary = 0
+        Primary = 0,
+        Agent = 1
     }
 
     [Flags]
@@ -36,7 +37,8 @@ namespace Raldalio.Shared.Enums.User
 
     public enum MyUserStatus
     {
-        None = 0
+        None = 0,
+        Admin = 1
     }
 
     public enum PreferredCommunicationType

@@ -18,6 +18,11 @@ namespace Raldalio.Entity.Entity
 
         public virtual UserEntity User { get; set; }
 
+        /// <summary>
+        /// The service line the person is attached to; null when none.
+        /// </summary>
+        public virtual ServiceLineEntity ServiceLine { get; set; }
+
         public bool CasualHire { get; set; }
 
         /// <summary>

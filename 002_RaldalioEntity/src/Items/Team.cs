@@ -39,5 +39,8 @@ namespace Raldalio.Entity.Items
 
         [DataMember]
         public List<User> Users { get; set; }
+
+        [DataMember]
+        public List<Team> ChildTeams { get; set; }
     }
 }

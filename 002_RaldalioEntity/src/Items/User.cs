@@ -1,4 +1,5 @@
 using Raldalio.Shared.Enums.User;
+using Raldalio.Shared.NewItems.ListItems;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
@@ -47,6 +48,14 @@ namespace Raldalio.Entity.Items
             LeaveBalances = new List<LeaveBalance>();
             Alerts = new List<Alert>();
             LeaveDates = new List<LeaveDate>();
+        }
+
+        /// <summary>
+        /// A light user for list rows: only the id is set, no child objects or lists.
+        /// </summary>
+        public User(int id)
+        {
+            Id = id;
         }
 
         /// <summary>
@@ -243,6 +252,20 @@ namespace Raldalio.Entity.Items
         public HazardAssessment HazardAssessment { get; set; }
         [DataMember]
         public bool HasRisks { get; set; }
+
+        // Light list rows (GetUsersPhoneUserListRole) carry these instead of the full objects.
+        [DataMember]
+        public NewSimpleItem CoordinatorInformation { get; set; }
+        [DataMember]
+        public NewSimpleItem LeadSupportWorkerInformation { get; set; }
+        [DataMember]
+        public NewRoleItem RoleInformation { get; set; }
+        [DataMember]
+        public NewPhotoItem Photo { get; set; }
+        [DataMember]
+        public NewProfileItem ProfileInformation { get; set; }
+        [DataMember]
+        public NewClientRiskItem ClientRiskInformation { get; set; }
 
         // Service Lines
         public bool ServiceLineHasType(int serviceTypeId)

@@ -8,14 +8,8 @@ using System.ServiceModel;
 using System.ServiceModel.Activation;
 using Raldalio.Data;
 using Raldalio.Entity;
-using Raldalio.Entity.BudgetCSG;
-using Raldalio.Entity.Contracts;
 using Raldalio.Entity.Items;
-using Raldalio.Entity.Requests;
-using Raldalio.Entity.Requests.DataTable;
-using Raldalio.Shared.Constants.BudgetCSGForms;
 using Raldalio.Shared.Enums.Administration;
-using Raldalio.Shared.Constants;
 using Raldalio.Shared.Enums;
 using Raldalio.Utilities;
 using Raldalio.WCF.Contracts;
@@ -175,7 +169,7 @@ namespace Raldalio.WCF.Services
             {
                 // Staff rows marked Admin are kept on purpose; every other link for this client is
                 // deleted so UpdateMyStaff can rebuild the list from scratch.
-                var myStaff = dbContext.MyUsers.Where(m => m.ClientUserId == clientId && m.Status != UserStatus.Admin).ToList();
+                var myStaff = dbContext.MyUsers.Where(m => m.ClientUserId == clientId && m.Status != Raldalio.Shared.Enums.User.MyUserStatus.Admin).ToList();
                 dbContext.MyUsers.RemoveRange(myStaff);
                 // The deletions are saved and the context disposed before UpdateMyStaff runs, so
                 // the rebuild works against rows that no longer hold the removed links.

@@ -18,9 +18,7 @@ namespace Raldalio.WCF.Services
     /// PerCall gives each request a fresh service instance, so no state carries between calls;
     /// exception details are sent back to the caller in faults.
     /// </summary>
-    [ServiceBehavior(IncludeExceptionDetailInFaults = true, InstanceContextMode = InstanceContextMode.PerCall)]
-    [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
-    public class UserService : IUserContract
+    public partial class UserService : IUserContract
     {
         
         /// <summary>

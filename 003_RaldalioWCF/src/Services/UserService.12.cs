@@ -1,12 +1,8 @@
 using Raldalio.Data;
-using Raldalio.Shared.Classes;
 using Raldalio.Entity;
 using System;
 using Raldalio.Shared.Enums.Administration;
-using Raldalio.Shared.Enums.Email;
-using Raldalio.Shared.Enums.Events;
 using Raldalio.Shared.Enums.General;
-using Raldalio.Shared.Enums.Users;
 using Raldalio.Utilities;
 using System.Collections.Generic;
 using System.Data;
@@ -18,9 +14,6 @@ using Raldalio.Entity.Entity;
 using Raldalio.Entity.Items;
 using Raldalio.Shared.Enums.Forms;
 using Raldalio.WCF.Contracts;
-using static Raldalio.Entity.Entity.FormBuilderCanvasEntity;
-using Raldalio.Shared.Enums.Queue;
-using Raldalio.Shared.Helpers;
 
 namespace Raldalio.WCF.Services
 {

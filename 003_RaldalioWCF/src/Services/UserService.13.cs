@@ -12,7 +12,7 @@ using Raldalio.WCF.Contracts;
 using System.ServiceModel;
 using System.ServiceModel.Activation;
 using Raldalio.Data;
-using Raldalio.Shared.Enums.Calendar;
+using Raldalio.Shared.Enums.Appointments;
 
 namespace Raldalio.WCF.Services
 {

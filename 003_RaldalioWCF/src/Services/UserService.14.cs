@@ -1,17 +1,9 @@
 using Raldalio.Data;
 using Raldalio.Entity;
-using Raldalio.Entity.Enums.Administration;
-using Raldalio.Entity.Enums.Client;
-using Raldalio.Entity.Forms;
 using Raldalio.Entity.Items;
-using Raldalio.Entity.Modals;
-using Raldalio.Entity.Searches;
-using Raldalio.Entity.Shared;
-using Raldalio.Entity.Statistics;
 using Raldalio.Shared;
 using Raldalio.Shared.Enums.Administration;
 using Raldalio.WCF.Contracts;
-using Raldalio.WCF.Shared;
 using System;
 using System.Collections.Generic;
 using System.Data.Entity;

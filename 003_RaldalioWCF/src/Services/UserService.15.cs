@@ -20,7 +20,6 @@ using System.ServiceModel.Activation;
 using System.Data;
 using Raldalio.Shared.Enums.Forms;
 using Raldalio.WCF.Contracts;
-using UtilitynEnums = Raldalio.Entity.Utility.Enums;
 
 #endregion
 

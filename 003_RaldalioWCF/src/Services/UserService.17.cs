@@ -17,9 +17,7 @@ using Raldalio.Utilities;
 
 namespace Raldalio.WCF.Services
 {
-    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerCall, IncludeExceptionDetailInFaults = true)]
-    [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
-    public class UserService : IUserContract
+    public partial class UserService : IUserContract
     {
         private object locker = new object();
         public List<Entity.Items.ClientLocationItem> GetUserAndLocations(RoleType roleType, bool includeTerminated = false)

@@ -1,22 +1,9 @@
 using Raldalio.Data;
 using Raldalio.Entity.Entity;
-using Raldalio.Entity.Filters;
 using Raldalio.Entity.Items;
 using Raldalio.Shared.Enums.Administration;
-using Raldalio.Shared.Enums.Licence;
-using Raldalio.Shared.Enums.Licence.Configuration;
-using Raldalio.Shared.Enums.Shared.Question;
-using Raldalio.Shared.Enums.Shared.Selection;
 using Raldalio.Shared.Enums.User;
-using Raldalio.Shared.Helpers;
 using Raldalio.Shared.NewItems.ListItems;
-using Raldalio.Shared.NewItems.ListItems.Selection;
-using Raldalio.Utilities.Helpers;
-using Raldalio.Utilities.NewEntity;
-using Raldalio.Utilities.NewHelpers;
-using Raldalio.Utilities.NewHelpers.FileUpload;
-using Raldalio.Utilities.NewHelpers.FileUpload.Html;
-using Raldalio.Utilities.NewHelpers.Notification;
 using Raldalio.WCF.Contracts;
 using System;
 using System.Collections.Generic;
@@ -26,8 +13,8 @@ using System.Linq;
 using System.ServiceModel;
 using System.ServiceModel.Activation;
 using System.Web;
-using Z.EntityFramework.Plus;
-using ViewArea = Raldalio.Shared.Enums.User.ViewArea;
+using NewAddressForm = Raldalio.Entity.Items.Address;
+using AppointmentRecurrenceType = Raldalio.Shared.Enums.Appointments.RecurrenceType;
 
 namespace Raldalio.WCF.Services
 {
@@ -130,7 +117,7 @@ namespace Raldalio.WCF.Services
                     UserId = u.UserId,
                     FirstName = u.FirstName,
                     LastName = u.LastName,
-                    AlsoKnownAs = u.AlsoKnownAs,
+                    LegalName = u.AlsoKnownAs,
                     Email = u.Email,
                     WorkEmail = u.WorkEmail,
                     MobilePhone = u.MobilePhone,

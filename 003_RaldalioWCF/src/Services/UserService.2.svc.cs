@@ -11,12 +11,9 @@ using Raldalio.Entity.Entity;
 using Raldalio.Entity.Items;
 using Raldalio.Shared.Enums.Administration;
 using Raldalio.WCF.Contracts;
-using Raldalio.WCF.IntegrationServices;
 
 namespace Raldalio.WCF.Services {
-	[ServiceBehavior(IncludeExceptionDetailInFaults = true, InstanceContextMode = InstanceContextMode.PerCall)]
-	[AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
-	public class UserService : IUserContract {
+	public partial class UserService : IUserContract {
 		public List<User> GetVisibleUsersById(int userId, Role role, bool includeTerminated = false, bool includeServiceLine = false, bool viewAllUsers = false) {
 			List<User> usersOutput = new List<User>();
 			List<Team> serviceLines = new List<Team>();

@@ -9,16 +9,12 @@ using System.Data.Entity;
 using System.ServiceModel.Activation;
 using Raldalio.WCF.Extensions;
 using System.Transactions;
-using Raldalio.Shared.DataSets.Administration;
 using Raldalio.Entity.Items;
 using System.Linq;
-using Raldalio.Shared.Enums.Staff;
-using Raldalio.Shared.DataSets.Clients;
 using Raldalio.Entity.Entity;
 using Raldalio.Data;
-using Raldalio.Shared.Enums.Clients;
+using Raldalio.Shared.Enums.Appointments;
 using Raldalio.Shared.Enums.Administration;
-using Raldalio.WCF.Messaging;
 
 namespace Raldalio.WCF.Services
 {

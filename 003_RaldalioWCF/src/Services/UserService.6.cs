@@ -13,9 +13,7 @@ using Raldalio.Entity.Entity;
 
 namespace Raldalio.WCF.Services
 {
-    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerCall, IncludeExceptionDetailInFaults = true)]
-    [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
-    public class UserService : IUserContract
+    public partial class UserService : IUserContract
     {
         public List<Ethnicity> GetEthnicitiesByUserId(int userId)
         {

@@ -1,13 +1,9 @@
 using Raldalio.Data;
-using Raldalio.Data.MySql;
 using Raldalio.Entity;
 using Raldalio.Entity.Entity;
 using Raldalio.Entity.Items;
 using Raldalio.Shared.Enums.Administration;
-using Raldalio.Shared.Enums.Permissions;
 using Raldalio.Utilities;
-using Raldalio.Utilities.Collections;
-using Raldalio.Utilities.Identity;
 using Raldalio.WCF.Contracts;
 using System;
 using System.Collections.Generic;

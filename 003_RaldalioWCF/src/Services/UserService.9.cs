@@ -12,8 +12,6 @@ using System.ServiceModel.Activation;
 using Raldalio.WCF.Extensions;
 using Raldalio.Shared.Enums.Forms;
 using System.Data.Entity;
-using Raldalio.Entity.Extensions;
-using Raldalio.Shared.Helpers;
 
 namespace Raldalio.WCF.Services
 {
@@ -109,15 +107,15 @@ namespace Raldalio.WCF.Services
 
                 // The audit entry goes into the same context before SaveChanges, so it is stored
                 // in the same save as the record replacement.
-                AuditTrail.Audit(context: context,
+                AuditTrail.Audit(db: context,
                                  auditUserId: auditUserId,
-                                 clientUserId: user.Id,
-                                 assetId: null,
-                                 actedOnUserId: user.Id,
-                                 objectType: AuditObject.Staff,
-                                 type: AuditType.Update,
-                                 oldObject: oldValue?.Clone(),
-                                 newObject: Mapper.MapHumanResources(user.HumanResources));
+                                 clientId: user.Id,
+                                 staffId: null,
+                                 objectId: user.Id,
+                                 auditObject: AuditObject.Staff,
+                                 auditType: AuditType.Update,
+                                 oldData: oldValue?.Clone(),
+                                 newData: Mapper.MapHumanResources(user.HumanResources));
                 context.SaveChanges();
             }
             // This is always string.Empty, because lMRN is never assigned.
@@ -139,15 +137,15 @@ namespace Raldalio.WCF.Services
                 if (user.Address != null)
                     context.Addresses.Add(Mapper.MapAddress(user.Address));
 
-                AuditTrail.Audit(context: context,
+                AuditTrail.Audit(db: context,
                                  auditUserId: auditUserId,
-                                 clientUserId: null,
-                                 assetId: null,
-                                 actedOnUserId: user.Id,
-                                 objectType: AuditObject.Clients,
-                                 type: AuditType.Update,
-                                 oldObject: oldValue?.Clone(),
-                                 newObject: Mapper.MapAddress(user.Address));
+                                 clientId: null,
+                                 staffId: null,
+                                 objectId: user.Id,
+                                 auditObject: AuditObject.Clients,
+                                 auditType: AuditType.Update,
+                                 oldData: oldValue?.Clone(),
+                                 newData: Mapper.MapAddress(user.Address));
                 context.SaveChanges();
             }
         }

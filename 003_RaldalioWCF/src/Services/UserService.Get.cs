@@ -9,10 +9,7 @@ using System.ServiceModel.Activation;
 using System.Data.Entity;
 using System.Data;
 using Raldalio.Entity.Entity;
-using Raldalio.Utilities.Extensions;
-using Raldalio.WCF.Models;
 using Raldalio.Shared;
-using Z.EntityFramework.Plus;
 using System.Web;
 using MySql.Data.MySqlClient;
 

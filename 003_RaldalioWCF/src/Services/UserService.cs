@@ -1,5 +1,4 @@
 using Raldalio.WCF.Contracts;
-using Raldalio.Entity.DTO;
 using System.Linq;
 using System.ServiceModel;
 using System.ServiceModel.Activation;
@@ -9,12 +8,11 @@ using Entities = Raldalio.Entity.Entity;
 using Raldalio.Entity.Entity;
 using Raldalio.Entity.Items;
 using Raldalio.Shared;
-using Z.EntityFramework.Plus;
 using File = System.IO.File;
+using NextOfKinOrder = Raldalio.Shared.Enums.User.ContactOrder;
 using MySql.Data.MySqlClient;
 using System.Data.Common;
 using System.Data.Entity.Core.EntityClient;
-using System.Data.Entity.Core.SqlClient;
 using System.Data.Entity.SqlServer;
 
 namespace Raldalio.WCF.Services
