@@ -420,6 +420,15 @@ namespace MySql.Data.EntityFramework
             var leftJoin = j.ExpressionKind == DbExpressionKind.LeftOuterJoin;
             var l = Operand(Rel(j.Left.Expression), false);
             var r = Operand(Rel(j.Right.Expression), leftJoin);
+            // MariaDB joins at most 61 tables in one SELECT; past that a side becomes a derived table.
+            if (l.Aliases.Count + r.Aliases.Count > 61)
+            {
+                r = Wrap(r);
+            }
+            if (l.Aliases.Count + r.Aliases.Count > 61)
+            {
+                l = Wrap(l);
+            }
             var shape = new RowShape().Add(j.Left.VariableName, l.Shape).Add(j.Right.VariableName, r.Shape);
             var on = Bind(j.Left.VariableName, l.Shape, () => Bind(j.Right.VariableName, r.Shape, () => Scalar(j.JoinCondition)));
             return Combine(l, r, leftJoin ? "LEFT OUTER JOIN" : "INNER JOIN", on, shape);
@@ -431,9 +440,20 @@ namespace MySql.Data.EntityFramework
         Select Apply(DbApplyExpression a)
         {
             var outer = a.ExpressionKind == DbExpressionKind.OuterApply;
-            var l = Operand(Rel(a.Input.Expression), false);
-            var r = Bind(a.Input.VariableName, l.Shape, () => Rel(a.Apply.Expression));
+            var input = Rel(a.Input.Expression);
+            var single = input.Limit == "1" && input.Offset == null;
+            var l = Operand(input, false);
             var shape = new RowShape().Add(a.Input.VariableName, l.Shape);
+            if (single)
+            {
+                // A left side of at most one row: the right side reads its fields as scalar subqueries,
+                // so it no longer refers to the left and the APPLY is a plain join.
+                var row = Rebuild(l.Shape, c => new ColumnShape("(" + Render(l, new List<string> { c.Sql }, null) + ")", false));
+                var right = Operand(Bind(a.Input.VariableName, row, () => Rel(a.Apply.Expression)), outer);
+                shape.Add(a.Apply.VariableName, right.Shape);
+                return Combine(l, right, outer ? "LEFT OUTER JOIN" : "CROSS JOIN", null, shape);
+            }
+            var r = Bind(a.Input.VariableName, l.Shape, () => Rel(a.Apply.Expression));
             bool Refers(string sql) => l.Aliases.Any(x => sql.Contains(Q(x) + "."));
             if (!Refers(Render(r, null, null)))
             {

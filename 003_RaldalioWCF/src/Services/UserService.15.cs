@@ -116,7 +116,7 @@ namespace Raldalio.WCF.Services
             using (RaldalioDevDB db = DbContextFactory.Create())
             {
                 UserEntity user = db.Users.Include(p => p.Login).Single(p => p.Id == id);
-                user.Login.PCActive = true;
+                user.Login.PCActive = activate;
                 user.Login.UsingTempPassword = false;
 
                 db.SaveChanges();

@@ -38,9 +38,9 @@ namespace Raldalio.WCF.Services
                     foreach (ClientLocationItem item in items)
                     {
                         var appt = appointmentService.GetAppointmentsByRange(item.Id, DateTime.Now, DateTime.Now).FirstOrDefault();
-                        if (roleType == RoleType.ContractAgency)
+                        if (roleType == RoleType.ContractAgency && appt?.Staff != null)
                         {
-                            var location = "Currently with appointment.Staff.FullName";
+                            var location = "Currently with " + appt.Staff.FullName;
                             item.Location = location;
                         }
                     }
@@ -57,9 +57,9 @@ namespace Raldalio.WCF.Services
             {
                 var appt = appointmentService.GetAppointmentsByRange(userId, DateTime.Now, DateTime.Now).FirstOrDefault();
 
-                if (roleType == RoleType.ContractAgency)
+                if (roleType == RoleType.ContractAgency && appt?.Staff != null)
                 {
-                    location = "Currently with appointment.Staff.FullName";
+                    location = "Currently with " + appt.Staff.FullName;
                 }
             }
             return location;

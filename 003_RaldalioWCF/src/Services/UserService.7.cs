@@ -120,7 +120,7 @@ namespace Raldalio.WCF.Services
                             .Include(p => p.Staff.Role)
                             .Where(p => p.ClientId == userId && p.Staff.Role.RoleType.HasFlag(RoleType.Staff) && p.Start >= date)
                             .Include(d => d.Staff.Profile)
-                            .Select(p => p.Staff).Distinct());
+                            .Select(p => p.Staff).Include(p => p.Role).Distinct());
                 }
                 else
                 {
@@ -132,7 +132,7 @@ namespace Raldalio.WCF.Services
                         .Where(p => p.StaffId == userId && p.Client.Role.RoleType.HasFlag(RoleType.Client) && p.Start >= date)
                         .Include(d => d.Client.Profile)
                         .Include(d => d.Client.Ethnicities)
-                        .Select(p => p.Client).Distinct());
+                        .Select(p => p.Client).Include(p => p.Role).Distinct());
 
                     // Adds the reverse direction too, so a user acting as a client also sees the
                     // staff who served them.
@@ -143,7 +143,7 @@ namespace Raldalio.WCF.Services
                         .Where(p => p.ClientId == userId && p.Staff.Role.RoleType.HasFlag(RoleType.Staff) && p.Start >= date)
                         .Include(d => d.Staff.Ethnicities)
                         .Include(d => d.Staff.Profile)
-                        .Select(p => p.Staff).Distinct());
+                        .Select(p => p.Staff).Include(p => p.Role).Distinct());
 
                 }
                 // Mapping happens before the context is disposed, so every navigation the mapper

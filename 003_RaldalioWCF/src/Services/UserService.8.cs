@@ -229,7 +229,7 @@ namespace Raldalio.WCF.Services
             var team = new Team();
             using (var db = DbContextFactory.Create())
             {
-                var teamEntity = db.Teams.AsNoTracking().SingleOrDefault(p => p.Id == id);
+                var teamEntity = db.Teams.Include(p => p.Users).Include(p => p.Leader).Include(p => p.Type).AsNoTracking().SingleOrDefault(p => p.Id == id);
                 if (teamEntity != null)
                 {
                     team = Mapper.MapTeam(teamEntity);
@@ -397,12 +397,12 @@ namespace Raldalio.WCF.Services
                     entity.EmploymentStartDate = user.EmploymentStartDate;
                     var password = Membership.GeneratePassword(8, 0);
                     var rnd = new Random();
-                    Regex.Replace(password, "[^a-zA-Z0-9]",
+                    password = Regex.Replace(password, "[^a-zA-Z0-9]",
                                m => rnd.Next(0, 10).ToString());
                     var hashedPassword = PasswordStorage.CreateHash(password);
                     entity.RoleId = user.Role.Id;
                     entity.ParentId = user.Coordinator != null ? user.Coordinator.Id : (int?)null;
-                    var tempUserId = db.Users.ToList().Last().Id + 1;
+                    var tempUserId = (db.Users.Max(u => (int?)u.Id) ?? 0) + 1;
                     if(entity.FirstName != null && entity.LastName != null)
                     {
                         entity.Login = new LoginEntity
@@ -475,8 +475,28 @@ namespace Raldalio.WCF.Services
         #endregion
 
         #region EditUser
+        /// <summary>
+        /// Saves an existing user as UpdateUser does. A UserId changed from oldUserId must not be
+        /// another user's and, for a client, must be a valid NHI; otherwise nothing is saved and the
+        /// reason is returned. An empty string means the user was saved.
+        /// </summary>
         public string EditUser(User user, int auditUserId, string oldUserId = null)
         {
+            if (user.UserId != oldUserId)
+            {
+                using (var db = DbContextFactory.Create())
+                {
+                    if (db.Users.Any(u => u.UserId == user.UserId && u.Id != user.Id))
+                    {
+                        return "Duplicate UserId Already Present";
+                    }
+                }
+                if (user.Role.IsClient && !WCFHelper.Is_NZ_NHI(user.UserId))
+                {
+                    return "User Id does not follow correct NHI Criteria";
+                }
+            }
+            UpdateUser(user, auditUserId);
             return string.Empty;
         }
         #endregion

@@ -42,6 +42,7 @@ namespace Raldalio.WCF.Services
                         .Include(p => p.Leader.Address)
                         .Include(p => p.Leader.Profile)
                         .Include(p => p.Leader)
+                        .Include(p => p.ChildTeams)
                         .FirstOrDefault(p => p.Id == teamId));
                 }
                 else
@@ -56,6 +57,7 @@ namespace Raldalio.WCF.Services
                         .Include(p => p.Leader.Address)
                         .Include(p => p.Leader.Profile)
                         .Include(p => p.Leader)
+                        .Include(p => p.ChildTeams)
                         .FirstOrDefault(p => p.Id == teamId));
                 }
                 

@@ -27,7 +27,7 @@ namespace Raldalio.WCF.Services
                         .Include(p => p.HumanResources)
                         .Include(p => p.Address)
                         .Include(p => p.Role).ToList()
-                        .Where(u => (u.Role.RoleType & Shared.Enums.Administration.RoleType.Employee | Shared.Enums.Administration.RoleType.Client).HasFlag(Shared.Enums.Administration.RoleType.Client)));
+                        .Where(u => (u.Role.RoleType & (Shared.Enums.Administration.RoleType.Employee | Shared.Enums.Administration.RoleType.Client)) != 0));
                 }
                 else
                 {
@@ -102,10 +102,10 @@ namespace Raldalio.WCF.Services
                             .Where(p => p.ClientId == id && p.Staff.Role.RoleType.HasFlag(Shared.Enums.Administration.RoleType.Employee) && p.Start >= date).ToList();
                         users.AddRange(appointments.Select(p => p.Staff).Distinct());
                     }
-                    if (!includeTerminated)
-                    {
-                        users = users.Where(u => (!u.TerminationDate.HasValue || DateTime.Today <= u.TerminationDate.Value || u.TerminationDate == DateTime.MinValue)).ToList();
-                    }
+                }
+                if (!includeTerminated)
+                {
+                    users = users.Where(u => (!u.TerminationDate.HasValue || DateTime.Today <= u.TerminationDate.Value || u.TerminationDate == DateTime.MinValue)).ToList();
                 }
 
                 if (users != null)
