@@ -165,7 +165,8 @@ namespace Raldalio.Entity
                     AccruedClosingBalance = history.AccruedOpeningBalance,
                     EarnedClosingBalance = history.EarnedOpeningBalance,
                     LastUpdated = history.LastUpdated,
-                    UpdatedTo = history.LastUpdated
+                    UpdatedTo = history.LastUpdated,
+                    ManualAdjustment = history.ManualAdjustment
                 };
             }
             return null;
@@ -191,7 +192,8 @@ namespace Raldalio.Entity
                     EntitlementId = history.EntitlementId,
                     Description = history.Description,
                     LastUpdated = history.LastUpdated,
-                    UpdatedTo = history.UpdatedTo
+                    UpdatedTo = history.UpdatedTo,
+                    ManualAdjustment = history.ManualAdjustment
                 };
             }
             return null;

@@ -34,5 +34,10 @@ namespace Raldalio.Entity.Entity
         /// The date the balance was brought up to by this adjustment.
         /// </summary>
         public DateTime UpdatedTo { get; set; }
+
+        /// <summary>
+        /// Entered by hand rather than worked out by the payroll code.
+        /// </summary>
+        public bool ManualAdjustment { get; set; }
     }
 }

@@ -5,8 +5,8 @@ using Raldalio.Shared.Enums.Leave;
 namespace Raldalio.Entity.Items
 {
     /// <summary>
-    /// A change to a leave balance. The closing balances, UserId, FullName and the flags are
-    /// worked out by the payroll code and are not stored.
+    /// A change to a leave balance. The closing balances, UserId, FullName and the flags other than
+    /// ManualAdjustment are worked out by the payroll code and are not stored.
     /// </summary>
     [Serializable, DataContract]
     public class LeaveAdjustment

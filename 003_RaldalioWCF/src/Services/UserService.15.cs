@@ -402,9 +402,16 @@ namespace Raldalio.WCF.Services
         }
         return results;
     }
+    /// <summary>
+    /// The adjustments entered by hand on the leave balances of user id, oldest first.
+    /// </summary>
     public List<LeaveAdjustment> GetManualAdjustments(int id)
     {
-        return new List<LeaveAdjustment>();
+        using (RaldalioDevDB db = DbContextFactory.Create())
+        {
+            return db.LeaveAdjustments.Where(p => p.ManualAdjustment && p.LeaveBalance.UserId == id).OrderBy(p => p.DateAdjusted).ToList()
+                .Select(p => Mapper.MapLeaveAdjustment(p)).ToList();
+        }
     }
     /// <summary>
     /// Gets all routines belonging to this id.

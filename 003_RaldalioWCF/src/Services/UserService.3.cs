@@ -45,7 +45,7 @@ namespace Raldalio.WCF.Services
                 }
                 else
                 {
-                    clients = DbCtx.Users.ToList().Where(u => u.Role.RoleType.HasAny(RoleType.TPSSocialClient) && u.Id == userId);                    
+                    clients = DbCtx.Users.Include(p => p.Role).ToList().Where(u => u.Role.RoleType.HasAny(RoleType.TPSSocialClient) && u.Id == userId);                    
                 }
 
                 if (realClients != null)

@@ -236,7 +236,7 @@ namespace Raldalio.WCF.Services
 
             using (var db = DbContextFactory.Create())
             {
-                var entities = db.Users.Include(p => p.LeaveBalances).Include(p => p.Role).Where(u => u.Role.RoleType.HasAny(Enums.Administration.RoleType.Staff) && !u.Role.RoleType.HasAny(Enums.Administration.RoleType.ExcludeFromLeave)).ToList();
+                var entities = db.Users.Include(p => p.LeaveBalances).Include(p => p.Role).ToList().Where(u => u.Role.RoleType.HasAny(Enums.Administration.RoleType.Staff) && !u.Role.RoleType.HasAny(Enums.Administration.RoleType.ExcludeFromLeave)).ToList();
 
                 if (!includeTerminated) entities = entities.Where(u => !u.Terminated).ToList();
 
