@@ -288,7 +288,8 @@ namespace Raldalio.Entity
                 {
                     Id = goal.Id, Outcome = goal.Outcome, UserId = goal.UserId, Value = goal.Value, Steps = goal.Steps?.Select(p => MapGoalStep(p)).ToList(),
                     User = mapUser ? MapUser(goal.User, hashSet) : null, SupportNeeded = goal.SupportNeeded, DateCompleted = goal.DateCompleted, DateCreated = goal.DateCreated, ProgressComment = goal.ProgressComment, Capabilities = goal.Capabilities,
-                    ByWhen = goal.ByWhen, DateStarted = goal.DateStarted, CompleteByDate = goal.CompleteByDate, DraftStatus = goal.DraftStatus, Status = goal.Status, ReviewComment = goal.ReviewComment, WhatPreventedYou = goal.WhatPreventedYou
+                    ByWhen = goal.ByWhen, DateStarted = goal.DateStarted, CompleteByDate = goal.CompleteByDate, DraftStatus = goal.DraftStatus, Status = goal.Status, ReviewComment = goal.ReviewComment, WhatPreventedYou = goal.WhatPreventedYou,
+                    Percentage = goal.Percentage
                 }
                 : null;
         }
@@ -302,7 +303,8 @@ namespace Raldalio.Entity
             return goal != null
                 ? new GoalEntity
                 {
-                    Id = goal.Id, Outcome = goal.Outcome, UserId = goal.UserId, Value = goal.Value, Steps = goal.Steps?.Select(p => MapGoalStep(p)).ToList(), Status = goal.Status, SupportNeeded = goal.SupportNeeded, DateCompleted = goal.DateCompleted, DateCreated = goal.DateCreated, ProgressComment = goal.ProgressComment, ByWhen = goal.ByWhen,DateStarted = goal.DateStarted, CompleteByDate = goal.CompleteByDate, Capabilities = goal.Capabilities, DraftStatus = goal.DraftStatus, WhatPreventedYou = goal.WhatPreventedYou, ReviewComment = goal.ReviewComment
+                    Id = goal.Id, Outcome = goal.Outcome, UserId = goal.UserId, Value = goal.Value, Steps = goal.Steps?.Select(p => MapGoalStep(p)).ToList(), Status = goal.Status, SupportNeeded = goal.SupportNeeded, DateCompleted = goal.DateCompleted, DateCreated = goal.DateCreated, ProgressComment = goal.ProgressComment, ByWhen = goal.ByWhen,DateStarted = goal.DateStarted, CompleteByDate = goal.CompleteByDate, Capabilities = goal.Capabilities, DraftStatus = goal.DraftStatus, WhatPreventedYou = goal.WhatPreventedYou, ReviewComment = goal.ReviewComment,
+                    Percentage = goal.Percentage
                 }
                 : null;
         }

@@ -20,7 +20,8 @@ namespace Raldalio.Shared.Enums.MyPlan
 
     public enum GoalStepStatus
     {
-        NotStarted = 0
+        NotStarted = 0,
+        Completed = 1
     }
 
     public enum LevelOfRisk

@@ -71,6 +71,11 @@ namespace Raldalio.Entity.Entity
 
         public string ReviewComment { get; set; } = string.Empty;
 
+        /// <summary>
+        /// Share of the steps completed, 0 to 100.
+        /// </summary>
+        public double Percentage { get; set; }
+
         #endregion
     }
 }

@@ -64,5 +64,8 @@ namespace Raldalio.Entity.Items
 
         [DataMember]
         public string ReviewComment { get; set; } = string.Empty;
+
+        [DataMember]
+        public double Percentage { get; set; }
     }
 }

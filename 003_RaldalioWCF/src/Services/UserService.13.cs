@@ -107,16 +107,16 @@ namespace Raldalio.WCF.Services
                     dbc.Notes.Add(note);
                     dbc.SaveChanges();
 
-                    AuditTrail.Audit(dbc, auditUserId, isClient ? note.UserId : default(int?), !isClient ? note.UserId : default(int?), note.Id, AuditObject.Progress_Note, AuditType.Create);
+                    AuditTrail.Audit(dbc, auditUserId, !isClient ? note.UserId : default(int?), isClient ? note.UserId : default(int?), note.Id, AuditObject.Progress_Note, AuditType.Create);
                 }
-                else
+                else if (note.Id != 0)
                 {
                     var oldNote = dbc.Notes.AsNoTracking().SingleOrDefault(p => p.Id == note.Id).Clone();
 
                     dbc.Entry(note).State = System.Data.Entity.EntityState.Modified;
                     dbc.SaveChanges();
 
-                    AuditTrail.Audit(dbc, auditUserId, isClient ? oldNote.UserId : default(int?), !isClient ? oldNote.UserId : default(int?), note.Id, AuditObject.Progress_Note, AuditType.Update, oldNote, note);
+                    AuditTrail.Audit(dbc, auditUserId, !isClient ? oldNote.UserId : default(int?), isClient ? oldNote.UserId : default(int?), note.Id, AuditObject.Progress_Note, AuditType.Update, oldNote, note);
                 }
 
             }

@@ -354,7 +354,10 @@ namespace Raldalio.WCF.Services
                                     };
                             }
                             user.StaffReviews.Add(review);
-                            UpdateReviews(Mapper.MapUser(user));
+                            // MapUser leaves StaffReviews out, so the new review is handed over here.
+                            User reviewed = Mapper.MapUser(user);
+                            reviewed.StaffReviews = user.StaffReviews.Select(p => Mapper.MapStaffReview(p)).ToList();
+                            UpdateReviews(reviewed);
                         }
                     }
                 }

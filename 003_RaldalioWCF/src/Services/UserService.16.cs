@@ -11,6 +11,8 @@ using System.Runtime.Remoting.Contexts;
 using System.ServiceModel;
 using System.ServiceModel.Activation;
 using Raldalio.Shared.Enums.General;
+using Raldalio.Shared.Enums.MyPlan;
+using Raldalio.Utilities;
 
 
 namespace Raldalio.WCF.Services
@@ -278,8 +280,18 @@ namespace Raldalio.WCF.Services
         }
 
 
+        /// <summary>
+        /// Sets the goal's percentage to the share of its steps that are completed (0 when it has
+        /// no steps).
+        /// </summary>
         private void UpdatePercentages(int goalId)
         {
+            using (var db = DbContextFactory.Create())
+            {
+                var goal = db.Goals.Include(p => p.Steps).Single(p => p.Id == goalId);
+                goal.Percentage = goal.Steps.Count == 0 ? 0 : MathUtilities.Round2(100.0 * goal.Steps.Count(p => p.Status == GoalStepStatus.Completed) / goal.Steps.Count);
+                db.SaveChanges();
+            }
         }
 
         public int UpdateGoalSteps(GoalStep goal, int auditUserId)
@@ -428,7 +440,8 @@ namespace Raldalio.WCF.Services
 
             using (var db = DbContextFactory.Create())
             {
-
+                // True when the service reaches its database.
+                a = db.Database.Exists();
             }
 
 

@@ -240,6 +240,9 @@ namespace Raldalio.WCF.Services
                 }
                 if (existing != null)
                 {
+                    db.OtherTraining.RemoveRange(existing.OtherTraining);
+                    db.HealthTraining.RemoveRange(existing.HealthTraining);
+                    db.FurtherTraining.RemoveRange(existing.FurtherTraining);
                     db.Entry(existing).State = System.Data.Entity.EntityState.Deleted;
                 }
 
