@@ -417,6 +417,9 @@ namespace Raldalio.WCF.Services
                         };
                     }
                     
+                    // Ethnicities and languages are existing lookups: link them rather than add copies.
+                    foreach (var ethnicity in entity.Ethnicities) db.Ethnicities.Attach(ethnicity);
+                    foreach (var language in entity.Languages) db.Languages.Attach(language);
                     // Add item
                     db.Users.Add(entity);
 
