@@ -445,9 +445,20 @@ namespace MySql.Data.EntityFramework
         Select Apply(DbApplyExpression a)
         {
             var outer = a.ExpressionKind == DbExpressionKind.OuterApply;
-            var l = Operand(Rel(a.Input.Expression), false);
-            var r = Bind(a.Input.VariableName, l.Shape, () => Rel(a.Apply.Expression));
+            var input = Rel(a.Input.Expression);
+            var single = input.Limit == "1" && input.Offset == null;
+            var l = Operand(input, false);
             var shape = new RowShape().Add(a.Input.VariableName, l.Shape);
+            if (single)
+            {
+                // A left side of at most one row: the right side reads its fields as scalar subqueries,
+                // so it no longer refers to the left and the APPLY is a plain join.
+                var row = Rebuild(l.Shape, c => new ColumnShape("(" + Render(l, new List<string> { c.Sql }, null) + ")", false));
+                var right = Operand(Bind(a.Input.VariableName, row, () => Rel(a.Apply.Expression)), outer);
+                shape.Add(a.Apply.VariableName, right.Shape);
+                return Combine(l, right, outer ? "LEFT OUTER JOIN" : "CROSS JOIN", null, shape);
+            }
+            var r = Bind(a.Input.VariableName, l.Shape, () => Rel(a.Apply.Expression));
             bool Refers(string sql) => l.Aliases.Any(x => sql.Contains(Q(x) + "."));
             if (!Refers(Render(r, null, null)))
             {

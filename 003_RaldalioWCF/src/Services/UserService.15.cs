@@ -20,7 +20,6 @@ using System.ServiceModel.Activation;
 using System.Data;
 using Raldalio.Shared.Enums.Forms;
 using Raldalio.WCF.Contracts;
-using UtilitynEnums = Raldalio.Entity.Utility.Enums;
 
 #endregion
 
@@ -117,7 +116,7 @@ namespace Raldalio.WCF.Services
             using (RaldalioDevDB db = DbContextFactory.Create())
             {
                 UserEntity user = db.Users.Include(p => p.Login).Single(p => p.Id == id);
-                user.Login.PCActive = true;
+                user.Login.PCActive = activate;
                 user.Login.UsingTempPassword = false;
 
                 db.SaveChanges();
@@ -355,7 +354,10 @@ namespace Raldalio.WCF.Services
                                     };
                             }
                             user.StaffReviews.Add(review);
-                            UpdateReviews(Mapper.MapUser(user));
+                            // MapUser leaves StaffReviews out, so the new review is handed over here.
+                            User reviewed = Mapper.MapUser(user);
+                            reviewed.StaffReviews = user.StaffReviews.Select(p => Mapper.MapStaffReview(p)).ToList();
+                            UpdateReviews(reviewed);
                         }
                     }
                 }
@@ -403,9 +405,16 @@ namespace Raldalio.WCF.Services
         }
         return results;
     }
+    /// <summary>
+    /// The adjustments entered by hand on the leave balances of user id, oldest first.
+    /// </summary>
     public List<LeaveAdjustment> GetManualAdjustments(int id)
     {
-        return new List<LeaveAdjustment>();
+        using (RaldalioDevDB db = DbContextFactory.Create())
+        {
+            return db.LeaveAdjustments.Where(p => p.ManualAdjustment && p.LeaveBalance.UserId == id).OrderBy(p => p.DateAdjusted).ToList()
+                .Select(p => Mapper.MapLeaveAdjustment(p)).ToList();
+        }
     }
     /// <summary>
     /// Gets all routines belonging to this id.

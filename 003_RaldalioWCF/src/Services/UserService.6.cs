@@ -13,9 +13,7 @@ using Raldalio.Entity.Entity;
 
 namespace Raldalio.WCF.Services
 {
-    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerCall, IncludeExceptionDetailInFaults = true)]
-    [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
-    public class UserService : IUserContract
+    public partial class UserService : IUserContract
     {
         public List<Ethnicity> GetEthnicitiesByUserId(int userId)
         {
@@ -242,6 +240,9 @@ namespace Raldalio.WCF.Services
                 }
                 if (existing != null)
                 {
+                    db.OtherTraining.RemoveRange(existing.OtherTraining);
+                    db.HealthTraining.RemoveRange(existing.HealthTraining);
+                    db.FurtherTraining.RemoveRange(existing.FurtherTraining);
                     db.Entry(existing).State = System.Data.Entity.EntityState.Deleted;
                 }
 

@@ -9,10 +9,7 @@ using System.ServiceModel.Activation;
 using System.Data.Entity;
 using System.Data;
 using Raldalio.Entity.Entity;
-using Raldalio.Utilities.Extensions;
-using Raldalio.WCF.Models;
 using Raldalio.Shared;
-using Z.EntityFramework.Plus;
 using System.Web;
 using MySql.Data.MySqlClient;
 
@@ -45,6 +42,7 @@ namespace Raldalio.WCF.Services
                         .Include(p => p.Leader.Address)
                         .Include(p => p.Leader.Profile)
                         .Include(p => p.Leader)
+                        .Include(p => p.ChildTeams)
                         .FirstOrDefault(p => p.Id == teamId));
                 }
                 else
@@ -59,6 +57,7 @@ namespace Raldalio.WCF.Services
                         .Include(p => p.Leader.Address)
                         .Include(p => p.Leader.Profile)
                         .Include(p => p.Leader)
+                        .Include(p => p.ChildTeams)
                         .FirstOrDefault(p => p.Id == teamId));
                 }
                 
