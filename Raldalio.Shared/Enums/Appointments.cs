@@ -93,7 +93,8 @@ namespace Raldalio.Shared.Enums.Appointments
         PartOfPeriodicChangeButIsDeleted = 6,
         PartOfPeriodicChangeButIsModified = 7,
         Roster = 8,
-        Weekly = 9
+        Weekly = 9,
+        Fortnightly = 11
     }
 
     public enum RosterInformationType

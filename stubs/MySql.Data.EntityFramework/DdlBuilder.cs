@@ -53,6 +53,12 @@ namespace MySql.Data.EntityFramework
         static string Column(EdmProperty p)
         {
             var sql = SqlGenerator.Q(p.Name) + " " + ColumnType(p.TypeUsage) + (p.Nullable ? " NULL" : " NOT NULL");
+            if (p.StoreGeneratedPattern == StoreGeneratedPattern.Computed && p.TypeUsage.EdmType.Name.ToLowerInvariant() == "datetime")
+            {
+                // A computed date column holds the row's last change.
+                var now = "CURRENT_TIMESTAMP(" + MySqlProviderManifest.Facet(p.TypeUsage, "Precision", 6) + ")";
+                return sql + " DEFAULT " + now + " ON UPDATE " + now;
+            }
             return p.StoreGeneratedPattern == StoreGeneratedPattern.Identity ? sql + " AUTO_INCREMENT" : sql;
         }
 

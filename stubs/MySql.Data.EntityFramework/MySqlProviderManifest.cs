@@ -1,6 +1,8 @@
 // Replaces the MySQL EF6 provider (MySql.Data.EntityFramework), which NuGet here does not serve; written here.
 // The provider manifest: the MariaDB store types and how EDM types map to them and back.
 using System;
+using System.Collections.ObjectModel;
+using System.Linq;
 using System.Data.Entity.Core;
 using System.Data.Entity.Core.Common;
 using System.Data.Entity.Core.Metadata.Edm;
@@ -180,6 +182,33 @@ namespace MySql.Data.EntityFramework
         internal static bool Facet(TypeUsage type, string name, bool fallback)
         {
             return type.Facets.TryGetValue(name, false, out var facet) && facet.Value is bool value ? value : fallback;
+        }
+
+        // SQL Server's DATEDIFF(datepart, start, end), which SqlFunctions.DateDiff names; each date may be a
+        // date or a string. SqlGenerator writes it in MariaDB's terms.
+        public override ReadOnlyCollection<EdmFunction> GetStoreFunctions()
+        {
+            var functions = base.GetStoreFunctions().ToList();
+            foreach (var start in new[] { "datetime", "longtext" })
+            {
+                foreach (var end in new[] { "datetime", "longtext" })
+                {
+                    functions.Add(EdmFunction.Create("DATEDIFF", "SqlServer", DataSpace.SSpace, new EdmFunctionPayload
+                    {
+                        IsBuiltIn = true,
+                        IsComposable = true,
+                        ParameterTypeSemantics = ParameterTypeSemantics.AllowImplicitConversion,
+                        ReturnParameters = new[] { FunctionParameter.Create("ReturnType", Store("int"), ParameterMode.ReturnValue) },
+                        Parameters = new[]
+                        {
+                            FunctionParameter.Create("datepart", Store("longtext"), ParameterMode.In),
+                            FunctionParameter.Create("startdate", Store(start), ParameterMode.In),
+                            FunctionParameter.Create("enddate", Store(end), ParameterMode.In)
+                        }
+                    }, null));
+                }
+            }
+            return functions.AsReadOnly();
         }
 
         public override bool SupportsEscapingLikeArgument(out char escapeCharacter)

@@ -765,11 +765,31 @@ namespace MySql.Data.EntityFramework
             return "TIMESTAMPDIFF(" + unit + ", DATE_FORMAT(" + a[0] + ", '" + format + "'), DATE_FORMAT(" + a[1] + ", '" + format + "'))";
         }
 
+        // SQL Server's DATEDIFF (SqlFunctions.DateDiff), for the date parts the Edm Diff* functions have.
+        static string DateDiff(DbExpression datePart, List<string> a)
+        {
+            var dates = new List<string> { a[1], a[2] };
+            switch (((datePart as DbConstantExpression)?.Value as string)?.ToLowerInvariant())
+            {
+                case "year": return "(YEAR(" + a[2] + ") - YEAR(" + a[1] + "))";
+                case "month": return "((YEAR(" + a[2] + ") - YEAR(" + a[1] + ")) * 12 + MONTH(" + a[2] + ") - MONTH(" + a[1] + "))";
+                case "day": return "DATEDIFF(" + a[2] + ", " + a[1] + ")";
+                case "hour": return DiffAt("HOUR", "%Y-%m-%d %H:00:00", dates);
+                case "minute": return DiffAt("MINUTE", "%Y-%m-%d %H:%i:00", dates);
+                case "second": return DiffAt("SECOND", "%Y-%m-%d %H:%i:%s", dates);
+                default: throw new NotSupportedException("The MariaDB provider translates DATEDIFF only for a constant year, month, day, hour, minute or second.");
+            }
+        }
+
         string Function(DbFunctionExpression f)
         {
             var fn = f.Function;
             var a = f.Arguments.Select(Scalar).ToList();
             var args = string.Join(", ", a);
+            if (fn.NamespaceName == "SqlServer" && fn.Name == "DATEDIFF")
+            {
+                return DateDiff(f.Arguments[0], a);
+            }
             if (fn.NamespaceName != "Edm")
             {
                 var name = string.IsNullOrEmpty(fn.StoreFunctionNameAttribute) ? fn.Name : fn.StoreFunctionNameAttribute;

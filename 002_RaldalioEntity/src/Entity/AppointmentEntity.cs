@@ -28,6 +28,12 @@ namespace Raldalio.Entity.Entity
         public int Id { get; set; }
 
         public DateTime Start { get; set; }
+
+        /// <summary>
+        /// When the row last changed; the database keeps it (never written by EF).
+        /// </summary>
+        [DatabaseGenerated(DatabaseGeneratedOption.Computed)]
+        public DateTime? Updated { get; set; }
         public DateTime End { get; set; }
 
         /// <summary>

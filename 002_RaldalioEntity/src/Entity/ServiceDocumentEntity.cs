@@ -54,6 +54,14 @@ namespace Raldalio.Entity.Entity
 
         public DateTime ExitLetterSent { get; set; }
 
+        public DateTime? ClosedDate { get; set; }
+
+        public bool Served { get; set; }
+
+        public int TimesServedThisMonth { get; set; }
+
+        public int MaxTimesServed { get; set; }
+
         public virtual ICollection<ServiceClaimEntity> Claims { get; set; }
 
         public virtual ICollection<ServiceDocumentDocumentEntity> Documents { get; set; }

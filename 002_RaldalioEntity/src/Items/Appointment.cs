@@ -59,6 +59,12 @@ namespace Raldalio.Entity.Items
         [DataMember]
         public DateTime End { get; set; }
 
+        /// <summary>
+        /// When the appointment last changed, in minutes since 1970-01-01.
+        /// </summary>
+        [DataMember]
+        public int Updated { get; set; }
+
         [DataMember]
         public AppointmentStatus Status { get; set; }
 

@@ -65,6 +65,14 @@ namespace Raldalio.Entity.Items
 		[DataMember]
 		public DateTime ExitLetterSent { get; set; }
 		[DataMember]
+		public DateTime? ClosedDate { get; set; }
+		[DataMember]
+		public bool Served { get; set; }
+		[DataMember]
+		public int TimesServedThisMonth { get; set; }
+		[DataMember]
+		public int MaxTimesServed { get; set; }
+		[DataMember]
 		public ICollection<ServiceClaim> Claims { get; set; }
         [DataMember]
         public List<ServiceDocumentDocument> Documents { get; set; }

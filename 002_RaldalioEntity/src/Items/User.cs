@@ -135,6 +135,11 @@ namespace Raldalio.Entity.Items
         public bool IsTestUser { get; set; }
         [DataMember]
         public User Coordinator { get; set; }
+        /// <summary>
+        /// The id of the staff member's coordinator (their Parent).
+        /// </summary>
+        [DataMember]
+        public int? SupervisingCoordinatorId { get; set; }
         [DataMember]
         public User LeadSupportWorker { get; set; }
         /// <summary>

@@ -92,7 +92,7 @@ namespace Raldalio.WCF.Services
                     db.SaveChanges();
                     // The audit entry is written after SaveChanges, and only when the type check
                     // above passed.
-                    AuditTrail.Audit(db: db, userId: auditUserId, staffId: entity.StaffId, clientId: entity.ClientId, recordId: entity.Id, object_: AuditObject.Appointment, event_: AuditType.Edit);
+                    AuditTrail.Audit(db: db, auditUserId: auditUserId, staffId: entity.StaffId, clientId: entity.ClientId, objectId: entity.Id, auditObject: AuditObject.Appointment, auditType: AuditType.Edit);
                 }
             }
         }

@@ -7,7 +7,6 @@ using Raldalio.Shared.Enums.Appointments;
 using Raldalio.Shared.Enums.Leave;
 using Raldalio.Entity.Entity;
 using Raldalio.Utilities;
-using Raldalio.WCF.Managers;
 using Raldalio.WCF.Contracts;
 using System;
 using System.Collections.Generic;

@@ -14,9 +14,7 @@ using Raldalio.Shared.Enums.General;
 
 namespace Raldalio.WCF.Services
 {
-    [ServiceBehavior(InstanceContextMode = (InstanceContextMode.PerCall), IncludeExceptionDetailInFaults = true)]
-    [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
-    public class AppointmentService : IAppointmentContract
+    public partial class AppointmentService : IAppointmentContract
     {
         public List<Appointment> GetAppointments(int id)
         {
@@ -35,7 +33,7 @@ namespace Raldalio.WCF.Services
 
                 if (entities != null)
                     appointments =
-                        entities.ToList().Select(p => p.MapAppointment(includeDocumentation: true)).ToList();
+                        entities.ToList().Select(p => p.MapAppointment(includeExceptions: true)).ToList();
             }
 
             return appointments;
@@ -58,7 +56,7 @@ namespace Raldalio.WCF.Services
             {
                 return context.Appointments
                 .Include(p => p.AppointmentType).Include(p => p.Exceptions)
-                .SingleOrDefault(p => p.Id == id).MapAppointment(includeDocumentation: true);
+                .SingleOrDefault(p => p.Id == id).MapAppointment(includeExceptions: true);
             }
         }
 
@@ -86,7 +84,7 @@ namespace Raldalio.WCF.Services
                     context.AppointmentTypes.Add(entity);
                     context.SaveChanges();
 
-                    context.Audit(auditUserId, auditObject: AuditObject.AppointmentType, auditType: AuditType.Creation, itemId: entity.Id);
+                    AuditTrail.Audit(context, auditUserId, objectId: entity.Id, auditObject: AuditObject.AppointmentType, auditType: AuditType.Creation);
                 }
                 else
                 {
@@ -95,7 +93,7 @@ namespace Raldalio.WCF.Services
                     context.Entry(entity).State = EntityState.Modified;
                     context.SaveChanges();
 
-                    context.Audit(auditUserId, auditObject: AuditObject.AppointmentType, auditType: AuditType.Modification, itemId: entity.Id, original: original, altered: entity);
+                    AuditTrail.Audit(context, auditUserId, objectId: entity.Id, auditObject: AuditObject.AppointmentType, auditType: AuditType.Modification, oldData: original, newData: entity);
                 }
             }
 
@@ -113,7 +111,7 @@ namespace Raldalio.WCF.Services
                     context.AppointmentColors.Add(entity);
                     context.SaveChanges();
 
-                    context.Audit(auditUserId, auditObject: AuditObject.AppointmentColor, auditType: AuditType.Creation, itemId: entity.Id);
+                    AuditTrail.Audit(context, auditUserId, objectId: entity.Id, auditObject: AuditObject.AppointmentColor, auditType: AuditType.Creation);
                 }
                 else
                 {
@@ -122,7 +120,7 @@ namespace Raldalio.WCF.Services
                     context.Entry(entity).State = EntityState.Modified;
                     context.SaveChanges();
 
-                    context.Audit(auditUserId, auditObject: AuditObject.AppointmentColor, auditType: AuditType.Modification, itemId: entity.Id, original: original, altered: entity);
+                    AuditTrail.Audit(context, auditUserId, objectId: entity.Id, auditObject: AuditObject.AppointmentColor, auditType: AuditType.Modification, oldData: original, newData: entity);
                 }
             }
 
@@ -185,7 +183,7 @@ namespace Raldalio.WCF.Services
 
                 if (entities != null)
                     appointments =
-                        entities.ToList().Select(p => p.MapAppointment(includeDocumentation: true)).ToList();
+                        entities.ToList().Select(p => p.MapAppointment(includeExceptions: true)).ToList();
             }
 
             return appointments;

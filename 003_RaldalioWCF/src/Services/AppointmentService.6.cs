@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using Raldalio.Data;
 using Raldalio.Entity;
 using Raldalio.Entity.Entity;
-using Raldalio.Entity.Enums.Appointments;
 using Raldalio.WCF.Contracts;
 using Raldalio.Entity.Items;
 using Raldalio.Shared.Enums.Appointments;

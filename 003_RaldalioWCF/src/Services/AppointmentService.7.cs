@@ -12,13 +12,12 @@ using Raldalio.Entity;
 using System.ServiceModel;
 using System.ServiceModel.Activation;
 using Raldalio.Shared.Enums.General;
+using Raldalio.Shared.Enums.Administration;
 
 namespace Raldalio.WCF.Services
 {
-    [ServiceBehavior(IncludeExceptionDetailInFaults = true, InstanceContextMode = InstanceContextMode.PerCall)]
-    [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
 
-    public class AppointmentService : IAppointmentContract
+    public partial class AppointmentService : IAppointmentContract
     {
         /// <summary>
         /// Adds the specified appointment.

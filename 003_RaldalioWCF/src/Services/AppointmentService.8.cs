@@ -1,16 +1,10 @@
 using Raldalio.Data;
 using Raldalio.Entity;
 using Raldalio.Entity.Entity;
-using Raldalio.Entity.Entity.Views;
-using Raldalio.Entity.Forms;
 using Raldalio.Entity.Items;
 using Raldalio.Shared.Enums.Appointments;
-using Raldalio.Shared.Exceptions;
-using Raldalio.Shared.Utilities;
 using Raldalio.WCF.Contracts;
 using Raldalio.Utilities;
-using Raldalio.Entity.Operations;
-using Raldalio.Entity.Utility;
 using System;
 using System.Collections.Generic;
 using System.Data.Entity;
@@ -23,9 +17,7 @@ namespace Raldalio.WCF.Services
     /// PerCall gives each call its own service instance, so no state is shared between requests.
     /// Exception details are returned to the caller in faults.
     /// </summary>
-    [System.ServiceModel.ServiceBehavior(IncludeExceptionDetailInFaults = true, InstanceContextMode = System.ServiceModel.InstanceContextMode.PerCall)]
-    [System.ServiceModel.Activation.AspNetCompatibilityRequirements(RequirementsMode = System.ServiceModel.Activation.AspNetCompatibilityRequirementsMode.Allowed)]
-    public class AppointmentService : IAppointmentContract
+    public partial class AppointmentService : IAppointmentContract
     {
         /// <summary>
         /// Calcluates Staff Roster Hours for each service line of the given appointments
@@ -52,7 +44,7 @@ namespace Raldalio.WCF.Services
                         // This keeps one ServiceLine per ServiceLineId, taking the first
                         // appointment's instance. A null appointments list yields an empty result
                         // rather than an exception.
-                        selectedStaffServiceLines = appointments != null ? appointments.Select(a => a.ServiceLine).GroupBy(p=>p.ServiceLineId).Select(p=>p.FirstOrDefault()).ToList() : null;
+                        selectedStaffServiceLines = appointments != null ? appointments.Select(a => a.ServiceLine).GroupBy(p=>p.Id).Select(p=>p.FirstOrDefault()).ToList() : null;
                         if (selectedStaffServiceLines == null)
                         {
 
@@ -67,7 +59,7 @@ namespace Raldalio.WCF.Services
                             RosterInformation ri = new RosterInformation();
                             // Only appointments of this service line are counted below. Lines are
                             // matched by ServiceLineId, the same key used for grouping.
-                            List<Appointment> appointments1 = appointments.Where(p => p.ServiceLineId == serviceLine.ServiceLineId).ToList();
+                            List<Appointment> appointments1 = appointments.Where(p => p.ServiceLineId == serviceLine.Id).ToList();
                             // When weekly is false, the stored TimePeriod containing the date is
                             // used, and its Start and End bounds are both inclusive.
                             if (!weekly)

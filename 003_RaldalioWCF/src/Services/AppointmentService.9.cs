@@ -11,6 +11,7 @@ using Raldalio.Entity;
 using Raldalio.Entity.Entity;
 using Raldalio.Entity.Items;
 using Raldalio.Shared.Enums.Appointments;
+using RecurrenceOption = Raldalio.Shared.Enums.Appointments.RecurrenceType;
 
 namespace Raldalio.WCF.Services
 {
@@ -59,7 +60,7 @@ namespace Raldalio.WCF.Services
                 // Nothing is filtered by status, so cancelled appointments are still totalled here
                 // as well as in CancelledHours.
                 var filtered = appointments.Where(
-                    p => p.EndTime >= start && p.StartTime <= endTime);
+                    p => p.End >= start && p.Start <= endTime);
 
                 foreach (var entity in filtered)
                 {

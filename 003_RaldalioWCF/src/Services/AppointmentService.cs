@@ -19,7 +19,7 @@ namespace Raldalio.WCF.Services;
 
 [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
 [ServiceBehaviorAttribute(IncludeExceptionDetailInFaults = true, InstanceContextMode = InstanceContextMode.PerCall)]
-public class AppointmentService : IAppointmentContract
+public partial class AppointmentService : IAppointmentContract
 {
     /// <summary>
     /// A staff member, a client, or both may be given.

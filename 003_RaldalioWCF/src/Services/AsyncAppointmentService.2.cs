@@ -11,7 +11,6 @@ using Raldalio.Entity;
 using Raldalio.Entity.Items;
 using Raldalio.Shared.Enums.General;
 using Raldalio.WCF.Contracts;
-using Z.EntityFramework.Plus;
 using Appointment = Raldalio.Entity.Items.Appointment;
 using AppointmentType = Raldalio.Entity.Items.AppointmentType;
 using ServiceLine = Raldalio.Entity.Items.ServiceLine;
@@ -76,23 +75,16 @@ namespace Raldalio.WCF.Services {
             var localStopwatch = new Stopwatch();
 
             localStopwatch.Restart();
-            var now          = TimeCorrection.Now;
+            var now          = DateTime.Now;
             var date         = now.Date;
-            var timeZoneGroup = await RaldalioSettings.GetUserTimeZoneGroupAsync(userId, now);
             localStopwatch.Stop();
             Debug.WriteLine($"PullingAppointmentsForLocking; Profiling time: Subsection 1... finished in {localStopwatch.Elapsed}... Absolute elapsed: {absoluteStopwatch.Elapsed}");
 
             localStopwatch.Restart();
-            date = timeZoneGroup == ApplicationTimeZoneGroup.Eastern
-                 ? TimeCorrection.ToEasternTimeZone(date)
-                 : TimeCorrection.ToMountainTimeZone(date);
+            var period = new LookupService().GetCurrentPeriod(date);
 
-            var period = await new LookupService().GetCurrentPeriodAsync(date);
-
-            DateTime start = timeZoneGroup == ApplicationTimeZoneGroup.Eastern ? TimeCorrection.ToEasternTimeZone(period.Start)
-                 : TimeCorrection.ToMountainTimeZone(period.Start);
-            DateTime end = timeZoneGroup != ApplicationTimeZoneGroup.Eastern ? TimeCorrection.ToMountainTimeZone(period.End)
-                 : TimeCorrection.ToEasternTimeZone(period.End);
+            DateTime start = period.Start;
+            DateTime end = period.End;
             localStopwatch.Stop();
             Debug.WriteLine($"PullingAppointmentsForLocking; Profiling time: Subsection 2... finished in {localStopwatch.Elapsed}... Absolute elapsed: {absoluteStopwatch.Elapsed}");
 
@@ -163,7 +155,7 @@ namespace Raldalio.WCF.Services {
                                            Id          = p.Staff.Id,
                                            FirstName   = p.Staff.FirstName,
                                            LastName    = p.Staff.LastName,
-                                           SupervisingCoordinatorId = p.Staff.SupervisingCoordinatorId
+                                           SupervisingCoordinatorId = p.Staff.ParentId
                                        },
                                   Updated                = System.Data.Entity.SqlServer.SqlFunctions.DateDiff("minute", "1970-01-01", p.Updated) ?? 0
                           })

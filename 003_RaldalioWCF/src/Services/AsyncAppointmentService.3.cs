@@ -9,18 +9,14 @@ using Raldalio.Data;
 using Raldalio.Entity.Entity;
 using Raldalio.Entity.Items;
 using Raldalio.Shared.Enums.Appointments;
-using Raldalio.Shared.Enums.Log;
 using Raldalio.WCF.Contracts;
-using Raldalio.WCF.Models.Responses;
 
 namespace Raldalio.WCF.Services;
 
 /// <summary>
 /// A service for async methods involving <see cref="AppointmentEntity" />, such as <see cref="GetAppointment" />.
 /// </summary>
-[AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
-[ServiceBehavior(IncludeExceptionDetailInFaults = true, InstanceContextMode = InstanceContextMode.PerCall)]
-public class AsyncAppointmentService : IAsyncAppointmentContract
+public partial class AsyncAppointmentService : IAsyncAppointmentContract
 {
     /// <summary>
     /// Retrieves an <see cref="AppointmentEntity" /> with the specified ID.

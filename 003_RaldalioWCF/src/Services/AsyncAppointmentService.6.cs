@@ -7,18 +7,14 @@ using Raldalio.Data;
 using Raldalio.Entity.Entity;
 using System.Data.Entity;
 using Raldalio.WCF.Contracts;
-using Raldalio.Utilities.Debug;
 using Raldalio.Utilities;
 using System.ServiceModel;
-using Raldalio.Utilities.Server.Interface.Debug;
 using Raldalio.Entity.Items;
 using Raldalio.Shared.Enums.Appointments;
 
 namespace Raldalio.WCF.Services
 {
-    [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
-    [ServiceBehavior(IncludeExceptionDetailInFaults = true, InstanceContextMode = InstanceContextMode.PerCall)]
-    public class AsyncAppointmentService : IAsyncAppointmentContract
+    public partial class AsyncAppointmentService : IAsyncAppointmentContract
     {
         public async Task<List<Appointment>> GetByUserIdDateRange(int? userId, DateTime startDate, DateTime endDate)
         {

@@ -9,7 +9,6 @@ using Raldalio.Entity.Entity;
 using Raldalio.Entity.Items;
 using System.Threading.Tasks;
 using System.Data.Entity;
-using Raldalio.Entity.ViewModels.Appointment;
 using Raldalio.WCF.Contracts;
 using Raldalio.Shared.Enums.Appointments;
 

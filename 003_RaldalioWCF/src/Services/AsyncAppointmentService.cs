@@ -360,7 +360,7 @@ namespace Raldalio.WCF.Services {
             }
         }
         public async Task<Appointment?> GetAppointmentByIdAsync(int id) {
-            return await Mapper.MapAppointmentAsync(id);
+            return await GetAppointment(id);
         }
         public async Task<List<AppointmentType>> GetAppointmentTypesAsync(SubAppointmentType appointmentType) {
             using (RaldalioDevDB context = DbContextFactory.Create()) {
