@@ -80,12 +80,41 @@ namespace MySql.Data.EntityFramework
 
         protected override DbDataReader ExecuteDbDataReader(CommandBehavior behavior)
         {
-            return new ConvertingReader(_command.ExecuteReader(behavior), _columnTypes);
+            return new ConvertingReader(Buffered(_command.ExecuteReader(behavior)), _columnTypes);
         }
 
         protected override async Task<DbDataReader> ExecuteDbDataReaderAsync(CommandBehavior behavior, CancellationToken cancellationToken)
         {
-            return new ConvertingReader(await _command.ExecuteReaderAsync(behavior, cancellationToken).ConfigureAwait(false), _columnTypes);
+            return new ConvertingReader(Buffered(await _command.ExecuteReaderAsync(behavior, cancellationToken).ConfigureAwait(false)), _columnTypes);
+        }
+
+        // A MariaDB connection has one open reader at a time. The rows are read at once, so EF may run
+        // another query on the connection (lazy loading) while its caller still walks these results.
+        static DbDataReader Buffered(DbDataReader reader)
+        {
+            var set = new DataSet();
+            using (reader)
+            {
+                do
+                {
+                    if (reader.FieldCount == 0)
+                    {
+                        continue;
+                    }
+                    var table = set.Tables.Add();
+                    for (var i = 0; i < reader.FieldCount; i++)
+                    {
+                        table.Columns.Add(table.Columns.Contains(reader.GetName(i)) ? null : reader.GetName(i), reader.GetFieldType(i));
+                    }
+                    var values = new object[reader.FieldCount];
+                    while (reader.Read())
+                    {
+                        reader.GetValues(values);
+                        table.Rows.Add(values);
+                    }
+                } while (reader.NextResult());
+            }
+            return set.CreateDataReader();
         }
 
         public object Clone() => new MySqlEntityCommand((MySqlCommand)_command.Clone(), _columnTypes);

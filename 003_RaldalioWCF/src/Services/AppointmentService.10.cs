@@ -234,6 +234,7 @@ namespace Raldalio.WCF.Services
                             // service line. Other bookings are loaded but not counted.
                             result++;
                         }
+                        db.ChangeTracker.DetectChanges();
                         db.SaveChanges();
                     }
                 }
@@ -267,6 +268,9 @@ namespace Raldalio.WCF.Services
             List<AppointmentEntity> entities = new List<AppointmentEntity>();
             using (var db = DbContextFactory.Create())
             {
+                // As GetAppointmentsByTypeAndRange, over every date: the id is the client or the staff.
+                entities = db.Appointments.Include(p => p.AppointmentType).Where(p => (p.ClientId == id || p.StaffId == id) && p.RecurrenceType != RecurrenceType.ChildRecurrence && p.Status != AppointmentStatus.FailedToBook).ToList();
+                results = entities.Where(p => p.AppointmentType.Type.HasFlag(type)).Select(p => Mapper.MapAppointment(p, true)).ToList();
             }
             return results;
         }

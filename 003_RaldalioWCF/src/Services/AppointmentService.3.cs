@@ -193,7 +193,7 @@ namespace Raldalio.WCF.Services
       return appointments;
     }
 
-      public List<Appointment> GetSupportClaimAppointments(int serviceLineId, DateTime start, DateTime end)
+      public List<Appointment> GetSupportClaimAppointments(int userId, DateTime start, DateTime end)
       {
       var list = new List<Appointment>();
       using (RaldalioDevDB db = DbContextFactory.Create())
@@ -203,7 +203,7 @@ namespace Raldalio.WCF.Services
           .Include(p => p.AppointmentType)
           .Include(p => p.Staff.Role)
           .Where(p =>
-            p.ServiceLineId == serviceLineId
+            p.ServiceLine.UserId == userId
             && p.End >= start
             && p.Start <= end
             && p.Status == AppointmentStatus.Completed

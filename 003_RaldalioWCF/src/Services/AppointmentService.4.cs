@@ -144,6 +144,7 @@ namespace Raldalio.WCF.Services
                         entity.Type = type.Type;
                         entity.Value = type.Value;
 
+                        context.ChangeTracker.DetectChanges();
                         context.SaveChanges();
                     }
                 }

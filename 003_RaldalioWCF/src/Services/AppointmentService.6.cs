@@ -21,7 +21,7 @@ public partial class AppointmentService : IAppointmentContract
 
         // Single throws if more than one date range has type 1. The lock date falls back to the
         // current time when no value is found.
-        DateTime earlyLockDate = database?.DateRanges?.SingleOrDefault(p => (int)p.Type == 1).StartDate ?? DateTime.Now;
+        DateTime earlyLockDate = database?.DateRanges?.SingleOrDefault(p => (int)p.Type == 1)?.StartDate ?? DateTime.Now;
         // Both period bounds are inclusive, so a lock date equal to Start or End still selects
         // that period. The first match in store order wins if periods overlap.
         TimePeriodEntity earlyLockPeriod = database?.TimePeriods?.Where(p => earlyLockDate >= p.Start && earlyLockDate <= p.End).FirstOrDefault();
@@ -99,11 +99,6 @@ public partial class AppointmentService : IAppointmentContract
 
     public List<Appointment> GetAppointmentsByRange2(int id, DateTime minimum, DateTime maximum)
     {
-        for (int i = 0; i < Int32.MaxValue; i++)
-        {
-
-        }
-
         List<Appointment> appointments = new List<Appointment>();
         using (var database = DbContextFactory.Create())
         {

@@ -225,7 +225,7 @@ namespace Raldalio.WCF.Services
 
                 var oldEntity = ctx.Appointments.AsNoTracking().SingleOrDefault(p => p.Id == appointment.Id).Clone();
                 ctx.Entry(entity).State = EntityState.Modified;
-                ctx.SaveChanges();
+                result = ctx.SaveChanges() > 0;
 #pragma warning disable 0618
                 AuditTrail.Audit(ctx, auditUserId, entity.StaffId, entity.ClientId, entity.Id, AuditObject.Appointment, AuditType.Edit, oldEntity, entity);
 #pragma warning restore 0618
@@ -235,7 +235,8 @@ namespace Raldalio.WCF.Services
 
         public bool EditSeriesAppointment(Appointment appointment, int auditUserId)
         {
-            return true;
+            // The series is its pattern appointment, saved and audited as a single edit is.
+            return EditAppointment(appointment, AppointmentEditType.None, auditUserId);
         }
 
         /// <summary>

@@ -419,7 +419,7 @@ namespace Raldalio.WCF.Services {
         }
         public async Task<UnclaimedAppointment?> GetUnclaimedAppointmentByIdAsync(int id) {
             using (RaldalioDevDB context = DbContextFactory.Create()) {
-                UnclaimedAppointmentEntity? p = context.UnclaimedAppointments.SingleOrDefault(p => p.Id == id);
+                UnclaimedAppointmentEntity? p = context.UnclaimedAppointments.Include(p => p.Client).Include(p => p.Staff).SingleOrDefault(p => p.Id == id);
 
                 if (p == null) {
                     return null;
