@@ -284,7 +284,7 @@ namespace Raldalio.WCF.Services
                 db.Appointments.Include(p => p.AppointmentType).Where(p => (p.ClientId == id || p.StaffId == id) && p.Start >= minimum && p.Start <= maximum).ToList();
                 // The id is matched against either the client or the staff side, so one id can
                 // bring in both kinds of booking.
-                var cast = db.Appointments.Include(p => p.AppointmentType).Where(p => (p.ClientId == id || p.StaffId == id) && p.Start >= minimum && p.Start <= maximum && p.RecurrenceType != RecurrenceType.ChildRecurrence && p.Status != AppointmentStatus.FailedToBook && p.Status == AppointmentStatus.Confirmed).ToList();
+                var cast = db.Appointments.Include(p => p.AppointmentType).Where(p => (p.ClientId == id || p.StaffId == id) && p.Start >= minimum && p.Start <= maximum && p.RecurrenceType != RecurrenceType.ChildRecurrence && p.Status != AppointmentStatus.FailedToBook).ToList();
                 foreach (AppointmentEntity entity in cast)
                 {
                     // Every bit of the requested type must be set, so a combined flag narrows the

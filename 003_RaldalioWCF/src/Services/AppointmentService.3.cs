@@ -123,7 +123,7 @@ namespace Raldalio.WCF.Services
           .Include(p => p.Client)
           .Where(p =>
             ((p.End >= minimum && p.Start <= maximum) || p.RecurrenceType == RecurrenceType.Recurrence) &&
-            (!p.Staff.IsTestUser && !p.Client.IsTestUser)
+            !(((p.Staff != null) && p.Staff.IsTestUser) || ((p.Client != null) && p.Client.IsTestUser))
           ).ToList();
         if (appointments != null)
         {

@@ -44,7 +44,7 @@ namespace Raldalio.WCF.Services
                         // This keeps one ServiceLine per ServiceLineId, taking the first
                         // appointment's instance. A null appointments list yields an empty result
                         // rather than an exception.
-                        selectedStaffServiceLines = appointments != null ? appointments.Select(a => a.ServiceLine).GroupBy(p=>p.Id).Select(p=>p.FirstOrDefault()).ToList() : null;
+                        selectedStaffServiceLines = appointments != null ? appointments.Select(a => a.ServiceLine).GroupBy(p=>p?.Id).Select(p=>p.FirstOrDefault()).ToList() : null;
                         if (selectedStaffServiceLines == null)
                         {
 
@@ -59,7 +59,7 @@ namespace Raldalio.WCF.Services
                             RosterInformation ri = new RosterInformation();
                             // Only appointments of this service line are counted below. Lines are
                             // matched by ServiceLineId, the same key used for grouping.
-                            List<Appointment> appointments1 = appointments.Where(p => p.ServiceLineId == serviceLine.Id).ToList();
+                            List<Appointment> appointments1 = appointments.Where(p => p.ServiceLineId == serviceLine?.Id).ToList();
                             // When weekly is false, the stored TimePeriod containing the date is
                             // used, and its Start and End bounds are both inclusive.
                             if (!weekly)
@@ -332,7 +332,7 @@ namespace Raldalio.WCF.Services
 
                 // Appointments with Cancelled status are excluded in the query. The period filter
                 // runs in memory after all of the line's appointments are loaded.
-                var appointments = db.Appointments.Include(p => p.AppointmentType).Where(p => p.ServiceLineId == servicelineId && p.Status != Shared.Enums.Appointments.AppointmentStatus.Cancelled).ToList();
+                var appointments = db.Appointments.Include(p => p.AppointmentType).Include(p => p.Staff.Role).Where(p => p.ServiceLineId == servicelineId && p.Status != Shared.Enums.Appointments.AppointmentStatus.Cancelled).ToList();
                     // Only appointments whose start falls inside the period are kept, with both
                     // bounds inclusive.
                     appointments = appointments.Where(p => p.Start >= period.Start && p.Start <= period.End).ToList();
@@ -343,7 +343,7 @@ namespace Raldalio.WCF.Services
                     {
 
                         rosterInformation.ServiceTypeId = selectedStaffServiceLines.ServiceTypeId;
-                        rosterInformation.ServiceType = selectedStaffServiceLines.ServiceType.ToString();
+                        rosterInformation.ServiceType = selectedStaffServiceLines.ServiceType.Name;
                     }
                     else
                     {

@@ -146,7 +146,9 @@ namespace Raldalio.WCF.Services {
                                        : new User {
                                            Id          = p.Client.Id,
                                            FirstName   = p.Client.FirstName,
-                                           LastName    = p.Client.LastName
+                                           LastName    = p.Client.LastName,
+                                           // EF builds a type the same way wherever a query makes it.
+                                           SupervisingCoordinatorId = p.Client.ParentId
                                        },
                                   StaffId                = p.StaffId,
                                   Staff                  = p.Staff == null
