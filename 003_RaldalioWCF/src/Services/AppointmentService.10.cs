@@ -288,7 +288,7 @@ namespace Raldalio.WCF.Services
                 foreach (AppointmentEntity entity in cast)
                 {
                     // Every bit of the requested type must be set, so a combined flag narrows the
-                    // result, and a zero flag matches every confirmed booking.
+                    // result, and a zero flag matches every booking.
                     if (entity.AppointmentType.Type.HasFlag(type))
                     {
                         entities.Add(entity);

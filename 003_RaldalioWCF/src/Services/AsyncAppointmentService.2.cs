@@ -147,7 +147,7 @@ namespace Raldalio.WCF.Services {
                                            Id          = p.Client.Id,
                                            FirstName   = p.Client.FirstName,
                                            LastName    = p.Client.LastName,
-                                           // EF builds a type the same way wherever a query makes it.
+                                           // EF needs every User of one query built with the same members.
                                            SupervisingCoordinatorId = p.Client.ParentId
                                        },
                                   StaffId                = p.StaffId,
