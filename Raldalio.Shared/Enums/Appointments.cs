@@ -94,7 +94,8 @@ namespace Raldalio.Shared.Enums.Appointments
         PartOfPeriodicChangeButIsModified = 7,
         Roster = 8,
         Weekly = 9,
-        Daily = 10
+        Daily = 10,
+        Fortnightly = 11
     }
 
     public enum RosterInformationType

@@ -92,7 +92,7 @@ namespace Raldalio.WCF.Services
                     db.SaveChanges();
                     // The audit entry is written after SaveChanges, and only when the type check
                     // above passed.
-                    AuditTrail.Audit(db: db, userId: auditUserId, staffId: entity.StaffId, clientId: entity.ClientId, recordId: entity.Id, object_: AuditObject.Appointment, event_: AuditType.Edit);
+                    AuditTrail.Audit(db: db, auditUserId: auditUserId, staffId: entity.StaffId, clientId: entity.ClientId, objectId: entity.Id, auditObject: AuditObject.Appointment, auditType: AuditType.Edit);
                 }
             }
         }
@@ -234,6 +234,7 @@ namespace Raldalio.WCF.Services
                             // service line. Other bookings are loaded but not counted.
                             result++;
                         }
+                        db.ChangeTracker.DetectChanges();
                         db.SaveChanges();
                     }
                 }
@@ -267,6 +268,9 @@ namespace Raldalio.WCF.Services
             List<AppointmentEntity> entities = new List<AppointmentEntity>();
             using (var db = DbContextFactory.Create())
             {
+                // As GetAppointmentsByTypeAndRange, over every date: the id is the client or the staff.
+                entities = db.Appointments.Include(p => p.AppointmentType).Where(p => (p.ClientId == id || p.StaffId == id) && p.RecurrenceType != RecurrenceType.ChildRecurrence && p.Status != AppointmentStatus.FailedToBook).ToList();
+                results = entities.Where(p => p.AppointmentType.Type.HasFlag(type)).Select(p => Mapper.MapAppointment(p, true)).ToList();
             }
             return results;
         }
@@ -280,11 +284,11 @@ namespace Raldalio.WCF.Services
                 db.Appointments.Include(p => p.AppointmentType).Where(p => (p.ClientId == id || p.StaffId == id) && p.Start >= minimum && p.Start <= maximum).ToList();
                 // The id is matched against either the client or the staff side, so one id can
                 // bring in both kinds of booking.
-                var cast = db.Appointments.Include(p => p.AppointmentType).Where(p => (p.ClientId == id || p.StaffId == id) && p.Start >= minimum && p.Start <= maximum && p.RecurrenceType != RecurrenceType.ChildRecurrence && p.Status != AppointmentStatus.FailedToBook && p.Status == AppointmentStatus.Confirmed).ToList();
+                var cast = db.Appointments.Include(p => p.AppointmentType).Where(p => (p.ClientId == id || p.StaffId == id) && p.Start >= minimum && p.Start <= maximum && p.RecurrenceType != RecurrenceType.ChildRecurrence && p.Status != AppointmentStatus.FailedToBook).ToList();
                 foreach (AppointmentEntity entity in cast)
                 {
                     // Every bit of the requested type must be set, so a combined flag narrows the
-                    // result, and a zero flag matches every confirmed booking.
+                    // result, and a zero flag matches every booking.
                     if (entity.AppointmentType.Type.HasFlag(type))
                     {
                         entities.Add(entity);

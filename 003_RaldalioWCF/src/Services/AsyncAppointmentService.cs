@@ -360,7 +360,7 @@ namespace Raldalio.WCF.Services {
             }
         }
         public async Task<Appointment?> GetAppointmentByIdAsync(int id) {
-            return await Mapper.MapAppointmentAsync(id);
+            return await GetAppointment(id);
         }
         public async Task<List<AppointmentType>> GetAppointmentTypesAsync(SubAppointmentType appointmentType) {
             using (RaldalioDevDB context = DbContextFactory.Create()) {
@@ -419,7 +419,7 @@ namespace Raldalio.WCF.Services {
         }
         public async Task<UnclaimedAppointment?> GetUnclaimedAppointmentByIdAsync(int id) {
             using (RaldalioDevDB context = DbContextFactory.Create()) {
-                UnclaimedAppointmentEntity? p = context.UnclaimedAppointments.SingleOrDefault(p => p.Id == id);
+                UnclaimedAppointmentEntity? p = context.UnclaimedAppointments.Include(p => p.Client).Include(p => p.Staff).SingleOrDefault(p => p.Id == id);
 
                 if (p == null) {
                     return null;
