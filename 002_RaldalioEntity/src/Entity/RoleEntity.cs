@@ -31,5 +31,9 @@ namespace Raldalio.Entity.Entity
         public virtual ServicesPermissionsEntity ServicePermissions { get; set; }
 
         public virtual UserPermissionsEntity UserPermissions { get; set; }
+
+        public bool IsClient => RoleType.HasFlag(RoleType.Client);
+
+        public bool IsStaff => RoleType.HasFlag(RoleType.Staff);
     }
 }

@@ -61,6 +61,29 @@ namespace Raldalio.Entity.Items
             }
         }
 
+        /// <summary>
+        /// A light row of a people list: names, contacts, role, photo, coordinator and zone, and no
+        /// lists. isClient adds nothing to roleType, whose Client flag already tells it.
+        /// </summary>
+        public User(int id, string userId, string firstName, string lastName, string alsoKnownAs, string email, string mobilePhone,
+            string roleValue, Raldalio.Shared.Enums.Administration.RoleType roleType, string photoIdFileLocation, string photoIdFileName,
+            string homePhone, Entity.PhotoIdEntity photoId, int? coordinatorId, string coordinatorFirstName, string coordinatorLastName,
+            Zone zone, bool isClient)
+        {
+            Id = id;
+            UserId = userId;
+            FirstName = firstName;
+            LastName = lastName;
+            LegalName = alsoKnownAs;
+            Email = email;
+            MobilePhone = mobilePhone;
+            HomePhone = homePhone;
+            Role = new Role { Value = roleValue, RoleType = roleType };
+            PhotoId = photoId != null ? new PhotoId { UserId = photoId.UserId, FilePath = photoIdFileLocation, FileName = photoIdFileName } : null;
+            Coordinator = coordinatorId.HasValue ? new User(false) { Id = coordinatorId.Value, FirstName = coordinatorFirstName, LastName = coordinatorLastName } : null;
+            Address = new Address { Zone = zone };
+        }
+
         [DataMember]
         public int Id { get; set; }
         [DataMember]
@@ -243,6 +266,11 @@ namespace Raldalio.Entity.Items
         public HazardAssessment HazardAssessment { get; set; }
         [DataMember]
         public bool HasRisks { get; set; }
+        /// <summary>
+        /// The newest of the user's visible, not archived risks; null when there is none.
+        /// </summary>
+        [DataMember]
+        public UserRisk LatestUserRisk { get; set; }
 
         // Service Lines
         public bool ServiceLineHasType(int serviceTypeId)

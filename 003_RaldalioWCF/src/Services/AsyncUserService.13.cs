@@ -20,11 +20,7 @@ namespace Raldalio.WCF.Services
     /// so no state is shared between requests. Exception details are sent back to the client in
     /// faults.
     /// </summary>
-    [ServiceBehavior(IncludeExceptionDetailInFaults = true,
-        InstanceContextMode = InstanceContextMode.PerCall)]
-    [AspNetCompatibilityRequirements(
-        RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
-    public class AsyncUserService : IAsyncUserContract
+    public partial class AsyncUserService : IAsyncUserContract
     {
         /// <summary>
         /// Returns every matching person in one list, with no paging applied. An empty list is

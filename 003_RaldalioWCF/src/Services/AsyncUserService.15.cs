@@ -8,17 +8,12 @@ using Raldalio.Entity.Items;
 using Raldalio.Shared.Enums.Administration;
 using Raldalio.Shared.Enums.User;
 using Raldalio.WCF.Contracts;
-using Raldalio.WCF.Models.Mail;
-using Raldalio.WCF.Shared;
 using Raldalio.Data;
-using Raldalio.WCF.Services.Shared;
 using System.Data.Entity;
 using System.Linq;
 
 namespace Raldalio.WCF.Services
 {
-    [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
-    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerCall, IncludeExceptionDetailInFaults = true)]
     public partial class AsyncUserService : IAsyncUserContract
     {
         /// <summary>
@@ -29,7 +24,7 @@ namespace Raldalio.WCF.Services
         {
             // Per-call instance: each request opens and disposes its own context, so no entities
             // or tracking state are shared between calls.
-            using (DatabaseContext context = DbContextFactory.Create())
+            using (RaldalioDevDB context = DbContextFactory.Create())
             {
                 // Flag test, so a role combining Coordinator or SysAdministrator with other bits
                 // still matches. Users without a role are excluded before any role field is read.
@@ -97,8 +92,6 @@ namespace Raldalio.WCF.Services
                 // is applied.
                 foreach (var user in coordinators)
                 {
-                    // UserType is nullable in the data; a missing value is reported as Customer
-                    // rather than left empty.
                     users.Add(new User
                     {
                         Id = user.Id,
@@ -111,7 +104,7 @@ namespace Raldalio.WCF.Services
                         EmploymentStartDate = user.EmploymentStartDate,
                         Role = user.Role,
                         Address = user.Address,
-                        UserType = user.UserType ?? UserType.Customer,
+                        UserType = user.UserType,
                         ServiceLines = user.ServiceLines,
                         Coordinator = user.Coordinator
                     });

@@ -21,7 +21,6 @@ public partial class AsyncUserService : IAsyncUserContract
     public async Task<List<CoordinatorReportItem>> GetCoordinatedServiceLinesAsync(List<Int32> ids, DateTime date)
     {
         List<CoordinatorReportItem> items = new List<CoordinatorReportItem>();
-        IFormsService fservice = new FormsService();
         ILookupContract lookups = new LookupService();
         IAsyncServiceContract sclient = new AsyncServiceManager();
         RaldalioDevDB database = DbContextFactory.Create();

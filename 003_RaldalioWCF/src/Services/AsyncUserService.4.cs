@@ -1,7 +1,6 @@
 using Raldalio.WCF.Contracts;
 using System.Collections.Generic;
 using System.Data.Entity;
-using Raldalio.Shared.Auth;
 using System.Linq;
 using Raldalio.Entity.Items;
 using Raldalio.Data;
@@ -13,19 +12,11 @@ using Raldalio.Utilities;
 using System;
 using System.Linq.Expressions;
 using System.IO;
-using Raldalio.Shared.Attributes;
 using Raldalio.Shared.Enums.Administration;
-using Raldalio.Shared.Specifications;
-using Raldalio.Shared.Models;
-using Raldalio.Shared.Enums.Dashboard;
 using Raldalio.Shared.Enums.Forms;
-using Raldalio.Entity.Enums.Dashboard;
-using Raldalio.WCF.Helpers;
 
 namespace Raldalio.WCF.Services
 {
-    [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
-    [ServiceBehavior(IncludeExceptionDetailInFaults = true, InstanceContextMode = InstanceContextMode.PerCall)]
     public partial class AsyncUserService : IAsyncUserContract
     {
         public async Task GenerateStaffReviewsAsync()

@@ -4,7 +4,6 @@ using Raldalio.Entity.Entity;
 using Raldalio.Entity.Items;
 using Raldalio.Shared.Enums.Administration;
 using Raldalio.Shared.Enums.User;
-using Raldalio.Utilities.Security;
 using Raldalio.WCF.Contracts;
 using System;
 using System.Collections.Generic;
@@ -18,8 +17,6 @@ using System.Web.Security;
 
 namespace Raldalio.WCF.Services
 {
-    [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
-    [ServiceBehavior(IncludeExceptionDetailInFaults = true, InstanceContextMode = InstanceContextMode.PerCall)]
     public partial class AsyncUserService : IAsyncUserContract
     {
 

@@ -2,10 +2,8 @@ using Raldalio.Data;
 using Raldalio.Entity.Entity;
 using Raldalio.Entity.Items;
 using Raldalio.Shared.Enums.Administration;
-using Raldalio.Shared.Enums.Appointment;
-using Raldalio.Shared.Extensions;
+using Raldalio.Shared.Enums.Appointments;
 using Raldalio.WCF.Contracts;
-using Raldalio.WCF.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Data.Entity;
@@ -18,9 +16,7 @@ using System.ServiceModel.Dispatcher;
 using System.Threading.Tasks;
 namespace Raldalio.WCF.Services
 {
-    [ServiceBehavior(IncludeExceptionDetailInFaults = true, InstanceContextMode = InstanceContextMode.PerCall)]
-    [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
-    public class AsyncUserService : IAsyncUserContract
+    public partial class AsyncUserService : IAsyncUserContract
     {
         /// <summary>
         /// Returns detached items holding only the chosen columns; Role and Coordinator stay null

@@ -19,11 +19,9 @@ using System.ServiceModel;
 
 namespace Raldalio.WCF.Services
 {
-    [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
-    [ServiceBehavior(IncludeExceptionDetailInFaults = true, InstanceContextMode = InstanceContextMode.PerCall)]
-    public class AsyncUserService : Contracts.IAsyncUserContract
+    public partial class AsyncUserService : Contracts.IAsyncUserContract
     {
-        public async Task<List<Item.User>> GetAllUsers(int id, Entity.RoleEntity role, Enums.Administration.RoleType? roleType, bool hcbsOnly, bool includeProfile, bool includeAddress, bool includeEmail, bool includeInactive)
+        public async Task<List<Item.User>> GetAllUsers(int id, Raldalio.Entity.Entity.RoleEntity role, Enums.Administration.RoleType? roleType, bool hcbsOnly, bool includeProfile, bool includeAddress, bool includeEmail, bool includeInactive)
         {
             using (var context = DbContextFactory.Create())
             {
@@ -42,7 +40,7 @@ namespace Raldalio.WCF.Services
 
                         //Run first Query to get the list of the client ids that have an availability in the last 7 days
                         var date = DateTime.Today.AddDays(-7);
-                        List<int?> clientIds = await context.Appointments.Where(p => p.StaffId == id && (p.Start >= date || (p.RecurrenceType == 1 && p.OriginalOccerenceEnd >= date))).Select(p => p.ClientId).Distinct().ToListAsync();
+                        List<int?> clientIds = await context.Appointments.Where(p => p.StaffId == id && (p.Start >= date || ((int)p.RecurrenceType == 1 && p.OriginalOccerenceEnd >= date))).Select(p => p.ClientId).Distinct().ToListAsync();
 
                         // Obtain the possible list of users to check
                         users = users.Where(u => clientIds.Contains(u.Id) || u.Id == id);

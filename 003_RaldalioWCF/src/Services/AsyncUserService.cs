@@ -2,7 +2,6 @@ using Raldalio.Data;
 using Raldalio.Entity;
 using Raldalio.Entity.Entity;
 using Raldalio.Entity.Items;
-using Raldalio.Entity.Items.MobileApp;
 using Raldalio.Shared.Enums;
 using Raldalio.Shared.Enums.Administration;
 using Raldalio.Shared.Enums.Forms;
@@ -10,9 +9,6 @@ using Raldalio.Shared.Enums.General;
 using Raldalio.Shared.Enums.Leave;
 using Raldalio.Utilities;
 using Raldalio.WCF.Contracts;
-using Raldalio.WCF.Contracts.Models;
-using Raldalio.WCF.Models;
-using Raldalio.WCF.Models.Partial;
 using Raldalio.WCF.Security;
 using System;
 using System.Collections.Generic;
@@ -102,33 +98,31 @@ namespace Raldalio.WCF.Services
         {
             using (var context = DbContextFactory.Create())
             {
-                var query = context.Users.AsNoTracking();
+                var query = context.Users.AsNoTracking().AsQueryable();
 
                 if (roleId == 3)
                 {
                     query = query.Where(p => p.Id == userId);
                 }
 
-                var clients = await query.Select(p => Mapper.MapUsers(p)).ToListAsync();
+                var clients = (await query.ToListAsync()).Select(p => Mapper.MapUser(p)).ToList();
 
                 foreach(var client in clients)
                 {
                     // Query for the coordinator
                     var coordinatorQuery = context.Users
-                        .Where(q => q.Role.RoleType == RoleType.Coordinator && q.ParentId == client.Id)
-                        .Select(p => Mapper.MapUsers(p));
+                        .Where(q => q.Role.RoleType == RoleType.Coordinator && q.ParentId == client.Id);
 
                     // Check if a coordinator exists, else get the adminUser ('Administrator')
-                    client.Coordinator = await coordinatorQuery.FirstOrDefaultAsync()
-                        ?? await context.Users.Where(q => q.Role.RoleType == RoleType.Administrator).Select(p => Mapper.MapUsers(p)).FirstOrDefaultAsync();
+                    client.Coordinator = Mapper.MapUser(await coordinatorQuery.FirstOrDefaultAsync()
+                        ?? await context.Users.Where(q => q.Role.RoleType == RoleType.Administrator).FirstOrDefaultAsync());
 
                     // Query for the latest visible and non-archived UserRisks
                     // Get the latest UserRisk
-                    client.LatestUserRisk = await context.UserRisks
+                    client.LatestUserRisk = Mapper.MapUserRisk(await context.UserRisks
                         .Where(r => r.UserId == client.Id && r.CeasedDate == null && r.IsArchived == false) // Visible and not archived
                         .OrderByDescending(r => r.Id) // Order by Id
-                        .Select(r => Mapper.MapUserRisk(r)) // Map to UserRisk
-                        .FirstOrDefaultAsync(); // Fetch the first record
+                        .FirstOrDefaultAsync()); // Fetch the first record
                 }
                 return clients;
             }
@@ -266,7 +260,7 @@ namespace Raldalio.WCF.Services
                         }
                     }
 
-                    userEntity.EmploymentStartDate = DateTime.Now;
+                    userEntity.EmploymentStartDate = userDetails.EmploymentStartDate;
                     string password = Membership.GeneratePassword(8, 0);
                     // Generate a new hash from the provided password
                     var hashPassword = PasswordStorage.CreateHash(Regex.Replace(password, "[^a-zA-Z0-9]", m => GetRandomDigit().ToString()));
@@ -611,7 +605,7 @@ namespace Raldalio.WCF.Services
                     UserType = u.UserType,
                     WorkEmail = u.WorkEmail,
                     UserId = u.UserId,
-                    Parent = new Items.User
+                    Coordinator = new Items.User
                     {
                         Id = u.Parent.Id,
                         FirstName = u.Parent.FirstName,

@@ -25,20 +25,20 @@ namespace Raldalio.WCF.Services
     {
         #region PhoneStaffList
         /// <summary>
-        /// These wrappers run the synchronous versions on a thread-pool thread, so they free the
+        /// These wrappers run the people lists on a thread-pool thread, so they free the
         /// caller but not a worker thread.
         /// </summary>
         public Task<List<User>> GetPhoneStaffListAsync(Role role, int id) =>
-            Task.Run(() => GetPhoneStaffList(role, id));
+            Task.Run(() => GetAllUsers(id, role.MapRole(), RoleType.Staff, false, false, false, false, false));
         #endregion
 
         #region PhoneClientList
         public Task<List<User>> GetPhoneClientListAsync(Role role, int id) =>
-            Task.Run(() => GetPhoneClientList(role, id));
+            Task.Run(() => GetAllUsers(id, role.MapRole(), RoleType.Client, false, false, false, false, false));
         #endregion
 
         #region UserList
-        public Task<List<User>> GetUserListAsync(Role role, int id) => Task.Run(() => GetUserList(role, id));
+        public Task<List<User>> GetUserListAsync(Role role, int id) => Task.Run(() => GetAllUsers(id, role.MapRole(), null, false, false, false, false, false));
         #endregion
 
         #region UserUpdate EthnicityCollection
@@ -85,7 +85,7 @@ namespace Raldalio.WCF.Services
 
         #region Report/Roster GetUsersForRoster
         public Task<List<User>>
-            GetUsersForRosterAsync() => Task.Run(GetUsersForRoster);
+            GetUsersForRosterAsync() => Task.Run(() => GetPageableCoordinatorsByFilter(RoleType.Client | RoleType.Staff, false));
         #endregion
 
         #region Contractor GetContractorById
@@ -192,13 +192,13 @@ namespace Raldalio.WCF.Services
 
         #region Report/Roster CoordinatorWeeklyReport
         public Task<List<CoordinatorReportItem>> CoordinatorWeeklyReportAsync(List<int> ids, DateTime date) =>
-            Task.Run(() => CoordinatorWeeklyReport(ids, date));
+            Task.Run(() => GetCoordinatedServiceLinesAsync(ids, date));
         #endregion
 
         #region Staff StaffReviews
-        public Task<StaffReview> GetStaffReviewByIdAsync(int id) => Task.Run(() => GetStaffReviewById(id));
+        public Task<StaffReview> GetStaffReviewByIdAsync(int id) => Task.Run(() => GetStaffReview(id));
 
-        public Task<int> UpdateStaffReviewAsync(StaffReview review) => Task.Run(() => UpdateStaffReview(review));
+        public Task<int> UpdateStaffReviewAsync(StaffReview review) => Task.Run(() => SaveStaffReviewAsync(review));
 
         public async Task<List<StaffReview>> GetStaffReviewsByUserAsync(int userId)
         {
@@ -220,7 +220,7 @@ namespace Raldalio.WCF.Services
         #endregion
 
         #region Fix
-        public Task FixStaffReviewsAsync() => Task.Run(FixStaffReviews);
+        public Task FixStaffReviewsAsync() => Task.Run(GenerateStaffReviewsAsync);
         
         #endregion
     }

@@ -462,6 +462,7 @@ public class RaldalioDevDB : DbContext
 
     public DbSet<MyLifeEntity> MyLife { get; set; }
     public DbSet<DomainRiskEntity> DomainRisk { get; set; }
+    public DbSet<UserRiskEntity> UserRisks { get; set; }
     public DbSet<DomainSupportNeedsEntity> DomainSupportNeeds { get; set; }
     public DbSet<ChoiceControlDomainEntity> ChoiceControlDomain { get; set; }
     public DbSet<CommunitySocialDomainEntity> CommunitySocialDomain { get; set; }
