@@ -26,9 +26,7 @@ public partial class AsyncUserService : IAsyncUserContract
         RaldalioDevDB database = DbContextFactory.Create();
         try
         {
-            // The period comes from the current clock, not the given date, so the hour totals and
-            // termination filter can cover a different span than the line filter.
-            TimePeriod? period = lookups.GetTimePeriod(DateTime.Now);
+            TimePeriod? period = lookups.GetTimePeriod(date);
             if (period != null)
             {
                 // A null ParentId maps to -1 so it can only match when -1 is among the ids; a

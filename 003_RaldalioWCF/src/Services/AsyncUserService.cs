@@ -175,13 +175,12 @@ namespace Raldalio.WCF.Services
         {
             using (var context = DbContextFactory.Create())
             {
-                return await context.Teams
+                return (await context.Teams
                     .AsNoTracking()
                     .Include(p => p.Users)
                     .Include(p => p.Leader)
                     .Where(p => p.Users.Any(c => c.Id == userId))
-                    .Select(p => Mapper.MapTeam(p))
-                    .ToListAsync();
+                    .ToListAsync()).Select(p => Mapper.MapTeam(p)).ToList();
             }
         }
         /// <summary>
@@ -586,7 +585,8 @@ namespace Raldalio.WCF.Services
         {
             using (var context = DbContextFactory.Create())
             {
-                return await context.Users.Where(p => p.Role.RoleType == roleType).Select(u => new Items.User
+                return (await context.Users.Include(p => p.Parent).Where(p => p.Role.RoleType == roleType).ToListAsync())
+                    .Where(p => includeTerminated || !p.Terminated).Select(u => new Items.User
                 {
                     Id = u.Id,
                     FirstName = u.FirstName,
@@ -605,7 +605,7 @@ namespace Raldalio.WCF.Services
                     UserType = u.UserType,
                     WorkEmail = u.WorkEmail,
                     UserId = u.UserId,
-                    Coordinator = new Items.User
+                    Coordinator = u.Parent == null ? null : new Items.User
                     {
                         Id = u.Parent.Id,
                         FirstName = u.Parent.FirstName,
@@ -625,7 +625,7 @@ namespace Raldalio.WCF.Services
                         WorkEmail = u.Parent.WorkEmail,
                         UserId = u.Parent.UserId
                     }
-                }).ToListAsync();
+                }).ToList();
 
 
             }
