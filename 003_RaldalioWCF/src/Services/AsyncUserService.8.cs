@@ -69,7 +69,7 @@ namespace Raldalio.WCF.Services
                     CoordinatorId = u.ParentId,
                     CoordinatorFirstName = u.Parent != null ? u.Parent.FirstName : null,
                     CoordinatorLastName = u.Parent != null ? u.Parent.LastName : null,
-                    Zone = u.Address.Zone,
+                    Zone = u.Address != null ? u.Address.Zone : Enums.User.Zone.None,
                     IsClient = u.Role.RoleType.HasFlag(Raldalio.Shared.Enums.Administration.RoleType.Client),
                 }).ToListAsync();
 
