@@ -17,9 +17,7 @@ using Raldalio.Utilities;
 
 namespace Raldalio.WCF.Services
 {
-    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerCall, IncludeExceptionDetailInFaults = true)]
-    [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
-    public class UserService : IUserContract
+    public partial class UserService : IUserContract
     {
         private object locker = new object();
         public List<Entity.Items.ClientLocationItem> GetUserAndLocations(RoleType roleType, bool includeTerminated = false)
@@ -40,9 +38,9 @@ namespace Raldalio.WCF.Services
                     foreach (ClientLocationItem item in items)
                     {
                         var appt = appointmentService.GetAppointmentsByRange(item.Id, DateTime.Now, DateTime.Now).FirstOrDefault();
-                        if (roleType == RoleType.ContractAgency)
+                        if (roleType == RoleType.ContractAgency && appt?.Staff != null)
                         {
-                            var location = "Currently with appointment.Staff.FullName";
+                            var location = "Currently with " + appt.Staff.FullName;
                             item.Location = location;
                         }
                     }
@@ -59,9 +57,9 @@ namespace Raldalio.WCF.Services
             {
                 var appt = appointmentService.GetAppointmentsByRange(userId, DateTime.Now, DateTime.Now).FirstOrDefault();
 
-                if (roleType == RoleType.ContractAgency)
+                if (roleType == RoleType.ContractAgency && appt?.Staff != null)
                 {
-                    location = "Currently with appointment.Staff.FullName";
+                    location = "Currently with " + appt.Staff.FullName;
                 }
             }
             return location;
