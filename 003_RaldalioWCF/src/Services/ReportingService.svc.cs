@@ -27,6 +27,18 @@ namespace Raldalio.WCF.Services
         {
             var publicHolidayReportItems = new List<PublicHolidayReportItem>();
 
+            ILookupContract lookups = new LookupService();
+            foreach (var holiday in lookups.GetPublicHolidayDates(minimum, maximum))
+            {
+                var item = new PublicHolidayReportItem();
+                item.Name = holiday.Name;
+                item.Date = holiday.Date;
+                // A holiday that is not moved off a weekend is kept on its own date.
+                item.MondayizedDate = holiday.MondayDate == DateTime.MinValue ? holiday.Date : holiday.MondayDate;
+
+                publicHolidayReportItems.Add(item);
+            }
+
             return publicHolidayReportItems;
         }
 
@@ -166,9 +178,9 @@ namespace Raldalio.WCF.Services
                 // All support review appointments are loaded once and then filtered in memory for
                 // each client and staff pair below.
                 var appointments = db.Appointments.AsNoTracking().Where(p => p.AppointmentType.Value == "Support Review").ToList();
-                foreach (var client in db.Users.AsNoTracking().Where(p => p.Role.RoleType.HasFlag(RoleType.User)).ToList())
+                foreach (var client in db.Users.AsNoTracking().Include(p => p.Parent).Where(p => p.Role.RoleType.HasFlag(RoleType.User)).ToList())
                 {
-                    foreach (var staff in db.Appointments.AsNoTracking().Where(p => p.ClientId == client.Id).Select(o => o.Staff).Distinct().ToList())
+                    foreach (var staff in db.Appointments.AsNoTracking().Where(p => p.ClientId == client.Id).Select(o => o.Staff).Distinct().Include(p => p.Role).ToList())
                     {
                         // Pairs whose staff member has the Administrator role are skipped.
                         if (EnumUtilities.Missing(staff.Role.RoleType, RoleType.Administrator))
@@ -182,12 +194,13 @@ namespace Raldalio.WCF.Services
                             var item = new SupportReviewReportItem()
                             {
                                 ClientName = client.FullName,
-                                Coordinator = client.Parent.FullName,
+                                Coordinator = client.Parent?.FullName,
                                 StaffName = staff.FullName
                             };
 
                             // Review dates stay unset when a window holds no reviews, because Max
-                            // on an empty list would throw.
+                            // and Min on an empty list would throw. The next review is the earliest
+                            // upcoming one.
                             if (historicalAppointments.Count > 0)
                             {
                                 item.LastReviewDate = historicalAppointments.Max(p => p.Start);
@@ -195,7 +208,7 @@ namespace Raldalio.WCF.Services
 
                             if (upcomingAppointments.Count > 0)
                             {
-                                item.NextReviewDate = upcomingAppointments.Max(p => p.Start);
+                                item.NextReviewDate = upcomingAppointments.Min(p => p.Start);
                             }
 
                             reviewItems.Add(item);
@@ -208,9 +221,54 @@ namespace Raldalio.WCF.Services
 
         public List<CompletedHoursReportItem> CompletedHoursReport(DateTime minimum, DateTime maximum)
         {
-            var completedHoursItems = new List<CompletedHoursReportItem>();
+            var completedHoursItems = new Dictionary<int, CompletedHoursReportItem>();
+            IAppointmentContract appointmentService = new AppointmentService();
+            ILookupContract lookups = new LookupService();
 
-            return completedHoursItems;
+            using (var db = DbContextFactory.Create())
+            {
+                // Each pay period from the one holding minimum to the one holding maximum is
+                // rostered on its own, and a service line's hours add up over the periods.
+                for (var period = lookups.GetCurrentPeriod(minimum); period != null && period.Start <= maximum; period = lookups.GetCurrentPeriod(period.End.AddDays(1)))
+                {
+                    var appointments = appointmentService.GetCompletedHoursAppointments(period.Start).Where(p => p.ServiceLine != null).ToList();
+                    foreach (var lineAppointments in appointments.GroupBy(p => p.ServiceLine.Id))
+                    {
+                        var serviceLine = lineAppointments.First().ServiceLine;
+                        var roster = appointmentService.CalculateRosterHours(serviceLine.Id, period.Start, lineAppointments.ToList(), false).Single();
+
+                        CompletedHoursReportItem item;
+                        if (!completedHoursItems.TryGetValue(serviceLine.Id, out item))
+                        {
+                            var client = db.Users.AsNoTracking().Include(p => p.Parent).Single(p => p.Id == serviceLine.UserId);
+                            item = new CompletedHoursReportItem();
+                            item.ClientName = client.FullName;
+                            item.Coordinator = client.Parent?.FullName;
+                            item.CoordinatorId = client.ParentId;
+                            item.ServiceType = serviceLine.ServiceType?.Name;
+                            item.Status = serviceLine.Status;
+                            item.EndDate = serviceLine.End;
+                            completedHoursItems.Add(serviceLine.Id, item);
+                        }
+
+                        item.SLFPlanned += roster.PlannedSLFHours;
+                        item.CoordinationPlanned += roster.PlannedCoordinationHours;
+                        item.SLFRostered += roster.SLFHours;
+                        item.CoordinationRostered += roster.CoordinationHours;
+                    }
+                }
+            }
+
+            foreach (var item in completedHoursItems.Values)
+            {
+                item.TotalPlanned = item.SLFPlanned + item.CoordinationPlanned;
+                item.TotalRostered = item.SLFRostered + item.CoordinationRostered;
+                item.UnusedHours = item.TotalPlanned - item.TotalRostered;
+                // Rostered as a percentage of planned; a line with nothing planned shows 0.
+                item.Percentage = item.TotalPlanned > 0 ? Math.Round(item.TotalRostered / item.TotalPlanned * 100.00, 2) : 0;
+            }
+
+            return completedHoursItems.Values.ToList();
         }
 
         public List<CoordinationHoursReportItem> CoordinationHoursReport(DateTime minimum, DateTime maximum)
@@ -221,14 +279,18 @@ namespace Raldalio.WCF.Services
 
             using (var db = DbContextFactory.Create())
             {
-                var activeUsers = db.Users.AsNoTracking().Include(p => p.Profile).Where(p => DateTime.Today <= p.TerminationDate || p.TerminationDate == null || p.TerminationDate == DateTime.MinValue).ToList();
+                var activeUsers = db.Users.AsNoTracking().Include(p => p.Profile).Include(p => p.Role).Include(p => p.Parent).Where(p => DateTime.Today <= p.TerminationDate || p.TerminationDate == null || p.TerminationDate == DateTime.MinValue).ToList();
                 foreach (var item in activeUsers)
                 {
 
 
                     if (item.Role.RoleType.HasFlag(RoleType.User))
                     {
-                        RosterInformation rosterInfo = null;
+                        // The client's roster over the window, planned by the document of the
+                        // client's service line in force at its start. A client with no
+                        // appointments in the window gets no row.
+                        var appointments = appointmentService.GetAppointmentsByRange(item.Id, minimum, maximum);
+                        RosterInformation rosterInfo = appointments.Count == 0 ? null : appointmentService.CalculateRosterHoursByAppointment(false, appointments.Select(p => p.ServiceLine?.GetCurrentServiceDocument(minimum)).FirstOrDefault(p => p != null), appointments, minimum, maximum);
                         if (rosterInfo != null)
                         {
                             var reportItem = new CoordinationHoursReportItem();
@@ -281,7 +343,35 @@ namespace Raldalio.WCF.Services
 
         public List<PayrollReportItem> PayrollReport(DateTime minimum, DateTime maximum)
         {
-            return new List<PayrollReportItem>();
+            var reportItems = new List<PayrollReportItem>();
+            IUserContract userService = new UserService();
+            IAppointmentContract appointmentService = new AppointmentService();
+
+            foreach (var user in userService.GetPayrollUsers())
+            {
+                var userItems = new List<PayrollReportItem>();
+                foreach (var appointment in appointmentService.GetPayrollAppointments(user.Id, minimum, maximum))
+                {
+                    // Time on a service line is paid by its service type's code, other time by the
+                    // appointment type's code. Hours add up per day and code.
+                    var code = appointment.ServiceLine?.ServiceType?.PayrollCode ?? appointment.AppointmentType.PayrollCode;
+                    var item = userItems.SingleOrDefault(p => p.Date == appointment.Start.Date && p.PayrollCode == code?.Name);
+                    if (item == null)
+                    {
+                        item = new PayrollReportItem();
+                        item.Date = appointment.Start.Date;
+                        item.StaffName = user.FullName;
+                        item.UserId = user.UserId;
+                        item.PayrollCode = code?.Name;
+                        item.CellPhoneAllowance = code?.CellPhoneAllowance ?? false;
+                        userItems.Add(item);
+                    }
+                    item.Hours += (float)appointment.Duration.TotalHours;
+                }
+                reportItems.AddRange(userItems.OrderBy(p => p.Date));
+            }
+
+            return reportItems;
         }
 
         public List<CoordinatorReportItem> CoordinatorWeeklyReport(int id, DateTime date)
@@ -393,7 +483,65 @@ namespace Raldalio.WCF.Services
 
         public List<FFSInvoicingReportItem> SILInvoicingReport(DateTime date, string invoiceId)
         {
-            return new List<FFSInvoicingReportItem>();
+            var reportItems = new List<FFSInvoicingReportItem>();
+
+            IServiceContract services = new ServicesService();
+            IAppointmentContract appointments = new AppointmentService();
+            using (var db = DbContextFactory.Create())
+            {
+                int lineId = 1;
+
+                var users = db.Users.AsNoTracking().Where(p => p.Role.RoleType.HasFlag(RoleType.User)).ToList();
+                foreach (var user in users)
+                {
+                    foreach (var serviceLine in services.GetServiceLines(user.Id, true, false).Where(p => p.ServiceType.InvoicingType == InvoicingType.MonthlySIL))
+                    {
+                        // One line per period holding visits not yet invoiced, up to the date.
+                        // Reading a period's visits marks its Active ones ReadyToInvoice; those are
+                        // invoiced now, and processed ones were invoiced before.
+                        foreach (var period in appointments.GetSILInvoicingPeriods(serviceLine.Id, date))
+                        {
+                            var visits = appointments.GetSILInvoicingAppointmentsInPeriod(serviceLine.Id, period.Start, period.End);
+                            var toInvoice = visits.Where(p => p.ProcessingStatus == AppointmentProcessingStatus.ReadyToInvoice).ToList();
+                            if (toInvoice.Count == 0)
+                            {
+                                continue;
+                            }
+
+                            var item = new FFSInvoicingReportItem();
+                            item.InvId = invoiceId;
+                            item.LineId = lineId++;
+                            item.Name = user.FullName;
+                            item.NHI = user.UserId;
+                            item.ServiceId = serviceLine.ServiceType.Code;
+                            item.ServiceStart = period.Start;
+                            item.ServiceEnd = period.End;
+                            item.Volume = MathUtilities.Round2(toInvoice.Sum(p => p.Duration.TotalHours));
+                            item.LineTotal = MathUtilities.Round2(item.Volume * serviceLine.ServiceType.Rate);
+                            item.PreviouslyInvoiced = MathUtilities.Round2(visits.Where(p => p.ProcessingStatus == AppointmentProcessingStatus.Processed).Sum(p => p.Duration.TotalHours));
+                            item.TimesheetHours = MathUtilities.Round2(visits.Sum(p => p.Duration.TotalHours));
+                            // Planned hours are the weekly hours of the document in force at each
+                            // week's start, summed over the period's weeks.
+                            for (DateTime week = period.Start; week <= period.End; week = week.AddDays(7))
+                            {
+                                item.WeeklyPlanned += serviceLine.GetCurrentServiceDocument(week)?.WeeklyHours ?? 0;
+                            }
+                            // Hours beyond the plan are invoiced but flagged for a check.
+                            if (item.Volume + item.PreviouslyInvoiced > item.WeeklyPlanned)
+                            {
+                                item.RequiresCheck = true;
+                                item.RequiresCheckTooltip = "Hours in this period exceed the planned hours.";
+                            }
+                            item.AppointmentIds = toInvoice.Select(p => p.Id).ToList();
+                            item.ClientId = user.Id;
+                            item.ServiceDocumentId = serviceLine.GetCurrentServiceDocument(period.Start)?.Id ?? 0;
+
+                            reportItems.Add(item);
+                        }
+                    }
+                }
+            }
+            return reportItems;
         }
 
         private List<SILAuditReportItem> OldSILAuditReport(DateTime date)
@@ -595,10 +743,8 @@ namespace Raldalio.WCF.Services
                     {
                         foreach (var document in serviceLine.Documents)
                         {
-                            // The cut-off for paid claims is the current time. The date argument
-                            // is replaced before its first use.
-                            date = DateTime.Now;
-                            var claims = db.ServiceClaims.Where
+                            // The cut-off for paid claims is the given date.
+                            var claims = db.ServiceClaims.Include(p => p.ServiceDocument.ServiceLine).Where
                             (p => p.ServiceDocumentId == document.Id &&
                                     ((int)p.Status == 4 || (int)p.Status == 6) &&
                                     p.DatePaid <= date &&
@@ -646,6 +792,9 @@ namespace Raldalio.WCF.Services
                                 item.Volume = (float)Math.Round(item.Volume * 4.00f) / 4.00f;
                                 item.LineTotal = item.Volume * serviceLine.ServiceType.Rate;
                                 item.Name = user.FullName;
+                                item.ClientId = user.Id;
+                                item.ServiceDocumentId = document.Id;
+                                item.Claims = claims.Select(p => Mapper.MapClaim(p)).ToList();
 
                                 if (item.Volume > 0)
                                 {
@@ -781,7 +930,32 @@ namespace Raldalio.WCF.Services
 
         public List<MissingAppointmentsReportItem> MissingAppointmentsReport(DateTime minimum, DateTime maximum)
         {
-            return new List<MissingAppointmentsReportItem>();
+            var items = new List<MissingAppointmentsReportItem>();
+
+            using (var db = DbContextFactory.Create())
+            {
+                // Client appointments starting in the window that no service line covers, as
+                // GetAppointmentsWithMissingServiceLine finds them.
+                var appointments = db.Appointments.AsNoTracking().Include(p => p.Client).Include(p => p.Staff)
+                                     .Where(p => p.ServiceLineId == null && p.ClientId != null && p.Start >= minimum && p.Start <= maximum)
+                                     .OrderBy(p => p.Start)
+                                     .ToList();
+
+                foreach (var appointment in appointments)
+                {
+                    var item = new MissingAppointmentsReportItem();
+                    item.Id = appointment.Id;
+                    item.StaffName = appointment.Staff?.FullName;
+                    item.ClientName = appointment.Client?.FullName;
+                    item.Start = appointment.Start;
+                    item.End = appointment.End;
+                    item.DayOfWeek = appointment.Start.DayOfWeek;
+
+                    items.Add(item);
+                }
+            }
+
+            return items;
         }
 
         public List<AuditReportItem> AuditReport()
@@ -792,7 +966,7 @@ namespace Raldalio.WCF.Services
             {
                 IUserContract userService = new UserService();
 
-                var activeUsers = db.Users.AsNoTracking().Where(p => p.Role.RoleType.HasFlag(RoleType.User)).ToList();
+                var activeUsers = db.Users.AsNoTracking().Include(p => p.Address).Include(p => p.Profile).Where(p => p.Role.RoleType.HasFlag(RoleType.User)).ToList();
 
                 foreach (var user in activeUsers)
                 {
@@ -808,8 +982,9 @@ namespace Raldalio.WCF.Services
                             item.Zone = user.Address?.Zone;
                         }
 
-                        var id = userService.GetPrimaryDisability(user.Id).PrimaryDisabilityId;
-                        item.Disability = db.Disabilities.SingleOrDefault(p => p.Id == id).Name;
+                        // A client without a primary disability gets none.
+                        var id = userService.GetPrimaryDisability(user.Id)?.PrimaryDisabilityId;
+                        item.Disability = db.Disabilities.SingleOrDefault(p => p.Id == id)?.Name;
                         item.Age = CalculateYourAge(user.Profile.DateOfBirth);
 
                         items.Add(item);
@@ -896,6 +1071,12 @@ namespace Raldalio.WCF.Services
 
                         report.Client = client.FullName;
                         report.Coordinator = client.Coordinator?.FullName;
+                        report.Goal = goal.Value;
+                        report.Status = goal.Status;
+                        // The completion date is shown only once the goal has one.
+                        report.Completed = goal.DateCompleted == DateTime.MinValue ? string.Empty : goal.DateCompleted.ToString("dd/MM/yyyy");
+
+                        reportItems.Add(report);
                     }
                 }
             }
@@ -911,35 +1092,35 @@ namespace Raldalio.WCF.Services
 
             using (var db = DbContextFactory.Create())
             {
-                var activeUsers = db.Users.AsNoTracking().Where(p => p.Role.RoleType.HasFlag(RoleType.Staff)).ToList();
+                var activeUsers = db.Users.AsNoTracking().Include(p => p.HumanResources).Where(p => p.Role.RoleType.HasFlag(RoleType.Staff)).ToList();
 
                 foreach (var user in activeUsers)
                 {
                     var report = new StaffReportItem();
                     report.Name = user.FullName;
                     report.HopcardNumber = user.HumanResources?.HopCardNumber;
-                    report.ImmigrationStatus = user.HumanResources.ImmigrationStatus;
+                    report.ImmigrationStatus = user.HumanResources?.ImmigrationStatus ?? 0;
                     report.PoliceCheckReferenceNumber = user.HumanResources?.PoliceCheckReferenceNumber;
-                    report.PoliceCheckStatus = user.HumanResources.PoliceCheckStatus;
+                    report.PoliceCheckStatus = user.HumanResources?.PoliceCheckStatus ?? 0;
                     // Each optional date is copied only when present, so missing dates leave the
                     // report's default value.
-                    if (user.HumanResources.HopCardIssueDate != null)
+                    if (user.HumanResources?.HopCardIssueDate != null)
                     {
                         report.HopcardIssueDate = (DateTime)user.HumanResources?.HopCardIssueDate;
                     }
-                    if (user.HumanResources.HopCardReturnDate != null)
+                    if (user.HumanResources?.HopCardReturnDate != null)
                     {
                         report.HopcardReturnDate = (DateTime)user.HumanResources?.HopCardReturnDate;
                     }
-                    if (user.HumanResources.ExitedPhonePlanDate != null)
+                    if (user.HumanResources?.ExitedPhonePlanDate != null)
                     {
                         report.PhonePlanDateExited = (DateTime)user.HumanResources?.ExitedPhonePlanDate;
                     }
-                    if (user.HumanResources.JoinedPhonePlanDate != null)
+                    if (user.HumanResources?.JoinedPhonePlanDate != null)
                     {
                         report.PhonePlanDateJoined = (DateTime)user.HumanResources?.JoinedPhonePlanDate;
                     }
-                    if (user.HumanResources.VisaExpiryDate != null)
+                    if (user.HumanResources?.VisaExpiryDate != null)
                     {
                         report.VisaExpiryDate = (DateTime)user.HumanResources?.VisaExpiryDate;
                     }
