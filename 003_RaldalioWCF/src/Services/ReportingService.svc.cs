@@ -180,7 +180,8 @@ namespace Raldalio.WCF.Services
                 var appointments = db.Appointments.AsNoTracking().Where(p => p.AppointmentType.Value == "Support Review").ToList();
                 foreach (var client in db.Users.AsNoTracking().Include(p => p.Parent).Where(p => p.Role.RoleType.HasFlag(RoleType.User)).ToList())
                 {
-                    foreach (var staff in db.Appointments.AsNoTracking().Where(p => p.ClientId == client.Id).Select(o => o.Staff).Distinct().Include(p => p.Role).ToList())
+                    // A client's bookings without a staff member pair with no one.
+                    foreach (var staff in db.Appointments.AsNoTracking().Where(p => p.ClientId == client.Id && p.StaffId != null).Select(o => o.Staff).Distinct().Include(p => p.Role).ToList())
                     {
                         // Pairs whose staff member has the Administrator role are skipped.
                         if (EnumUtilities.Missing(staff.Role.RoleType, RoleType.Administrator))
@@ -985,7 +986,8 @@ namespace Raldalio.WCF.Services
                         // A client without a primary disability gets none.
                         var id = userService.GetPrimaryDisability(user.Id)?.PrimaryDisabilityId;
                         item.Disability = db.Disabilities.SingleOrDefault(p => p.Id == id)?.Name;
-                        item.Age = CalculateYourAge(user.Profile.DateOfBirth);
+                        // A client without a profile has no date of birth, so no age.
+                        item.Age = CalculateYourAge(user.Profile?.DateOfBirth ?? DateTime.MaxValue);
 
                         items.Add(item);
                     }
