@@ -16,9 +16,9 @@ public partial class AsyncPayrollService : IAsyncPayrollContract
 	/// <summary>
 	/// Get Appointments overlapping the given range, together with all recurrence patterns
 	/// </summary>
-	public async Task<List<Appointment>> GetAppointments(DateTime minimum, DateTime maximum)
+	public async Task<List<Appointment>> GetPublicHolidayAppointmentsAsync(DateTime minimum, DateTime maximum)
     {
-	    using DatabaseContext ctx = DbContextFactory.Create();
+	    using RaldalioDevDB ctx = DbContextFactory.Create();
         
 	    // Overlap test: an appointment is kept when it ends at or after minimum and starts at or
 	    // before maximum, so one running 08:00–10:00 matches a range of 09:00–12:00. Both bounds

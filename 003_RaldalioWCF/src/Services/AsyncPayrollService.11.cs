@@ -2,7 +2,6 @@ using Raldalio.WCF.Contracts;
 using Raldalio.Data;
 using Raldalio.Entity.Items;
 using Raldalio.Shared.Enums.General;
-using Raldalio.Entity.Base;
 using Raldalio.Utilities;
 using System.ServiceModel;
 using Raldalio.Entity;

@@ -21,8 +21,6 @@ using ServiceLine = Raldalio.Entity.Items.ServiceLine;
 
 namespace Raldalio.WCF.Services
 {
-    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerCall, IncludeExceptionDetailInFaults = true)]
-    [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
     public partial class AsyncPayrollService : IAsyncPayrollContract
     {
         private PayrollCode GetPayrollCode(Appointment appointment)

@@ -6,9 +6,7 @@ using System.Threading.Tasks;
 
 namespace Raldalio.WCF.Services
 {
-    [System.ServiceModel.ServiceBehavior(IncludeExceptionDetailInFaults = true, InstanceContextMode = System.ServiceModel.InstanceContextMode.PerCall)]
-    [global::System.ServiceModel.Activation.AspNetCompatibilityRequirements(RequirementsMode = global::System.ServiceModel.Activation.AspNetCompatibilityRequirementsMode.Allowed)]
-    public class AsyncPayrollService : Raldalio.WCF.Contracts.IAsyncPayrollContract
+    public partial class AsyncPayrollService : Raldalio.WCF.Contracts.IAsyncPayrollContract
     {
         
         /// <summary>
@@ -16,7 +14,7 @@ namespace Raldalio.WCF.Services
         /// balance in hours on the staff member's scheduled shifts in the range. Shifts it cannot
         /// cover become unpaid. Changes stay on the context; this method does not save them.
         /// </summary>
-        private async Task AccrueLeave(Raldalio.Entity.Items.LeaveAdjustment adjustment, Raldalio.Data.RaldalioDevDB context, double averageHoursPerWeek, int unpaidTypeId, List<int> updatedAppointmentIds)
+        private async Task FixAnnualLeaveProportionalAsync(Raldalio.Data.RaldalioDevDB context, Raldalio.Entity.Items.LeaveAdjustment adjustment, double averageHoursPerWeek, int unpaidTypeId, List<int> updatedAppointmentIds)
         {
             var userId = adjustment.UserId;
             var rangeStart = adjustment.LastUpdated;

@@ -19,15 +19,13 @@ namespace Raldalio.WCF.Services
     /// PerCall gives each request a new service instance, and each call opens and disposes its own
     /// context. IncludeExceptionDetailInFaults passes exception details to the client in faults.
     /// </summary>
-    [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
-    [ServiceBehavior(IncludeExceptionDetailInFaults = true, InstanceContextMode = InstanceContextMode.PerCall)]
-    public class AsyncPayrollService : IAsyncPayrollContract
+    public partial class AsyncPayrollService : IAsyncPayrollContract
     {
         /// <summary>
         /// Returns an empty list when nothing matches. The Coordinator of a staff member is its
         /// Parent and is null when the staff member has no parent.
         /// </summary>
-        public async Task<List<Appointment>> GetAppointmentsForCurrentPayPeriod()
+        public async Task<List<Appointment>> GetAppointmentsForLockingAsync()
         {
             // Weeks begin on Monday, so the upper bound is that Monday as StartOfWeek returns it.
             // Appointments starting after it are left out even when they fall inside the period.
@@ -39,7 +37,7 @@ namespace Raldalio.WCF.Services
             var currentPeriod = lookupService.GetCurrentPeriod(DateTime.Now.AddMonths(-1));
 
             //Gather Appointments
-            using (RaldalioDbContext _cxt = DbContextFactory.Create())
+            using (RaldalioDevDB _cxt = DbContextFactory.Create())
             {
                 // Keeps rows overlapping the span from the period start to the start of this week,
                 // plus every pattern row regardless of its dates. Completed rows are dropped only

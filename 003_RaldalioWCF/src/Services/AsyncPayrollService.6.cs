@@ -14,11 +14,9 @@ using Raldalio.Shared.Enums.Leave;
 
 namespace Raldalio.WCF.Services
 {
-    [ServiceBehavior(IncludeExceptionDetailInFaults = true, InstanceContextMode = InstanceContextMode.PerCall)]
-    [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
     public partial class AsyncPayrollService : IAsyncPayrollContract
     {
-        public async Task<double> GetWorkingHoursPerWeek(int userId, int weeks)
+        public async Task<double> GetAverageHoursAsync(int userId, int weeks)
         {
             double hoursPerWeek = 0;
 

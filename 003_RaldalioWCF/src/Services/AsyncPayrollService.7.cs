@@ -12,63 +12,30 @@ using System.ServiceModel.Channels;
 using System.Threading.Tasks;
 using System.Web.Hosting;
 using Raldalio.Entity.Items;
-using Raldalio.Shared.Enums.Default;
 using Raldalio.Shared.Enums.Administration;
-using Raldalio.Shared.Constants;
-using Raldalio.Shared.DataValidation;
-using Raldalio.Shared.DataValidation.LeaveValidators;
-using Raldalio.Shared.Enums.OneCare;
-using Raldalio.Shared.Enums.PayrollCodes;
-using Raldalio.Shared.Enums.ActivationLog;
-using static Raldalio.Shared.Enums.Payroll.JenaPayrollCodes;
 using Raldalio.Entity.Entity;
 using Raldalio.Shared.Enums.Appointments;
-using Raldalio.Shared.Enums.HumanResources;
-using Raldalio.Shared.Enums.Administration.Location;
-using Raldalio.Shared.Helpers;
-using Raldalio.WCFBase.Interfaces;
-using Raldalio.WCF.Domain.Business;
-using Raldalio.Shared.Enums.OSS;
-using Raldalio.Utilities.Helpers;
-using Raldalio.WCFBase.Tables;
 using System.Collections.Concurrent;
 using Z.EntityFramework.Plus;
-using Raldalio.Shared.Enums.Withholdings;
-using Raldalio.EntityBase.Items;
-using Raldalio.Shared.Enums.Exceptions;
-using Raldalio.Shared.RuleEngine;
-using Raldalio.Shared.Enums.Payroll;
 using System.Transactions;
 using System.Data.Entity.Core;
 using System.Data.Entity.Infrastructure;
 using MySql.Data.MySqlClient;
-using Raldalio.Shared.DataValidation.UserValidators;
-using Raldalio.Shared.Models;
-using Raldalio.WCF.Business;
-using PayrollStaticCodeType = Raldalio.Shared.Enums.PayrollCodes.PayrollStaticCodes.PayrollStaticCodeType;
 using System.ServiceModel.Web;
-using Raldalio.Shared.Helpers.Web;
 using System.Web;
-using Raldalio.Shared.Helpers.Files;
-using Raldalio.Entity.Extensions;
-using Raldalio.Shared.Enums.Invoices;
-using Raldalio.Shared.Enums.Taxes;
-using Raldalio.Entity.Entity.Base;
 using ArrayList = System.Collections.ArrayList;
 using File = System.IO.File;
 using AppointmentEntity = Raldalio.Entity.Entity.AppointmentEntity;
 
 namespace Raldalio.WCF.Services
 {
-    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerCall, IncludeExceptionDetailInFaults = true)]
-    [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
     public partial class AsyncPayrollService : IAsyncPayrollContract
     {
         /// <summary>
         /// Returns a user's balance of one leave type, with taken, booked and available leave;
         /// throws InvalidOperationException when the balance or employment start date is missing.
         /// </summary>
-        public async Task<LeaveBalanceInformation> GetLeaveBalanceInformationAsync(int userId, LeaveBalanceType type)
+        public async Task<LeaveBalanceInformation> GetLeaveInformationAsync(int userId, LeaveBalanceType type)
         {
             // The context is disposed when the method returns, so every awaited query must finish
             // inside this block.
@@ -143,9 +110,6 @@ namespace Raldalio.WCF.Services
                 // window.
                 DateTime end = DateTime.Today.AddMonths(2).AddDays(1).AddSeconds(-1);
                 var appointments = (await GetAppointmentsForLeaveAsync(new List<int> { userId }, start, end))
-                    .Where(a => a.AppointmentDetails.Any(d => 
-                        d.AppointmentExtras.HasFlag(AppointmentExtras.ServiceFee) && 
-                        d.PayrollCode?.PayrollCategory.EntitlementId == data.User.EmploymentStartDate.Value.GetEntitlementId()))
                     .ToList();
 
                 // Fire off the async leaves up front

@@ -17,7 +17,7 @@ namespace Raldalio.WCF.Services
     public partial class AsyncPayrollService : Contracts.IAsyncPayrollContract
     {
 		[SuppressMessage("Style", "IDE0060:Unused Parameter", Justification = "<Pending>")]
-		public async Task<List<Appointment>> GetAppointmentsByUsers(string token, List<int> userIds, DateTime start, DateTime end)
+		public async Task<List<Appointment>> GetPayrollAppointmentsAsync(List<int> userIds, DateTime start, DateTime end)
 		{
 			using (var context = DbContextFactory.Create())
 			{
