@@ -19,13 +19,13 @@ namespace Raldalio.Utilities
 
         /// <summary>
         /// One range a day, from the day of start to the day of end, both included; each runs from
-        /// the day's midnight to the next.
+        /// the day's midnight to its last second.
         /// </summary>
         public static List<Tuple<DateTime, DateTime>> GetDaysFromDateRange(DateTime start, DateTime end)
         {
             var days = new List<Tuple<DateTime, DateTime>>();
             for (var day = start.Date; day <= end.Date; day = day.AddDays(1))
-                days.Add(Tuple.Create(day, day.AddDays(1)));
+                days.Add(Tuple.Create(day, day.AddDays(1).AddSeconds(-1)));
             return days;
         }
 

@@ -25,7 +25,7 @@ public partial class AsyncPayrollService : IAsyncPayrollContract
 	    // are inclusive, so touching at an edge counts. Pattern rows skip the date test and are
 	    // always returned, since the client needs the series template to expand occurrences inside
 	    // the range. Test-user rows for staff or client are excluded on both kinds.
-	    return (await ctx.Appointments.Where(p => ((p.End >= minimum && p.Start <= maximum) || p.RecurrenceType == RecurrenceType.Pattern) && !p.Staff.IsTestUser && !p.Client.IsTestUser)
+	    return (await ctx.Appointments.Where(p => ((p.End >= minimum && p.Start <= maximum) || p.RecurrenceType == RecurrenceType.Pattern) && !((p.Staff != null && p.Staff.IsTestUser) || (p.Client != null && p.Client.IsTestUser)))
 	        .Select(p => new
 	        {
 	            p.Id,

@@ -24,7 +24,7 @@ namespace Raldalio.WCF.Services
 				var appointments = await context.Appointments
 						.AsNoTracking()
 				.Where(p => userIds.Contains(p.StaffId ?? -1) && p.End >= start && p.Start < end
-						   && p.Status == AppointmentStatus.Attended
+						   && p.Status == AppointmentStatus.Approved
 						   && (p.RecurrenceType == RecurrenceType.None
 						   || p.RecurrenceType == RecurrenceType.Weekly)
 						   && p.AppointmentType.Type.HasFlag(SubAppointmentType.Payroll))
