@@ -16,16 +16,16 @@ public partial class AsyncPayrollService : IAsyncPayrollContract
 	/// <summary>
 	/// Get Appointments overlapping the given range, together with all recurrence patterns
 	/// </summary>
-	public async Task<List<Appointment>> GetAppointments(DateTime minimum, DateTime maximum)
+	public async Task<List<Appointment>> GetPublicHolidayAppointmentsAsync(DateTime minimum, DateTime maximum)
     {
-	    using DatabaseContext ctx = DbContextFactory.Create();
+	    using RaldalioDevDB ctx = DbContextFactory.Create();
         
 	    // Overlap test: an appointment is kept when it ends at or after minimum and starts at or
 	    // before maximum, so one running 08:00–10:00 matches a range of 09:00–12:00. Both bounds
 	    // are inclusive, so touching at an edge counts. Pattern rows skip the date test and are
 	    // always returned, since the client needs the series template to expand occurrences inside
 	    // the range. Test-user rows for staff or client are excluded on both kinds.
-	    return (await ctx.Appointments.Where(p => ((p.End >= minimum && p.Start <= maximum) || p.RecurrenceType == RecurrenceType.Pattern) && !p.Staff.IsTestUser && !p.Client.IsTestUser)
+	    return (await ctx.Appointments.Where(p => ((p.End >= minimum && p.Start <= maximum) || p.RecurrenceType == RecurrenceType.Pattern) && !((p.Staff != null && p.Staff.IsTestUser) || (p.Client != null && p.Client.IsTestUser)))
 	        .Select(p => new
 	        {
 	            p.Id,

@@ -17,14 +17,14 @@ namespace Raldalio.WCF.Services
     public partial class AsyncPayrollService : Contracts.IAsyncPayrollContract
     {
 		[SuppressMessage("Style", "IDE0060:Unused Parameter", Justification = "<Pending>")]
-		public async Task<List<Appointment>> GetAppointmentsByUsers(string token, List<int> userIds, DateTime start, DateTime end)
+		public async Task<List<Appointment>> GetPayrollAppointmentsAsync(List<int> userIds, DateTime start, DateTime end)
 		{
 			using (var context = DbContextFactory.Create())
 			{
 				var appointments = await context.Appointments
 						.AsNoTracking()
 				.Where(p => userIds.Contains(p.StaffId ?? -1) && p.End >= start && p.Start < end
-						   && p.Status == AppointmentStatus.Attended
+						   && p.Status == AppointmentStatus.Approved
 						   && (p.RecurrenceType == RecurrenceType.None
 						   || p.RecurrenceType == RecurrenceType.Weekly)
 						   && p.AppointmentType.Type.HasFlag(SubAppointmentType.Payroll))

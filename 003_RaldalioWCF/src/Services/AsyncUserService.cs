@@ -585,7 +585,7 @@ namespace Raldalio.WCF.Services
         {
             using (var context = DbContextFactory.Create())
             {
-                return (await context.Users.Include(p => p.Parent).Where(p => p.Role.RoleType == roleType).ToListAsync())
+                return (await context.Users.Include(p => p.Parent).Include(p => p.Role).Include(p => p.HumanResources).Where(p => p.Role.RoleType == roleType).ToListAsync())
                     .Where(p => includeTerminated || !p.Terminated).Select(u => new Items.User
                 {
                     Id = u.Id,
@@ -605,6 +605,9 @@ namespace Raldalio.WCF.Services
                     UserType = u.UserType,
                     WorkEmail = u.WorkEmail,
                     UserId = u.UserId,
+                    IsTestUser = u.IsTestUser,
+                    Role = Mapper.MapRole(u.Role),
+                    HumanResources = u.HumanResources == null ? null : Mapper.MapHumanResources(u.HumanResources),
                     Coordinator = u.Parent == null ? null : new Items.User
                     {
                         Id = u.Parent.Id,
