@@ -27,7 +27,8 @@ namespace Raldalio.WCF.Services
             bool result = false;
             using (RaldalioDevDB db = DbContextFactory.Create())
             {
-                List<ServiceClaimEntity> claims = db.ServiceClaims.Where(p => p.ServiceDocumentId == serviceDocumentId && !p.AdministrationFee && (p.Status != ClaimStatus.Pending || p.Status != ClaimStatus.AwaitingFunding || p.Status != ClaimStatus.OnHold || p.Status != ClaimStatus.Processed )).ToList();
+                List<ServiceClaimEntity> claims = db.ServiceClaims.Where(p => p.ServiceDocumentId == serviceDocumentId && !p.AdministrationFee && (p.Status != ClaimStatus.Pending && p.Status != ClaimStatus.AwaitingFunding && p.Status != ClaimStatus.OnHold && p.Status != ClaimStatus.Processed )).ToList();
+                result = claims.Sum(p => p.Amount) > db.ServiceDocuments.Where(p => p.Id == serviceDocumentId).Select(p => p.AnnualAllocation).FirstOrDefault();
             }
             return result;
         }
@@ -199,8 +200,8 @@ namespace Raldalio.WCF.Services
                                     context.ServiceClaims.Add(creditCLaim);
                                 }
                             }
-                        context.ServiceClaims.Add(entity);
                     }
+                    context.ServiceClaims.Add(entity);
                     context.SaveChanges();
                     AuditTrail.Audit(context, auditUserId, null, serviceLine.UserId, entity.Id, AuditObject.Claims, AuditType.Add);
                 }
@@ -265,6 +266,10 @@ namespace Raldalio.WCF.Services
         public List<Document> GetFundingDocuments(int id)
         {
             List<Document> result = new List<Document>();
+            using (RaldalioDevDB db = DbContextFactory.Create())
+            {
+                result.AddRange(db.Documents.OfType<ServiceDocumentDocumentEntity>().Where(p => p.ServiceDocument.ServiceLineId == id && p.ServiceDocument.DocumentType == DocumentType.Funding).ToList().Select(p => Mapper.MapServiceDocumentDocument(p)));
+            }
             return result;
         }
 
@@ -285,6 +290,7 @@ namespace Raldalio.WCF.Services
                     else
                     {
                         context.Entry<InvoiceHistoryEntity>(entity).State = EntityState.Modified;
+                        context.SaveChanges();
                     }
                     return entity.Id;
                 }
@@ -312,6 +318,7 @@ namespace Raldalio.WCF.Services
                     else
                     {
                         context.Entry<ProcessedClaimsHistoryEntity>(entity).State = EntityState.Modified;
+                        context.SaveChanges();
                     }
                     return entity.Id;
                 }
@@ -496,7 +503,6 @@ namespace Raldalio.WCF.Services
 
             foreach (User user in userController.GetUsersWithFunding())
             {
-                if (user.Id == 3650)
                 {
                     if (!user.IsTestUser)
 
