@@ -37,7 +37,7 @@ namespace Raldalio.Data.Maps
             // The breakdown is the dependent side and shares the claim's primary key. A claim can
             // exist without one, but a breakdown cannot exist without its claim.
             HasOptional(p => p.ClaimBreakdown)
-                .WithRequired(p => p.ServiceClaim);
+                .WithRequired(p => p.ServiceClaim).WillCascadeOnDelete(true);
 
             // Cascade is off, so deleting an invoice report never removes the claims that point to
             // it.

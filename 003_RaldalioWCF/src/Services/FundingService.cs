@@ -152,10 +152,10 @@ namespace Raldalio.WCF.Services
             List<User> result = null;
             using (RaldalioDevDB db = DbContextFactory.Create())
             {
-                UserEntity client = db.Users.Include(p => p.Contractors).Include(p => p.Contractors.Select(c => c.Role)).Include(p => p.Contractors.Select(c => c.Contractor)).Include(p => p.Contractors.Select(c => c.Address)).Include(p => p.Contractors.Select(c => c.HumanResources)).SingleOrDefault(p => p.ParentId == clientId);
-                if (client != null)
+                List<UserEntity> clients = db.Users.Include(p => p.Contractors).Include(p => p.Contractors.Select(c => c.Role)).Include(p => p.Contractors.Select(c => c.Contractor)).Include(p => p.Contractors.Select(c => c.Address)).Include(p => p.Contractors.Select(c => c.HumanResources)).Where(p => p.ParentId == clientId).ToList();
+                if (clients.Count > 0)
                 {
-                    result = client.Contractors.Select(p => Mapper.MapUser(p)).ToList();
+                    result = clients.SelectMany(p => p.Contractors).Distinct().Select(p => Mapper.MapUser(p)).ToList();
                 }
             }
             return result;
