@@ -175,7 +175,7 @@ namespace Raldalio.Tests
             var second = Funded.User(RoleType.Client, f.Coordinator);
             var ird = Lines.Tag();
             var contractor = Funded.User(RoleType.Contractor, null, ird);
-            Funded.Async.UpdateContractorClientsAsync(new User { Id = contractor, Clients = new List<User> { new User { Id = f.Client }, new User { Id = second } } }).Wait();
+            Funded.Async.UpdateContractorClientsAsync(new User { Id = contractor, Clients = Funded.Funding.GetAllClientContractors().Where(p => p.Id == f.Client || p.Id == second).ToList() }).Wait();
 
             Assert.Equal(new[] { f.Client, second }, Funded.Funding.GetContractorClients(contractor).Select(p => p.Id).OrderBy(p => p));
             Assert.Equal(new[] { f.Client, second }, Funded.Async.GetContractorClientIdsAsync(contractor).Result.OrderBy(p => p));
