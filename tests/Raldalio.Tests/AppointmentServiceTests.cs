@@ -234,7 +234,7 @@ namespace Raldalio.Tests
         }
 
         [Fact]
-        public void ClaimAndInvoicingFeedsReadTheUsersLinesAndMarkTheirBookings()
+        public void ClaimAndInvoicingFeedsReadTheLinesBookingsAndMarkThem()
         {
             var care = _r.Type("Care", SubAppointmentType.Client | SubAppointmentType.Careable);
             var active = _r.New(care, Monday.AddHours(9), 2, _r.Staff, _r.Client);
@@ -244,8 +244,7 @@ namespace Raldalio.Tests
             lodged.ProcessingStatus = AppointmentProcessingStatus.Lodged;
             _r.Add(lodged);
 
-            Assert.Equal(new[] { id }, Ids(_service.GetSupportClaimAppointments(_r.Client, Monday, Monday.AddDays(6))));
-            Assert.Empty(_service.GetSupportClaimAppointments(_r.Staff, Monday, Monday.AddDays(6)));
+            Assert.Equal(new[] { id }, Ids(_service.GetSupportClaimAppointments(_r.Line, Monday, Monday.AddDays(6))));
             Assert.Equal(2f, _service.CalculateHoursByService(_r.Client, _r.Line, false, Monday, Monday.AddDays(6)));
             Assert.Equal(AppointmentProcessingStatus.ReadyToInvoice, _service.GetSILInvoicingAppointmentsInPeriod(_r.Line, Monday, Monday.AddDays(6)).Single(p => p.Id == id).ProcessingStatus);
             Assert.Contains(new DateTime(2029, 12, 31), _service.GetSILInvoicingPeriods(_r.Line, Monday.AddDays(6)).Select(p => p.Start));
