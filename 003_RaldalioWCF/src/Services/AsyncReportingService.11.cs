@@ -19,9 +19,7 @@ namespace Raldalio.WCF.Services
     /// <summary>
     /// PerCall creates a new service instance, and with it a new context, for each request.
     /// </summary>
-    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerCall, IncludeExceptionDetailInFaults = true)]
-    [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
-    public class AsyncReportingService : IAsyncReportingContract
+    public partial class AsyncReportingService : IAsyncReportingContract
     {
         /// <summary>
         /// The cutoff is inclusive. Appointments with Start equal to it are counted.
@@ -39,7 +37,7 @@ namespace Raldalio.WCF.Services
                     .Where(p => 
                         p.ClientId != null && 
                         p.Start <= maximum && 
-                        p.Status != AppointmentStatuses.Canceled &&
+                        p.Status != AppointmentStatus.Cancelled &&
                         p.ServiceLine.ServiceType.InvoicingType == InvoicingType.ClockedIn &&
                         p.AppointmentType.Type.HasFlag((Enum)SubAppointmentType.IsConsiderForReports)
                     )

@@ -5,29 +5,17 @@ using System.ServiceModel;
 using Raldalio.Data;
 using System.Data.Entity;
 using System.ServiceModel.Channels;
-using Raldalio.Shared.Data;
-using Raldalio.Shared.Utilities;
 using System.Linq;
 using System.Linq.Expressions;
 using System;
 using System.Collections.Generic;
-using Raldalio.Shared.Exceptions;
-using Raldalio.Shared.Args.Report;
 using System.IO;
-using Raldalio.Data.Interfaces;
-using Raldalio.Data.Interfaces.Entity;
 using System.Threading.Tasks;
-using Raldalio.Shared.Args.DocumentClaim;
-using Raldalio.Shared.Intefaces.Data.Entity;
 using Raldalio.Shared.Enums.Service;
-using Raldalio.Shared.Args.ServiceDocument;
-using Raldalio.Shared.Intefaces.Data.Repository;
 
 namespace Raldalio.WCF.Services
 {
-    [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
-    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerCall, IncludeExceptionDetailInFaults = true)]
-    public class AsyncReportingService : IAsyncReportingContract
+    public partial class AsyncReportingService : IAsyncReportingContract
     {
         public async Task<List<ServiceLineEntity>> ServiceLineAccrualsAsync(int userId, InvoicingType invoicingType)
         {

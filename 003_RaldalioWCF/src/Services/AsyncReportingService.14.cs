@@ -17,9 +17,7 @@ namespace Raldalio.WCF.Services
     /// A new instance is created for every call, so no state or context is shared between requests.
     /// Server exception details are returned to the client in faults.
     /// </summary>
-    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerCall, IncludeExceptionDetailInFaults = true)]
-	[AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
-	public class AsyncReportingService : IAsyncReportingContract
+	public partial class AsyncReportingService : IAsyncReportingContract
 	{
         /// <summary>
         /// Returns each requested user's service lines whose service type has the given invoicing

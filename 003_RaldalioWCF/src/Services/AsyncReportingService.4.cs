@@ -20,7 +20,7 @@ namespace Raldalio.WCF.Services
             // built after AsEnumerable. LINQ to Entities cannot construct mapped entity types
             // inside a query, so the entities cannot be built here.
             var lines = from l in _db.FFSInvoiceReportLines
-                        where !l.IsDeleted && l.InvoiceReportId == id
+                        where l.InvoiceReportId == id
                         select new
                         {
                             // Every member listed here becomes a selected column, so only these
@@ -33,22 +33,21 @@ namespace Raldalio.WCF.Services
                             l.InvoiceReportId,
                             l.InvId,
                             l.LineId,
-                            l.Client.Name,
-                            l.Service.NHI,
+                            l.Name,
+                            l.NHI,
                             l.ServiceId,
-                            l.Service.Volume,
-                            ServiceStart = l.Service.Soa,
-                            ServiceEnd = l.Service.Eoa,
-                            LineTotal = l.Service.Amount,
-                            l.Service.WeeklyPlanned,
+                            l.Volume,
+                            ServiceStart = l.ServiceStart,
+                            ServiceEnd = l.ServiceEnd,
+                            LineTotal = l.LineTotal,
+                            l.WeeklyPlanned,
                             l.TimesheetHours,
                             l.RequiresCheck,
-                            l.Client.ClientId,
+                            l.ClientId,
 
                             l.IncludeInInvoice,
 
-                            LineAppointments = from app in l.Appointments
-                                               where !app.IsDeleted
+                            LineAppointments = from app in l.LineAppointments
                                                select new
                                                {
                                                    // Only link rows with IsDeleted false are kept,
@@ -133,7 +132,7 @@ namespace Raldalio.WCF.Services
                                     StaffId = app.Appointment.StaffId,
                                     Client = app.Appointment.Client == null ? null : new User
                                     {
-                                        Id = app.Appointment.Client.Id ?? 0,
+                                        Id = app.Appointment.Client.Id,
                                         FirstName = app.Appointment.Client.FirstName,
                                         LastName = app.Appointment.Client.LastName,
                                         UserType = app.Appointment.Client.UserType,
@@ -141,7 +140,7 @@ namespace Raldalio.WCF.Services
                                     },
                                     Staff = app.Appointment.Staff == null ? null : new User
                                     {
-                                        Id = app.Appointment.Staff.Id ?? 0,
+                                        Id = app.Appointment.Staff.Id,
                                         FirstName = app.Appointment.Staff.FirstName,
                                         LastName = app.Appointment.Staff.LastName,
                                         UserType = app.Appointment.Staff.UserType,
@@ -162,7 +161,7 @@ namespace Raldalio.WCF.Services
             // into anonymous shapes comes first, and entity construction happens in memory after
             // AsEnumerable.
             var lines = from l in _db.QUAVAVANInvoiceReportLines
-                        where !l.IsDeleted && l.InvoiceReportId == id
+                        where l.InvoiceReportId == id
                         select new
                         {
                             // Name, NHI and ClientId are read through the line's Client, while the
@@ -173,21 +172,20 @@ namespace Raldalio.WCF.Services
                             l.InvoiceReportId,
                             l.InvId,
                             l.LineId,
-                            l.Client.Name,
-                            l.Client.NHI,
-                            l.ServiceDocument.ServiceDocumentId,
-                            l.ServiceDocument.ServiceId,
-                            l.ServiceDocument.Volume,
-                            ServiceStart = l.ServiceDocument.Soa,
-                            ServiceEnd = l.ServiceDocument.Eoa,
-                            LineTotal = l.ServiceDocument.Amount,
+                            l.Name,
+                            l.NHI,
+                            l.ServiceDocumentId,
+                            l.ServiceId,
+                            l.Volume,
+                            ServiceStart = l.ServiceStart,
+                            ServiceEnd = l.ServiceEnd,
+                            LineTotal = l.LineTotal,
 
-                            l.Client.ClientId,
+                            l.ClientId,
 
                             l.IncludeInInvoice,
 
-                            LineClaims = from c in l.Claims
-                                         where !c.IsDeleted
+                            LineClaims = from c in l.LineClaims
                                          select new
                                          {
                                              // Only claim links whose IsDeleted is false are
@@ -214,7 +212,7 @@ namespace Raldalio.WCF.Services
                                                  c.Claim.DatePaid,
                                                  c.Claim.Status,
                                                  c.Claim.InvoiceStatus,
-                                                 c.Claim.ServiceType,
+                                                 ServiceType = c.Claim.ServiceDocument.ServiceLine.ServiceType.Name,
                                                  c.Claim.Reference,
                                                  Contractor = c.Claim.ContractorId == null ? null : new
                                                  {
@@ -226,11 +224,11 @@ namespace Raldalio.WCF.Services
                                                  },
                                                  User = new
                                                  {
-                                                     c.Claim.User.Id,
-                                                     c.Claim.User.FirstName,
-                                                     c.Claim.User.LastName,
-                                                     c.Claim.User.UserType,
-                                                     c.Claim.User.CompanyName
+                                                     c.Claim.ServiceDocument.ServiceLine.User.Id,
+                                                     c.Claim.ServiceDocument.ServiceLine.User.FirstName,
+                                                     c.Claim.ServiceDocument.ServiceLine.User.LastName,
+                                                     c.Claim.ServiceDocument.ServiceLine.User.UserType,
+                                                     c.Claim.ServiceDocument.ServiceLine.User.CompanyName
                                                  }
                                              }
                                          }
@@ -284,7 +282,7 @@ namespace Raldalio.WCF.Services
                             {
                                 Contractor = c.Claim.Contractor == null ? null : new User
                                 {
-                                    Id = c.Claim.Contractor.Id ?? 0,
+                                    Id = c.Claim.Contractor.Id,
                                     FirstName = c.Claim.Contractor.FirstName,
                                     LastName = c.Claim.Contractor.LastName,
                                     UserType = c.Claim.Contractor.UserType,
@@ -292,7 +290,7 @@ namespace Raldalio.WCF.Services
                                 },
                                 User = c.Claim.User == null ? null : new User
                                 {
-                                    Id = c.Claim.User.Id ?? 0,
+                                    Id = c.Claim.User.Id,
                                     FirstName = c.Claim.User.FirstName,
                                     LastName = c.Claim.User.LastName,
                                     UserType = c.Claim.User.UserType,
@@ -314,7 +312,7 @@ namespace Raldalio.WCF.Services
             // are reached through ServiceDocument.Client, unlike the QUAVAVAN loader, which reads them
             // from the line's own Client.
             var lines = from l in _db.EGLInvoiceReportLines
-                        where !l.IsDeleted && l.InvoiceReportId == id
+                        where l.InvoiceReportId == id
                         select new
                         {
                             // The anonymous member names here (ClientName, NHINumber, Start, End)
@@ -326,16 +324,15 @@ namespace Raldalio.WCF.Services
                             l.InvId,
                             l.LineId,
                             l.ServiceDocumentId,
-                            ClientName = l.ServiceDocument.Client.Name,
-                            NHINumber = l.ServiceDocument.Client.NHI,
-                            Start = l.ServiceDocument.Soa,
-                            End = l.ServiceDocument.Eoa,
-                            l.ServiceDocument.Amount,
+                            ClientName = l.ClientName,
+                            NHINumber = l.NHINumber,
+                            Start = l.Start,
+                            End = l.End,
+                            l.Amount,
 
                             l.IncludeInInvoice,
 
-                            LineClaims = from c in l.Claims
-                                         where !c.IsDeleted
+                            LineClaims = from c in l.LineClaims
                                          select new
                                          {
                                              // Soft-deleted claim links are left out, and the
@@ -360,7 +357,7 @@ namespace Raldalio.WCF.Services
                                                  c.Claim.DatePaid,
                                                  c.Claim.Status,
                                                  c.Claim.InvoiceStatus,
-                                                 c.Claim.ServiceType,
+                                                 ServiceType = c.Claim.ServiceDocument.ServiceLine.ServiceType.Name,
                                                  c.Claim.Reference,
                                                  Contractor = c.Claim.ContractorId == null ? null : new
                                                  {
@@ -372,11 +369,11 @@ namespace Raldalio.WCF.Services
                                                  },
                                                  User = new
                                                  {
-                                                     c.Claim.User.Id,
-                                                     c.Claim.User.FirstName,
-                                                     c.Claim.User.LastName,
-                                                     c.Claim.User.UserType,
-                                                     c.Claim.User.CompanyName
+                                                     c.Claim.ServiceDocument.ServiceLine.User.Id,
+                                                     c.Claim.ServiceDocument.ServiceLine.User.FirstName,
+                                                     c.Claim.ServiceDocument.ServiceLine.User.LastName,
+                                                     c.Claim.ServiceDocument.ServiceLine.User.UserType,
+                                                     c.Claim.ServiceDocument.ServiceLine.User.CompanyName
                                                  }
                                              }
                                          }
@@ -426,7 +423,7 @@ namespace Raldalio.WCF.Services
                             {
                                 Contractor = c.Claim.Contractor == null ? null : new User
                                 {
-                                    Id = c.Claim.Contractor.Id ?? 0,
+                                    Id = c.Claim.Contractor.Id,
                                     FirstName = c.Claim.Contractor.FirstName,
                                     LastName = c.Claim.Contractor.LastName,
                                     UserType = c.Claim.Contractor.UserType,
@@ -434,7 +431,7 @@ namespace Raldalio.WCF.Services
                                 },
                                 User = c.Claim.User == null ? null : new User
                                 {
-                                    Id = c.Claim.User.Id ?? 0,
+                                    Id = c.Claim.User.Id,
                                     FirstName = c.Claim.User.FirstName,
                                     LastName = c.Claim.User.LastName,
                                     UserType = c.Claim.User.UserType,
@@ -455,8 +452,8 @@ namespace Raldalio.WCF.Services
             // amount and admin figures (AdminPercentage, WeeklyAmount, Weeks), so nothing about
             // the line is read through navigations. Soft-deleted lines are skipped, and an
             // unmatched id gives an empty list.
-            var lines = from l in _db.AdminClaimReportLines
-                        where !l.IsDeleted && l.InvoiceReportId == id
+            var lines = from l in _db.AdminClaimsReportLines
+                        where l.InvoiceReportId == id
                         select new
                         {
                             // The values are taken exactly as stored. Nothing here works out
@@ -465,16 +462,15 @@ namespace Raldalio.WCF.Services
                             l.Id,
                             l.InvoiceReportId,
                             l.FullName,
-                            Start = l.Soa,
-                            End = l.Eoa,
+                            Start = l.Start,
+                            End = l.End,
                             l.Amount,
 
                             l.AdminPercentage,
                             l.WeeklyAmount,
                             l.Weeks,
 
-                            LineClaims = from c in l.Claims
-                                         where !c.IsDeleted
+                            LineClaims = from c in l.LineClaims
                                          select new
                                          {
                                              // Only claim links that are not soft-deleted are
@@ -498,7 +494,7 @@ namespace Raldalio.WCF.Services
                                                  c.Claim.DatePaid,
                                                  c.Claim.Status,
                                                  c.Claim.InvoiceStatus,
-                                                 c.Claim.ServiceType,
+                                                 ServiceType = c.Claim.ServiceDocument.ServiceLine.ServiceType.Name,
                                                  c.Claim.Reference,
                                                  Contractor = c.Claim.ContractorId == null ? null : new
                                                  {
@@ -510,11 +506,11 @@ namespace Raldalio.WCF.Services
                                                  },
                                                  User = new
                                                  {
-                                                     c.Claim.User.Id,
-                                                     c.Claim.User.FirstName,
-                                                     c.Claim.User.LastName,
-                                                     c.Claim.User.UserType,
-                                                     c.Claim.User.CompanyName
+                                                     c.Claim.ServiceDocument.ServiceLine.User.Id,
+                                                     c.Claim.ServiceDocument.ServiceLine.User.FirstName,
+                                                     c.Claim.ServiceDocument.ServiceLine.User.LastName,
+                                                     c.Claim.ServiceDocument.ServiceLine.User.UserType,
+                                                     c.Claim.ServiceDocument.ServiceLine.User.CompanyName
                                                  }
                                              }
                                          }
@@ -560,7 +556,7 @@ namespace Raldalio.WCF.Services
                             {
                                 Contractor = c.Claim.Contractor == null ? null : new User
                                 {
-                                    Id = c.Claim.Contractor.Id ?? 0,
+                                    Id = c.Claim.Contractor.Id,
                                     FirstName = c.Claim.Contractor.FirstName,
                                     LastName = c.Claim.Contractor.LastName,
                                     UserType = c.Claim.Contractor.UserType,
@@ -568,7 +564,7 @@ namespace Raldalio.WCF.Services
                                 },
                                 User = c.Claim.User == null ? null : new User
                                 {
-                                    Id = c.Claim.User.Id ?? 0,
+                                    Id = c.Claim.User.Id,
                                     FirstName = c.Claim.User.FirstName,
                                     LastName = c.Claim.User.LastName,
                                     UserType = c.Claim.User.UserType,
@@ -588,8 +584,8 @@ namespace Raldalio.WCF.Services
             // Loads the support claim lines of one report, with every stored cost and hours
             // figure. Soft-deleted lines are skipped, and an empty result is returned as an empty
             // list.
-            var lines = from l in _db.SupportClaimReportLines
-                        where !l.IsDeleted && l.InvoiceReportId == id
+            var lines = from l in _db.SupportClaimsReportLines
+                        where l.InvoiceReportId == id
                         select new
                         {
                             // Each hours/cost pair and the setup fee are read as stored. No total
@@ -598,8 +594,8 @@ namespace Raldalio.WCF.Services
                             l.Id,
                             l.InvoiceReportId,
                             l.FullName,
-                            Start = l.Soa,
-                            End = l.Eoa,
+                            Start = l.Start,
+                            End = l.End,
                             l.FundingPurpose,
                             l.Amount,
 
@@ -617,8 +613,7 @@ namespace Raldalio.WCF.Services
                             l.SetupFee,
                             l.Weeks,
 
-                            LineClaims = from c in l.Claims
-                                         where !c.IsDeleted
+                            LineClaims = from c in l.LineClaims
                                          select new
                                          {
                                              // Besides the claim itself, each non-deleted claim
@@ -642,7 +637,7 @@ namespace Raldalio.WCF.Services
                                                  c.Claim.DatePaid,
                                                  c.Claim.Status,
                                                  c.Claim.InvoiceStatus,
-                                                 c.Claim.ServiceType,
+                                                 ServiceType = c.Claim.ServiceDocument.ServiceLine.ServiceType.Name,
                                                  c.Claim.Reference,
                                                  Contractor = c.Claim.ContractorId == null ? null : new
                                                  {
@@ -654,11 +649,11 @@ namespace Raldalio.WCF.Services
                                                  },
                                                  User = new
                                                  {
-                                                     c.Claim.User.Id,
-                                                     c.Claim.User.FirstName,
-                                                     c.Claim.User.LastName,
-                                                     c.Claim.User.UserType,
-                                                     c.Claim.User.CompanyName
+                                                     c.Claim.ServiceDocument.ServiceLine.User.Id,
+                                                     c.Claim.ServiceDocument.ServiceLine.User.FirstName,
+                                                     c.Claim.ServiceDocument.ServiceLine.User.LastName,
+                                                     c.Claim.ServiceDocument.ServiceLine.User.UserType,
+                                                     c.Claim.ServiceDocument.ServiceLine.User.CompanyName
                                                  }
                                              },
                                              Appointments = from a in c.Appointments
@@ -726,7 +721,7 @@ namespace Raldalio.WCF.Services
                             {
                                 Contractor = c.Claim.Contractor == null ? null : new User
                                 {
-                                    Id = c.Claim.Contractor.Id ?? 0,
+                                    Id = c.Claim.Contractor.Id,
                                     FirstName = c.Claim.Contractor.FirstName,
                                     LastName = c.Claim.Contractor.LastName,
                                     UserType = c.Claim.Contractor.UserType,
@@ -734,7 +729,7 @@ namespace Raldalio.WCF.Services
                                 },
                                 User = c.Claim.User == null ? null : new User
                                 {
-                                    Id = c.Claim.User.Id ?? 0,
+                                    Id = c.Claim.User.Id,
                                     FirstName = c.Claim.User.FirstName,
                                     LastName = c.Claim.User.LastName,
                                     UserType = c.Claim.User.UserType,
@@ -758,8 +753,8 @@ namespace Raldalio.WCF.Services
             // Loads the direct credit schedule lines of one report, skipping soft-deleted lines.
             // The bank details, codes and the two blank columns are stored on the line and read as
             // they are, and an unmatched id gives an empty list.
-            var lines = from l in _db.DirectCreditScheduleReportLines
-                        where !l.IsDeleted && l.InvoiceReportId == id
+            var lines = from l in _db.directCreditScheduleReportLines
+                        where l.InvoiceReportId == id
                         select new
                         {
                             // The member order follows the order the columns are listed in, but
@@ -783,8 +778,7 @@ namespace Raldalio.WCF.Services
                             l.BlankColumn,
                             l.BlankColumn2,
                             l.BankAccountName,
-                            LineClaims = from c in l.Claims
-                                         where !c.IsDeleted
+                            LineClaims = from c in l.LineClaims
                                          select new
                                          {
                                              // Only non-deleted claim links are kept. Unlike the
@@ -807,7 +801,7 @@ namespace Raldalio.WCF.Services
                                                  c.Claim.DatePaid,
                                                  c.Claim.Status,
                                                  c.Claim.InvoiceStatus,
-                                                 c.Claim.ServiceType,
+                                                 ServiceType = c.Claim.ServiceDocument.ServiceLine.ServiceType.Name,
                                                  c.Claim.Reference,
                                                  Contractor = new
                                                  {
@@ -819,11 +813,11 @@ namespace Raldalio.WCF.Services
                                                  },
                                                  User = new
                                                  {
-                                                     c.Claim.User.Id,
-                                                     c.Claim.User.FirstName,
-                                                     c.Claim.User.LastName,
-                                                     c.Claim.User.UserType,
-                                                     c.Claim.User.CompanyName
+                                                     c.Claim.ServiceDocument.ServiceLine.User.Id,
+                                                     c.Claim.ServiceDocument.ServiceLine.User.FirstName,
+                                                     c.Claim.ServiceDocument.ServiceLine.User.LastName,
+                                                     c.Claim.ServiceDocument.ServiceLine.User.UserType,
+                                                     c.Claim.ServiceDocument.ServiceLine.User.CompanyName
                                                  }
                                              }
                                          }
@@ -878,7 +872,7 @@ namespace Raldalio.WCF.Services
                             {
                                 Contractor = c.Claim.Contractor == null ? null : new User
                                 {
-                                    Id = c.Claim.Contractor.Id ?? 0,
+                                    Id = c.Claim.Contractor.Id,
                                     FirstName = c.Claim.Contractor.FirstName,
                                     LastName = c.Claim.Contractor.LastName,
                                     UserType = c.Claim.Contractor.UserType,
@@ -886,7 +880,7 @@ namespace Raldalio.WCF.Services
                                 },
                                 User = c.Claim.User == null ? null : new User
                                 {
-                                    Id = c.Claim.User.Id ?? 0,
+                                    Id = c.Claim.User.Id,
                                     FirstName = c.Claim.User.FirstName,
                                     LastName = c.Claim.User.LastName,
                                     UserType = c.Claim.User.UserType,

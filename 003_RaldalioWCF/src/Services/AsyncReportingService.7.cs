@@ -12,9 +12,7 @@ using System.Threading.Tasks;
 
 namespace Raldalio.WCF.Services
 {
-	[AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
-	[ServiceBehavior(InstanceContextMode = InstanceContextMode.PerCall, IncludeExceptionDetailInFaults = true)]
-	public class AsyncReportingService : IAsyncReportingContract
+	public partial class AsyncReportingService : IAsyncReportingContract
 	{
 		/// <summary>
 		/// Returns active, non-recurring client appointments in the window. Those that were

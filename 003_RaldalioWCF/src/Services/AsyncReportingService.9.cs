@@ -18,22 +18,13 @@ namespace Raldalio.WCF.Services
     /// <summary>
     ///     A class for interacting with asynchronous reports
     /// </summary>
-    [ServiceBehavior(
-
-        // Tells the service to return exception information
-        IncludeExceptionDetailInFaults = true,
-
-        // Tells WCF to create a new PerCall instance for each method instance
-        InstanceContextMode = InstanceContextMode.PerCall
-    )]
-    [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
-    public class AsyncReportingService : IAsyncReportingContract
+    public partial class AsyncReportingService : IAsyncReportingContract
     {
         /// <summary>
         ///     Gets the list of invoice reports for a given <paramref name="type"/>
         /// </summary>
         /// <param name="type"><see cref="HistoryType"/></param>
-        public async Task<List<InvoiceReport>> GetInvoiceReports(HistoryType type)
+        public async Task<List<InvoiceReport>> GetInvoiceReportSummariesAsync(HistoryType type)
         {
             // Each call opens and disposes its own context. This matches the PerCall instancing,
             // so no context is shared between requests.

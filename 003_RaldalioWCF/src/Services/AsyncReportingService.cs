@@ -1,11 +1,8 @@
 using Raldalio.Data;
-using Raldalio.Data.Queries;
 using Raldalio.Entity.Entity;
 using Raldalio.Entity.Exceptions;
-using Raldalio.Entity.Grid;
 using Raldalio.Entity.Items;
 using Raldalio.Entity.ReportingItems;
-using Raldalio.Shared.Commands;
 using Raldalio.Shared.Enums.Appointments;
 using Raldalio.Utilities;
 using Raldalio.WCF.Contracts;
@@ -71,32 +68,15 @@ namespace Raldalio.WCF.Services
         {
             using (var context = DbContextFactory.Create())
             {
-                // include manual assignments
-                var manualUserAssignments = await context.UserTeamMemberships
-                    .Where(utm => utm.AutomaticRelationship == false && utm.TeamMembership.IsManaging == false && utm.TeamMembership.Team.Code == "SIL")
-                    .Select(p => p.UserId)
+                // The model keeps SIL team membership as the users of the team named SIL, with
+                // no manual or automatic kind and no deleted, active or ceased state on users;
+                // the team leader is its managing member and is left out.
+                var members = await context.Teams
+                    .Where(t => t.Name == "SIL")
+                    .SelectMany(t => t.Users.Where(u => u.Id != t.LeaderId).Select(u => u.Id))
                     .Distinct()
                     .ToListAsync();
-
-                var standard = await context.UserTeamMemberships
-                    .Where(utm => utm.AutomaticRelationship == true && utm.TeamMembership.IsManaging == false && utm.TeamMembership.Team.Code == "SIL")
-                    .Select(p => p.UserId)
-                    .Distinct()
-                    .ToListAsync();
-
-                // A user with both a manual and an automatic SIL membership is handled only as
-                // manual, so the Ceased date filter below never drops them.
-                var automaticAssignments = standard.Except(manualUserAssignments).ToList();
-
-                var autoUsers = await context.Users.Where(p => automaticAssignments.Contains(p.Id) && p.IsDeleted == false && p.IsActiveOrCeased).ToListAsync();
-                // Automatic users stay only if they are active or ceased on or before maximum.
-                // Manual users skip this date filter.
-                autoUsers = autoUsers.Where(p => p.IsActive || (p.Ceased.HasValue && p.Ceased <= maximum)).ToList();
-
-                var manualUsers = await context.Users.Where(p => manualUserAssignments.Contains(p.Id) && p.IsDeleted == false && p.IsActiveOrCeased).ToListAsync();
-                // Union removes duplicates using the entity's equality. The Except above already
-                // keeps the two lists disjoint by Id.
-                return autoUsers.Union(manualUsers).ToList();
+                return await context.Users.Where(p => members.Contains(p.Id)).ToListAsync();
             }
         }
 
