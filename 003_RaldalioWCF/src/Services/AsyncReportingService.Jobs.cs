@@ -132,10 +132,11 @@ namespace Raldalio.WCF.Services
         public async Task<EGLInvoicingReportResult> GetEGLInvoicingReportAsync(DateTime date, string invoiceId, IEnumerable<int> clientIdsFilter = null)
         {
             var items = await Task.Run(() => new ReportingService().EGLInvoicingReport());
+            var clientOf = ClientsOf(items.SelectMany(p => p.Claims));
             int lineId = 1;
             var lines = items.Select(p => new EGLInvoiceReportLine
             {
-                ClientId = p.Claims.First().ClientId,
+                ClientId = clientOf[p.Claims.First().ServiceDocumentId],
                 ServiceDocumentId = p.Claims.First().ServiceDocumentId,
                 InvId = invoiceId,
                 ClientName = p.ClientName,
@@ -216,12 +217,8 @@ namespace Raldalio.WCF.Services
             try
             {
                 var claims = calculate();
-                var documentIds = claims.Select(p => p.ServiceDocumentId).Distinct().ToList();
-                using (var db = DbContextFactory.Create())
-                {
-                    var clientOf = db.ServiceDocuments.Where(p => documentIds.Contains(p.Id)).Select(p => new { p.Id, p.ServiceLine.UserId }).ToDictionary(p => p.Id, p => p.UserId);
-                    claims.ForEach(p => p.ClientId = clientOf[p.ServiceDocumentId]);
-                }
+                var clientOf = ClientsOf(claims);
+                claims.ForEach(p => p.ClientId = clientOf[p.ServiceDocumentId]);
                 result.Items = claims.Where(p => clients.Any(c => c.Id == p.ClientId)).ToList();
             }
             catch (Exception e)
@@ -234,6 +231,18 @@ namespace Raldalio.WCF.Services
             log.AppendLine($"{result.Items.Count} claims, {result.SkippedClients.Count} clients skipped");
             result.Log = log.ToString();
             return result;
+        }
+
+        /// <summary>
+        /// The client of each claim's service document, keyed by document id.
+        /// </summary>
+        private static Dictionary<int, int> ClientsOf(IEnumerable<ServiceClaim> claims)
+        {
+            var documentIds = claims.Select(p => p.ServiceDocumentId).Distinct().ToList();
+            using (var db = DbContextFactory.Create())
+            {
+                return db.ServiceDocuments.Where(p => documentIds.Contains(p.Id)).Select(p => new { p.Id, p.ServiceLine.UserId }).ToDictionary(p => p.Id, p => p.UserId);
+            }
         }
 
         public Task<int> UpdateInvoiceHistoryAsync(InvoiceHistory history)

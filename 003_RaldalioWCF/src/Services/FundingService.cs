@@ -678,7 +678,7 @@ namespace Raldalio.WCF.Services
                 {
                     double remainingFunding = serviceLine.GetRemainingFunding();
                     List<int?> appointmentIds = new List<int?>();
-                    List<Appointment> appointments = appointmentContract.GetSupportClaimAppointments(serviceLine.Id, serviceLine.Start, DateRangeUtilties.StartOfWeek(DateTime.Now, DayOfWeek.Monday)).ToList();
+                    List<Appointment> appointments = appointmentContract.GetSupportClaimAppointments(user.Id, serviceLine.Start, DateRangeUtilties.StartOfWeek(DateTime.Now, DayOfWeek.Monday)).Where(p => p.ServiceLineId == serviceLine.Id).ToList();
                     if (appointments.Count > 0)
                     {
                         DateTime startDate = appointments.Min(p => p.Start);
