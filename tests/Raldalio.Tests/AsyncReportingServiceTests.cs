@@ -64,8 +64,8 @@ namespace Raldalio.Tests
             }
         }
 
-        [Fact]
-        public void InvoicingRunsBillLockedHoursAndPaidClaims()
+        // A roster whose client (and coordinator, the leader) is in a team named SIL.
+        private static Roster SilClient()
         {
             var r = new Roster();
             using (var db = DbContextFactory.Create())
@@ -76,18 +76,25 @@ namespace Raldalio.Tests
                 db.Teams.Add(team);
                 db.SaveChanges();
             }
+            return r;
+        }
+
+        private static int Visit(Roster r, int line, int day, double hours, AppointmentStatus status, AppointmentProcessingStatus processing)
+        {
+            var appointment = r.New(r.Type("Visit", SubAppointmentType.Client), Period.AddDays(day).AddHours(9), hours, r.Staff, r.Client, status: status);
+            appointment.ServiceLineId = line;
+            appointment.ProcessingStatus = processing;
+            return r.Add(appointment);
+        }
+
+        [Fact]
+        public void InvoicingRunsBillLockedHoursAndPaidClaims()
+        {
+            var r = SilClient();
             var sil = Line(r, InvoicingType.MonthlySIL, 40, 1);
-            var visit = r.Type("Visit", SubAppointmentType.Client);
-            int Visit(int day, double hours, AppointmentStatus status, AppointmentProcessingStatus processing)
-            {
-                var appointment = r.New(visit, Period.AddDays(day).AddHours(9), hours, r.Staff, r.Client, status: status);
-                appointment.ServiceLineId = sil;
-                appointment.ProcessingStatus = processing;
-                return r.Add(appointment);
-            }
-            var locked = new[] { Visit(1, 3, AppointmentStatus.Locked, AppointmentProcessingStatus.Active), Visit(8, 2.5, AppointmentStatus.Locked, AppointmentProcessingStatus.Active) };
-            Visit(15, 1, AppointmentStatus.Locked, AppointmentProcessingStatus.Processed);
-            Visit(20, 0.5, AppointmentStatus.Completed, AppointmentProcessingStatus.Active);
+            var locked = new[] { Visit(r, sil, 1, 3, AppointmentStatus.Locked, AppointmentProcessingStatus.Active), Visit(r, sil, 8, 2.5, AppointmentStatus.Locked, AppointmentProcessingStatus.Active) };
+            Visit(r, sil, 15, 1, AppointmentStatus.Locked, AppointmentProcessingStatus.Processed);
+            Visit(r, sil, 20, 0.5, AppointmentStatus.Completed, AppointmentProcessingStatus.Active);
 
             // 5.5 locked hours, capped at 4 planned less 1 invoiced; 3 + 1 is not the 7 on the timesheet.
             var ffs = _service.GetFFSInvoicingReportAsync(new DateTime(2030, 11, 5), "F" + r.Tag, new[] { r.Client }).Result;
@@ -108,6 +115,20 @@ namespace Raldalio.Tests
             Claim(egl, 100, ClaimStatus.Processed, DateTime.Today.AddDays(-5));
             var enabling = _service.GetEGLInvoicingReportAsync(DateTime.Today, "E" + r.Tag, new[] { r.Client }).Result.Items.Single();
             Assert.Equal((300d, r.Client, "E" + r.Tag, 2), (enabling.Amount, enabling.ClientId, enabling.InvId, enabling.LineClaims.Count));
+        }
+
+        [Fact]
+        public void HoursBeyondALinesPlanGoToTheClientsLineWithRoomInThePeriod()
+        {
+            var r = SilClient();
+            var full = Line(r, InvoicingType.MonthlySIL, 40, 2);
+            var spare = Line(r, InvoicingType.MonthlySIL, 30, 2);
+            Visit(r, full, 1, 10, AppointmentStatus.Locked, AppointmentProcessingStatus.Active);
+            Visit(r, spare, 2, 2, AppointmentStatus.Locked, AppointmentProcessingStatus.Active);
+
+            // 8 planned hours each: 2 of the 10 move to the other line, and 8 + 4 match the timesheet.
+            var lines = _service.GetFFSInvoicingReportAsync(new DateTime(2030, 11, 5), "F" + r.Tag, new[] { r.Client }).Result.Items;
+            Assert.Equal(new[] { (8d, 320d, false), (4d, 120d, false) }, lines.OrderByDescending(p => p.Rate).Select(p => (p.Volume, p.LineTotal, p.RequiresCheck)));
         }
 
         [Fact]
