@@ -19,11 +19,6 @@ namespace Raldalio.Data
             db.SaveChanges();
         }
 
-        public static void Audit<T>(RaldalioDevDB db, int auditUserId, int? staffId, int? clientId, int objectId, AuditObject auditObject, AuditType auditType, T newData) where T : class
-        {
-            Audit(db, auditUserId, staffId, clientId, objectId, auditObject, auditType, null, newData);
-        }
-
         public static void Audit<T>(RaldalioDevDB db, int auditUserId, int? staffId = null, int? clientId = null, int objectId = 0, AuditObject auditObject = default, AuditType auditType = default, T oldData = null, T newData = null) where T : class
         {
             db.Audits.Add(NewAudit(auditUserId, staffId, clientId, objectId, auditObject, auditType, Edits(oldData, newData)));

@@ -1,7 +1,6 @@
 // Replaces the MySQL EF6 provider (MySql.Data.EntityFramework), which NuGet here does not serve; written here.
 // The DDL for a store model: every table first, then the indexes the model asks for, then the
 // foreign keys, so that tables may refer to each other in any order.
-using System;
 using System.Collections.Generic;
 using System.Data.Entity.Core.Metadata.Edm;
 using System.Data.Entity.Infrastructure.Annotations;

@@ -8,20 +8,13 @@ namespace MySql.Data.EntityFramework
 {
     public sealed class MySqlConnectionFactory : IDbConnectionFactory
     {
-        readonly string _baseConnectionString;
-
-        public MySqlConnectionFactory(string baseConnectionString = "server=127.0.0.1")
-        {
-            _baseConnectionString = baseConnectionString;
-        }
-
         public DbConnection CreateConnection(string nameOrConnectionString)
         {
             if (nameOrConnectionString.Contains("="))
             {
                 return new MySqlConnection(nameOrConnectionString);
             }
-            var builder = new MySqlConnectionStringBuilder(_baseConnectionString) { Database = nameOrConnectionString };
+            var builder = new MySqlConnectionStringBuilder("server=127.0.0.1") { Database = nameOrConnectionString };
             return new MySqlConnection(builder.ConnectionString);
         }
     }

@@ -198,14 +198,23 @@ namespace MySql.Data.EntityFramework
         // Makes s a derived table, so that any operator can follow.
         Select Wrap(Select s)
         {
-            var alias = NewAlias();
             var names = Names(s.Shape.Leaves().Count());
-            var wrapped = new Select { From = "(" + Render(s, null, names) + ") AS " + Q(alias) };
-            wrapped.Aliases.Add(alias);
-            var k = 0;
-            wrapped.Shape = Rebuild(s.Shape, c => new ColumnShape(Q(alias) + "." + Q(names[k++]), true));
-            return wrapped;
+            return Derived(Render(s, null, names), s.Shape, names);
         }
+
+        // `(sql) AS alias`, whose columns, named names, are the leaves of shape in order.
+        Select Derived(string sql, Shape shape, List<string> names)
+        {
+            var alias = NewAlias();
+            var s = new Select { From = "(" + sql + ") AS " + Q(alias) };
+            s.Aliases.Add(alias);
+            var k = 0;
+            s.Shape = Rebuild(shape, c => new ColumnShape(Q(alias) + "." + Q(names[k++]), true));
+            return s;
+        }
+
+        // s as a subquery that selects expr alone.
+        string Subquery(Select s, string expr) => "(" + Render(s, new List<string> { expr }, null) + ")";
 
         Select Rel(DbExpression e)
         {
@@ -449,22 +458,25 @@ namespace MySql.Data.EntityFramework
             var single = input.Limit == "1" && input.Offset == null;
             var l = Operand(input, false);
             var shape = new RowShape().Add(a.Input.VariableName, l.Shape);
+            // A right side that no longer refers to the left joins it on nothing.
+            Select JoinOnNothing(Select right)
+            {
+                right = Operand(right, outer);
+                shape.Add(a.Apply.VariableName, right.Shape);
+                return Combine(l, right, outer ? "LEFT OUTER JOIN" : "CROSS JOIN", null, shape);
+            }
             if (single)
             {
                 // A left side of at most one row: the right side reads its fields as scalar subqueries,
                 // so it no longer refers to the left and the APPLY is a plain join.
-                var row = Rebuild(l.Shape, c => new ColumnShape("(" + Render(l, new List<string> { c.Sql }, null) + ")", false));
-                var right = Operand(Bind(a.Input.VariableName, row, () => Rel(a.Apply.Expression)), outer);
-                shape.Add(a.Apply.VariableName, right.Shape);
-                return Combine(l, right, outer ? "LEFT OUTER JOIN" : "CROSS JOIN", null, shape);
+                var row = Rebuild(l.Shape, c => new ColumnShape(Subquery(l, c.Sql), false));
+                return JoinOnNothing(Bind(a.Input.VariableName, row, () => Rel(a.Apply.Expression)));
             }
             var r = Bind(a.Input.VariableName, l.Shape, () => Rel(a.Apply.Expression));
             bool Refers(string sql) => l.Aliases.Any(x => sql.Contains(Q(x) + "."));
             if (!Refers(Render(r, null, null)))
             {
-                r = Operand(r, outer);
-                shape.Add(a.Apply.VariableName, r.Shape);
-                return Combine(l, r, outer ? "LEFT OUTER JOIN" : "CROSS JOIN", null, shape);
+                return JoinOnNothing(r);
             }
             if (!r.Grouped && !r.Bounded && !r.Distinct && !Refers(r.From) && (!outer || r.Marker != null || r.Shape.Leaves().All(c => c.IsColumn)))
             {
@@ -480,10 +492,10 @@ namespace MySql.Data.EntityFramework
             var aggregate = r.Grouped && r.GroupBy.Count == 0;
             if (aggregate || r.Limit == "1" && r.Offset == null)
             {
-                shape.Add(a.Apply.VariableName, Rebuild(r.Shape, c => new ColumnShape("(" + Render(r, new List<string> { c.Sql }, null) + ")", false)));
+                shape.Add(a.Apply.VariableName, Rebuild(r.Shape, c => new ColumnShape(Subquery(r, c.Sql), false)));
                 if (!outer && !aggregate)
                 {
-                    l.Where.Add("EXISTS (" + Render(r, new List<string> { "1" }, null) + ")");
+                    l.Where.Add("EXISTS " + Subquery(r, "1"));
                 }
                 l.Shape = shape;
                 return l;
@@ -493,10 +505,8 @@ namespace MySql.Data.EntityFramework
             if (a.Input.Expression is DbLimitExpression limit && limit.Limit is DbConstantExpression one && Convert.ToInt64(one.Value) == 1)
             {
                 var again = Rel(a.Input.Expression);
-                var fields = Rebuild(again.Shape, c => new ColumnShape("(" + Render(again, new List<string> { c.Sql }, null) + ")", false));
-                r = Operand(Bind(a.Input.VariableName, fields, () => Rel(a.Apply.Expression)), outer);
-                shape.Add(a.Apply.VariableName, r.Shape);
-                return Combine(l, r, outer ? "LEFT OUTER JOIN" : "CROSS JOIN", null, shape);
+                var fields = Rebuild(again.Shape, c => new ColumnShape(Subquery(again, c.Sql), false));
+                return JoinOnNothing(Bind(a.Input.VariableName, fields, () => Rel(a.Apply.Expression)));
             }
             if (a.Apply.Expression.ExpressionKind == DbExpressionKind.UnionAll)
             {
@@ -532,7 +542,7 @@ namespace MySql.Data.EntityFramework
                 {
                     foreach (var b in branches)
                     {
-                        none.Where.Add("NOT EXISTS (" + Render(Rel(b), new List<string> { "1" }, null) + ")");
+                        none.Where.Add("NOT EXISTS " + Subquery(Rel(b), "1"));
                     }
                     return 0;
                 });
@@ -551,12 +561,7 @@ namespace MySql.Data.EntityFramework
         Select SetOf(List<Select> parts, string op)
         {
             var names = Names(parts[0].Shape.Leaves().Count());
-            var alias = NewAlias();
-            var s = new Select { From = "((" + string.Join(") " + op + " (", parts.Select(p => Render(p, null, names))) + ")) AS " + Q(alias) };
-            s.Aliases.Add(alias);
-            var k = 0;
-            s.Shape = Rebuild(parts[0].Shape, c => new ColumnShape(Q(alias) + "." + Q(names[k++]), true));
-            return s;
+            return Derived("(" + string.Join(") " + op + " (", parts.Select(p => Render(p, null, names))) + ")", parts[0].Shape, names);
         }
 
         // A collection written out in the tree, e.g. the single row EF selects a scalar result from.
@@ -578,12 +583,7 @@ namespace MySql.Data.EntityFramework
                 var count = first.Leaves().Count();
                 rows.Add("SELECT " + string.Join(", ", Names(count).Select(c => "NULL AS " + Q(c))) + " FROM DUAL WHERE 1 = 0");
             }
-            var alias = NewAlias();
-            var s = new Select { From = "(" + string.Join(" UNION ALL ", rows) + ") AS " + Q(alias) };
-            s.Aliases.Add(alias);
-            var k = 0;
-            s.Shape = Rebuild(first, c => new ColumnShape(Q(alias) + "." + Q("C" + ++k), true));
-            return s;
+            return Derived(string.Join(" UNION ALL ", rows), first, Names(first.Leaves().Count()));
         }
 
         #endregion
@@ -723,10 +723,10 @@ namespace MySql.Data.EntityFramework
                     {
                         throw new NotSupportedException("The MariaDB provider cannot write a scalar subquery of " + leaves.Count + " columns.");
                     }
-                    return "(" + Render(s, new List<string> { leaves[0].Sql }, null) + ")";
+                    return Subquery(s, leaves[0].Sql);
                 }
                 case DbExpressionKind.IsEmpty:
-                    return "NOT EXISTS (" + Render(Rel(((DbIsEmptyExpression)e).Argument), new List<string> { "1" }, null) + ")";
+                    return "NOT EXISTS " + Subquery(Rel(((DbIsEmptyExpression)e).Argument), "1");
                 case DbExpressionKind.Any:
                 case DbExpressionKind.All:
                 {
@@ -739,7 +739,7 @@ namespace MySql.Data.EntityFramework
                     }
                     var predicate = Bind(q.Input.VariableName, s.Shape, () => Scalar(q.Predicate));
                     s.Where.Add(all ? "NOT (" + predicate + ") OR (" + predicate + ") IS NULL" : predicate);
-                    return (all ? "NOT EXISTS (" : "EXISTS (") + Render(s, new List<string> { "1" }, null) + ")";
+                    return (all ? "NOT EXISTS " : "EXISTS ") + Subquery(s, "1");
                 }
                 default:
                     throw new NotSupportedException("The MariaDB provider cannot write a " + e.ExpressionKind + " expression.");

@@ -72,21 +72,9 @@ namespace Raldalio.WCF.Services
         /// </summary>
         public async Task<int> UpdateStaffReviewAsync(StaffReview review, List<UploadDocument> newDocuments, List<StaffReviewDocument> deletedDocuments, int auditUserId)
         {
-            var entity = Mapper.MapStaffReview(review);
-            using (var context = DbContextFactory.Create())
-            {
-                if (entity.Id == 0)
-                {
-                    context.StaffReviews.Add(entity);
-                }
-                else
-                {
-                    context.Entry(entity).State = EntityState.Modified;
-                }
-                await context.SaveChangesAsync();
-            }
-            await UpdateDocumentsAsync(newDocuments, deletedDocuments, () => new StaffReviewDocument { StaffReviewId = entity.Id }, review.FullName, auditUserId);
-            return entity.Id;
+            int id = await new AsyncUserService().SaveStaffReviewAsync(review);
+            await UpdateDocumentsAsync(newDocuments, deletedDocuments, () => new StaffReviewDocument { StaffReviewId = id }, review.FullName, auditUserId);
+            return id;
         }
 
         /// <summary>
@@ -94,26 +82,9 @@ namespace Raldalio.WCF.Services
         /// </summary>
         public async Task<int> UpdateServiceClaimWithDocumentsAsync(ServiceClaim claim, List<UploadDocument> newDocuments, List<ServiceClaimDocument> deletedDocuments, int auditUserId, StringBuilder log)
         {
-            var entity = Mapper.MapClaim(claim);
-            using (var context = DbContextFactory.Create())
-            {
-                if (entity.Id == 0)
-                {
-                    entity.Date = DateTime.Now;
-                    context.ServiceClaims.Add(entity);
-                    await context.SaveChangesAsync();
-                    await AuditTrail.AuditAsync(context, auditUserId, null, claim.ClientId, entity.Id, AuditObject.Claims, AuditType.Add);
-                }
-                else
-                {
-                    var old = (await context.ServiceClaims.AsNoTracking().SingleOrDefaultAsync(p => p.Id == entity.Id))?.Clone();
-                    context.Entry(entity).State = EntityState.Modified;
-                    await context.SaveChangesAsync();
-                    await AuditTrail.AuditAsync(context, auditUserId, null, claim.ClientId, entity.Id, AuditObject.Claims, AuditType.Update, old, entity);
-                }
-            }
-            await UpdateDocumentsAsync(newDocuments, deletedDocuments, () => new ServiceClaimDocument { ServiceClaimId = entity.Id }, claim.ClientName, auditUserId);
-            return entity.Id;
+            int id = await Task.Run(() => new FundingService().UpdateServiceClaim(claim, auditUserId));
+            await UpdateDocumentsAsync(newDocuments, deletedDocuments, () => new ServiceClaimDocument { ServiceClaimId = id }, claim.ClientName, auditUserId);
+            return id;
         }
 
         /// <summary>
