@@ -461,7 +461,7 @@ namespace Raldalio.Entity
             return version != null
                 ? new Items.Version
                 {
-                    Build = version.Build, Id = version.Id, Published = version.Published, DatePublished = version.DatePublished, Major = version.Major, Minor = version.Minor, Revision = version.Revision, Name = version.Name
+                    Build = version.Build, Id = version.Id, Published = version.Published, DatePublished = version.DatePublished, Major = version.Major, Minor = version.Minor, Revision = version.Revision, Name = version.Name, Changes = version.Changes?.Select(p => MapVersionChange(p)).ToList()
                 }
                 : null;
         }

@@ -72,7 +72,7 @@ namespace Raldalio.Tests
             expense.Id = await service.UpdateExpenseFormAsync(expense, Uploads("receipt.pdf"), null, p.Staff);
             var document = (await service.GetExpenseFormByIdAsync(expense.Id)).Documents.Single();
             Assert.Equal(FileCategory.Claim, document.FileCategory);
-            Assert.True(Stored<ExpenseDocumentEntity>(d => d.ExpenseId == expense.Id).Single().OnDisk);
+            Assert.Equal(Uploads("receipt.pdf").Single().FileData, await new DocumentService().DownloadFileAsync(document.Id));
 
             expense.Description = "Taxi";
             Assert.Equal(expense.Id, await service.UpdateExpenseFormAsync(expense, null, new List<ExpenseDocument> { document }, p.Staff));

@@ -169,7 +169,8 @@ namespace Raldalio.Tests
                 Name = "R" + f.Client, InvId = "I" + f.Client, UserId = f.Coordinator, InvTotal = 80,
                 FFSLines = { new FFSInvoiceReportLine { ClientId = f.Client, Name = "FFS", ServiceStart = Period, ServiceEnd = Period, Volume = 2, LineAppointments = { new FFSInvoiceReportLineAppointment { AppointmentId = appointment } } } },
                 QUAVAVANLines = { new QUAVAVANInvoiceReportLine { ClientId = f.Client, ServiceDocumentId = f.FundingDoc, ServiceStart = Period, ServiceEnd = Period, LineClaims = { new QUAVAVANInvoiceReportLineClaim { ClaimId = claim } } } },
-                SetupFeeLines = { new SetupFeeReportLine { ClientId = f.Client, Start = Period, End = Period, Amount = 150, LineClaims = { new SetupFeeReportLineClaim { ClaimId = claim } } } }
+                SetupFeeLines = { new SetupFeeReportLine { ClientId = f.Client, Start = Period, End = Period, Amount = 150, LineClaims = { new SetupFeeReportLineClaim { ClaimId = claim } } } },
+                EGLLines = { new EGLInvoiceReportLine { ClientId = f.Client, ServiceDocumentId = f.FundingDoc, Start = Period, End = Period, Amount = 80, LineClaims = { new EGLInvoiceReportLineClaim { ClaimId = claim } } } }
             };
             var id = _service.UpdateInvoiceReportAsync(report).Result;
             Assert.Contains(_service.GetInvoiceReportSummariesAsync(HistoryType.None).Result, p => p.Id == id && p.FFSLines == null);
@@ -185,7 +186,7 @@ namespace Raldalio.Tests
             var all = _service.GetAllInvoiceReportsAsync(HistoryType.None).Result.Single(p => p.Id == id);
             Assert.Equal(("Sent", true, 1), (all.Name, all.FFSLines.Single().IncludeInInvoice, all.SetupFeeLines.Count));
             var mine = _service.GetUserInvoicingAsync(f.Client).Result;
-            Assert.Equal((1, 1, 1, 0), (mine.FFS.Count, mine.QUAVAVAN.Count, mine.SetupFees.Count, mine.EGL.Count));
+            Assert.Equal((1, 1, 1, 1), (mine.FFS.Count, mine.QUAVAVAN.Count, mine.SetupFees.Count, mine.EGL.Count));
 
             var history = _service.UpdateInvoiceHistoryAsync(new InvoiceHistory { Name = "H" + f.Client, UserId = f.Coordinator, ServiceClaims = new List<ServiceClaim>(), Appointments = new List<Appointment>(), QUAVAVANInvoiceHistory = new List<QUAVAVANInvoiceHistory>(), FFSInvoiceHistory = new List<FFSInvoiceHistory>(), EGLInvoiceHistory = new List<EGLInvoiceHistory>() }).Result;
             _service.InvoiceAppointmentsByIdAsync(history, new List<int> { appointment }).Wait();

@@ -130,11 +130,20 @@ namespace Raldalio.Tests
             var staff = New(RoleType.Staff);
             var visited = New(RoleType.Client, staff.Id);
             var other = New(RoleType.Client, staff.Id);
+            var gone = New(RoleType.Client, staff.Id);
+            Edit(gone, u => u.TerminationDate = DateTime.Today.AddDays(-1));
             Lines.Appointment(visited.Id, staff.Id, null);
 
             int[] Ids(List<User> users) => users.Select(u => u.Id).ToArray();
             Assert.Equal(new[] { visited.Id }, Ids(_service.GetPhoneClientListAsync(Role(RoleType.Client), visited.Id).Result));
-            Assert.Equal(new[] { visited.Id }, Ids(_service.GetPhoneStaffListAsync(Role(RoleType.Staff), staff.Id).Result));
+            Assert.Equal(new[] { staff.Id }, Ids(_service.GetPhoneStaffListAsync(Role(RoleType.Staff), staff.Id).Result));
+
+            // Each list keeps its own role types, clients and staff when none is named, and leaves the terminated out.
+            var all = Role(RoleType.Staff, true);
+            int[] Mine(List<User> users) => users.Select(u => u.Id).Where(new[] { staff.Id, visited.Id, other.Id, gone.Id }.Contains).OrderBy(i => i).ToArray();
+            Assert.Equal(new[] { staff.Id }, Mine(_service.GetPhoneStaffListAsync(all, staff.Id).Result));
+            Assert.Equal(new[] { visited.Id, other.Id }, Mine(_service.GetPhoneClientListAsync(all, staff.Id).Result));
+            Assert.Equal(new[] { staff.Id, visited.Id, other.Id }, Mine(_service.GetUserListAsync(all, staff.Id).Result));
             Assert.Empty(_service.GetUserListAsync(Role(RoleType.Administrator), staff.Id).Result.Where(u => u.Id == other.Id));
 
             var row = _service.GetUserListAsync(Role(RoleType.Staff, true), staff.Id).Result.Single(u => u.Id == other.Id);
@@ -158,9 +167,11 @@ namespace Raldalio.Tests
             Assert.Contains(roster, u => u.Id == current.Id);
             Assert.DoesNotContain(roster, u => u.Id == left.Id);
 
-            // Current clients: coordinated by the staff member and without a termination date.
+            // Current clients: coordinated by the staff member and without a termination date (a line's save sets MinValue).
             var client = New(RoleType.Client, current.Id);
-            Assert.Equal(new[] { client.Id }, _service.GetCurrentClientsAsync(current.Id).Result.Select(u => u.Id).ToArray());
+            var lined = New(RoleType.Client, current.Id);
+            Lines.Line(lined.Id, Lines.Type().Id);
+            Assert.Equal(new[] { client.Id, lined.Id }, _service.GetCurrentClientsAsync(current.Id).Result.Select(u => u.Id).OrderBy(i => i).ToArray());
         }
 
         [Fact]
@@ -255,13 +266,14 @@ namespace Raldalio.Tests
             var coordinator = New(RoleType.Coordinator);
             var financial = New(RoleType.Financial, coordinator.Id);
             var hr = New(RoleType.HumanResources, coordinator.Id, new DateTime(2092, 1, 1));
-            var line = Lines.Line(financial.Id, Lines.Type().Id);
+            var type = Lines.Type();
+            var line = Lines.Line(financial.Id, type.Id);
             Lines.Service.UpdateServiceDocument(new ServiceDocument { ServiceLineId = line, DocumentType = DocumentType.Plan, ReceiveDate = new DateTime(2092, 12, 20), StartDate = new DateTime(2093, 1, 1), EndDate = new DateTime(2093, 12, 31), WeeklyHours = 10 }, _auditor);
 
             // Four weekly samples of the period holding 5 February 2093.
             var report = _service.CoordinatorWeeklyReportAsync(new List<int> { coordinator.Id }, new DateTime(2093, 2, 5)).Result;
             var client = report.Single(r => !r.IsStaff);
-            Assert.Equal(new object[] { financial.Id, line, 40d, new DateTime(2093, 1, 29) }, new object[] { client.UserId, client.ServiceLineId, client.PlannedHours, client.Period.Start });
+            Assert.Equal(new object[] { financial.Id, line, type.Code, 40d, new DateTime(2093, 1, 29) }, new object[] { client.UserId, client.ServiceLineId, client.ServiceType, client.PlannedHours, client.Period.Start });
             Assert.Equal(new object[] { hr.Id, new DateTime(2092, 3, 31) }, new object[] { report.Single(r => r.IsStaff).UserId, report.Single(r => r.IsStaff).ReviewDate });
 
             var hours = _service.GetClientHoursServicesAsync(new List<int> { coordinator.Id }).Result.Single();

@@ -38,14 +38,14 @@ namespace Raldalio.Tests
             }
         }
 
-        public Funded()
+        public Funded(AdminFrequency frequency = AdminFrequency.Yearly)
         {
             Coordinator = User(RoleType.Coordinator);
             Client = User(RoleType.Client, Coordinator);
             int nasc, type;
             using (var db = DbContextFactory.Create())
             {
-                var entity = new ServiceTypeEntity { Name = "IF" + Lines.Tag(), Code = Lines.Tag(), ProgramCode = "P", UseFunding = true, CanAddClaims = true, InvoicingType = InvoicingType.Individual, AdminFrequency = AdminFrequency.Yearly, PayrollCode = new PayrollCodeEntity { Name = Lines.Tag() } };
+                var entity = new ServiceTypeEntity { Name = "IF" + Lines.Tag(), Code = Lines.Tag(), ProgramCode = "P", UseFunding = true, CanAddClaims = true, InvoicingType = InvoicingType.Individual, AdminFrequency = frequency, PayrollCode = new PayrollCodeEntity { Name = Lines.Tag() } };
                 db.ServiceTypes.Add(entity);
                 if (!db.NASCs.Any())
                     db.NASCs.Add(new NASCEntity { Name = "NASC", Funder = new FunderEntity { Name = "Funder" } });
@@ -250,6 +250,12 @@ namespace Raldalio.Tests
             var next = Funded.Async.UpdateAdminPercentageAsync(new AdminPercentage { FundingId = f.Line, Percentage = 12, StartDate = DateTime.Today.AddDays(30), EndDate = DateTime.MaxValue }, f.Coordinator).Result;
             Assert.Equal(DateTime.Today.AddDays(30).AddSeconds(-1), Funded.Async.GetAdminPercentageByIdAsync(first.Id).Result.EndDate);
             Assert.Equal(12, Funded.Async.GetAdminPercentageByIdAsync(next).Result.Percentage);
+
+            // Weekly admin's first run: 10% of the whole 52000, nothing before the effective date.
+            var weekly = new Funded(AdminFrequency.Weekly);
+            Funded.Funding.UpdateAdminPercentage(new AdminPercentage { FundingId = weekly.Line, Percentage = 10 }, weekly.Coordinator);
+            weekly.Pay(1393, PaymentInformationType.Default);
+            Assert.Equal(5200, Funded.Funding.CalculateAdminClaims(weekly.Coordinator).Single(p => p.ServiceDocumentId == weekly.FundingDoc).Amount, 2);
         }
 
         [Fact]

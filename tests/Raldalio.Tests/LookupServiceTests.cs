@@ -175,7 +175,8 @@ namespace Raldalio.Tests
             var published = _service.PublishBuild(id);
             Assert.True(published.Published);
             Assert.Equal(DateTime.Today, published.DatePublished.Date);
-            Assert.Contains(_service.GetAllVersionsByType(VersionType.None), v => v.Id == id && v.Name == "LK renamed" && v.Published);
+            _service.UpdateVersionChange(new VersionChange { VersionId = id, Change = "LK fix" });
+            Assert.Contains(_service.GetAllVersionsByType(VersionType.None), v => v.Id == id && v.Name == "LK renamed" && v.Published && v.Changes.Select(c => c.Change).OrderBy(c => c).SequenceEqual(new[] { "LK change", "LK fix" }));
             Assert.Contains(_service.GetAllVersions(), v => v.Id == id);
         }
 

@@ -112,16 +112,12 @@ namespace Raldalio.Entity.Items
         }
 
         /// <summary>
-        /// The admin fee due on a document's allocation for the weeks from start up to end. Yearly
-        /// admin spreads the allocation evenly over totalWeeks and charges each week at the
-        /// percentage in force that week; weekly admin is charged on the whole allocation at
-        /// today's percentage, as the weekly admin claim is.
+        /// The admin fee due on a document's allocation for the weeks from start up to end, at either
+        /// frequency: the allocation is spread evenly over totalWeeks and each week is charged at the
+        /// percentage in force that week.
         /// </summary>
         public double GetTotalAdministration(ServiceDocument document, DateTime start, DateTime end, double totalWeeks, AdminFrequency frequency)
         {
-            if (frequency == AdminFrequency.Weekly)
-                return GetAdministration(document.AnnualAllocation, null);
-
             if (totalWeeks <= 0)
                 return 0;
 

@@ -152,6 +152,7 @@ namespace Raldalio.WCF.Services
                     {
                         Id = p.ServiceType.Id,
                         Name = p.ServiceType.Name,
+                        Code = p.ServiceType.Code,
                         UseFunding = p.ServiceType.UseFunding,
                         CanAddClaims = p.ServiceType.CanAddClaims,
                         AdminFrequency = p.ServiceType.AdminFrequency,
@@ -230,6 +231,7 @@ namespace Raldalio.WCF.Services
                         {
                             Id = p.ServiceType.Id,
                             Name = p.ServiceType.Name,
+                            Code = p.ServiceType.Code,
                             UseFunding = p.ServiceType.UseFunding,
                             CanAddClaims = p.ServiceType.CanAddClaims,
                             AdminFrequency = p.ServiceType.AdminFrequency,

@@ -25,7 +25,8 @@ namespace Raldalio.WCF.Services
         {
             using (var context = DbContextFactory.Create())
             {
-                var users = context.Users.Where(u => u.Role.RoleType.HasFlag(Raldalio.Shared.Enums.Administration.RoleType.Client) && !u.Role.RoleType.HasFlag(Raldalio.Shared.Enums.Administration.RoleType.Archived)).AsQueryable();
+                var users = context.Users.Where(u => !u.Role.RoleType.HasFlag(Raldalio.Shared.Enums.Administration.RoleType.Archived) && (includeInactive || u.TerminationDate == null || u.TerminationDate == DateTime.MinValue || u.TerminationDate >= DateTime.Today)).AsQueryable();
+                users = roleType.HasValue ? users.Where(u => u.Role.RoleType.HasFlag(roleType.Value)) : users.Where(u => u.Role.RoleType.HasFlag(Raldalio.Shared.Enums.Administration.RoleType.Client) || u.Role.RoleType.HasFlag(Raldalio.Shared.Enums.Administration.RoleType.Staff));
 
                 if (!role.UserPermissions.ViewAllEmployees || !role.UserPermissions.ViewAllClients)
                 {

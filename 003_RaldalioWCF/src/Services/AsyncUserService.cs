@@ -83,7 +83,7 @@ namespace Raldalio.WCF.Services
         {
             using (var context = DbContextFactory.Create())
             {
-                return await context.Users.Where(x => x.ParentId == staffId && x.TerminationDate == null).AsNoTracking().Select(y => new Items.User
+                return await context.Users.Where(x => x.ParentId == staffId && (x.TerminationDate == null || x.TerminationDate == DateTime.MinValue)).AsNoTracking().Select(y => new Items.User
                 {
                     Id = y.Id,
                     FirstName = y.FirstName,

@@ -131,7 +131,7 @@ namespace Raldalio.WCF.Services
 
                     // Update document object to reflect the new saved file
                     document.FileName = Path.GetFileName(uniqueFilePath);
-                    document.FilePath = Path.GetDirectoryName(uniqueFilePath);
+                    document.FilePath = Path.GetDirectoryName(uniqueFilePath) + Path.DirectorySeparatorChar;
                     log.AppendLine($"Generated unique file path: {uniqueFilePath}");
                 }
                 else
