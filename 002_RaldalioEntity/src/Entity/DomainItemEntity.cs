@@ -29,10 +29,13 @@ namespace Raldalio.Entity.Entity
             SupportNeeds = new List<DomainSupportNeedsEntity>();
         }
 
+        [DataMember]
         public int Id { get; set; }
 
+        [DataMember]
         public List<DomainRiskEntity> Risks { get; set; }
 
+        [DataMember]
         public List<DomainSupportNeedsEntity> SupportNeeds { get; set; }
 
         /// <summary>
@@ -40,10 +43,13 @@ namespace Raldalio.Entity.Entity
         /// </summary>
         public DomainType DomainTypes { get; set; }
 
+        [DataMember]
         public LevelOfSupport LevelOfSupport { get; set; }
 
+        [DataMember]
         public TypeOfSupport TypeOfSupport { get; set; }
 
+        [DataMember]
         public string Background { get; set; }
     }
 }
