@@ -15,27 +15,36 @@ namespace Raldalio.Entity.Entity
             return EntityHelper.ShallowCopyEntity(this);
         }
 
+        [DataMember]
         public int Id { get; set; }
 
+        [DataMember]
         public int DomainItemId { get; set; }
 
         public DomainItemEntity DomainItem { get; set; }
 
+        [DataMember]
         public string WhatIsTheRisk { get; set; }
 
         /// <summary>
         /// Keep the spelling, because other code binds to this exact property name.
         /// </summary>
+        [DataMember]
         public string EmergencyProcudures { get; set; }
 
+        [DataMember]
         public string Trigger { get; set; }
 
+        [DataMember]
         public string SymptomsToWatchFor { get; set; }
 
+        [DataMember]
         public string SupportGuidance { get; set; }
 
+        [DataMember]
         public RiskProbability RiskProbability { get; set; }
 
+        [DataMember]
         public RiskSeverity RiskSeverity { get; set; }
     }
 }
