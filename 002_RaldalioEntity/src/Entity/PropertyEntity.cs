@@ -18,24 +18,31 @@ namespace Raldalio.Entity.Entity
     [KnownType(typeof(PropertyLaptopEntity))]
     public abstract class PropertyEntity
     {
+        [DataMember]
         public int Id { get; set; }
 
         /// <summary>
         /// Nullable OwnerId: unissued property has no owner.
         /// </summary>
+        [DataMember]
         public int? OwnerId { get; set; }
 
+        [DataMember]
         public UserEntity Owner { get; set; }
 
         /// <summary>
         /// History is not initialised here and may be null on a new instance.
         /// </summary>
+        [DataMember]
         public ICollection<PropertyHistoryEntity> History { get; set; }
 
+        [DataMember]
         public string Identifier { get; set; }
 
+        [DataMember]
         public PropertyType Type { get; set; }
 
+        [DataMember]
         public PropertyItemStatus Status { get; set; }
     }
 }
