@@ -14,6 +14,7 @@ namespace Raldalio.Entity.Entity
             return EntityHelper.ShallowCopyEntity(this);
         }
 
+        [DataMember]
         public string MakeModel { get; set; }
     }
 }
