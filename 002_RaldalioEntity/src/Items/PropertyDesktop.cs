@@ -5,7 +5,7 @@ using Raldalio.Shared.Enums.Property;
 
 namespace Raldalio.Entity.Items
 {
-    [Serializable,DataContract]
+    [Serializable,DataContract(IsReference = true)]
     public class PropertyDesktop : Property
     {
         public PropertyDesktop()
