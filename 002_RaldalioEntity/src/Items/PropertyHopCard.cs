@@ -3,7 +3,7 @@ using System.Runtime.Serialization;
 
 namespace Raldalio.Entity.Items
 {
-    [Serializable,DataContract]
+    [Serializable,DataContract(IsReference = true)]
     public class PropertyHopCard : Property
     {
         public PropertyHopCard()
