@@ -4,7 +4,7 @@ using Raldalio.Shared.Enums.Property;
 
 namespace Raldalio.Entity.Items
 {
-    [Serializable,DataContract]
+    [Serializable,DataContract(IsReference = true)]
     public class PropertyMobile : Property
     {
         public PropertyMobile()
