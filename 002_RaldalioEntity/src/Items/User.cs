@@ -335,8 +335,8 @@ namespace Raldalio.Entity.Items
 
         public bool ClientDuringPeriod(TimePeriod t)
         {
-            bool retVal = false;
-            // With no TerminationDate the result is false, and t is not read. Otherwise true when
+            bool retVal = true;
+            // With no TerminationDate the result is true, and t is not read. Otherwise true when
             // t.End falls on or before TerminationDate, comparing time as well as date.
             if (TerminationDate.HasValue)
             {
