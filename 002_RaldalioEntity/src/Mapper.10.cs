@@ -453,15 +453,14 @@ namespace Raldalio.Entity
 
         #region Version
         /// <summary>
-        /// VersionType is copied when saving but not read back here, so the business object keeps
-        /// its default for that field after loading.
+        /// VersionType is copied both when saving and when loading.
         /// </summary>
         public static Items.Version MapVersion(VersionEntity version)
         {
             return version != null
                 ? new Items.Version
                 {
-                    Build = version.Build, Id = version.Id, Published = version.Published, DatePublished = version.DatePublished, Major = version.Major, Minor = version.Minor, Revision = version.Revision, Name = version.Name, Changes = version.Changes?.Select(p => MapVersionChange(p)).ToList()
+                    Build = version.Build, Id = version.Id, Published = version.Published, DatePublished = version.DatePublished, Major = version.Major, Minor = version.Minor, Revision = version.Revision, Name = version.Name, VersionType = version.VersionType, Changes = version.Changes?.Select(p => MapVersionChange(p)).ToList()
                 }
                 : null;
         }
