@@ -144,8 +144,8 @@ namespace Raldalio.Entity
         #region Leaven Balances
 
         /// <summary>
-        /// Builds the working adjustment from the stored row. The closing balances and UpdatedTo
-        /// are not read from fields of their own; they take the opening balances and LastUpdated.
+        /// Builds the working adjustment from the stored row. The closing balances
+        /// are not read from fields of their own; they take the opening balances.
         /// </summary>
         public static LeaveAdjustment MapLeaveAdjustment(LeaveAdjustmentEntity history)
         {
@@ -165,7 +165,7 @@ namespace Raldalio.Entity
                     AccruedClosingBalance = history.AccruedOpeningBalance,
                     EarnedClosingBalance = history.EarnedOpeningBalance,
                     LastUpdated = history.LastUpdated,
-                    UpdatedTo = history.LastUpdated,
+                    UpdatedTo = history.UpdatedTo,
                     ManualAdjustment = history.ManualAdjustment
                 };
             }
