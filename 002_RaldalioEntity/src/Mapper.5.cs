@@ -701,6 +701,7 @@ namespace Raldalio.Entity {
                     Status = desktop.Status,
                     History = desktop.History?.Select(p => MapHistoryProperty(p)).ToList(),
                     Identifier = desktop.Identifier,
+                    OwnerId = desktop.OwnerId,
                     Owner = Raldalio.Entity.Mapper.MapUser(desktop.Owner),
                     Type = desktop.Type
                 };
@@ -721,6 +722,7 @@ namespace Raldalio.Entity {
                     Status = laptop.Status,
                     History = laptop.History?.Select(p => MapHistoryProperty(p)).ToList(),
                     Identifier = laptop.Identifier,
+                    OwnerId = laptop.OwnerId,
                     Owner = Raldalio.Entity.Mapper.MapUser(laptop.Owner),
                     Type = laptop.Type,
                     MakeModel = laptop.MakeModel
