@@ -220,9 +220,8 @@ namespace Raldalio.Entity
         {
             if(history != null)
             {
-                // EGLInvoiceHistory and Appointments are not copied in this direction, so a stored
-                // record read back through here loses them. Only the QUAVAVAN and FFS histories come
-                // back.
+                // EGLInvoiceHistory and Appointments are copied as well, so a stored record read
+                // back through here keeps them.
                 return new InvoiceHistory
                 {
                     Date = history.Date,
@@ -231,6 +230,8 @@ namespace Raldalio.Entity
                     ServiceClaims = history.ServiceClaims.Select(p => MapClaim(p)).ToList(),
                     QUAVAVANInvoiceHistory = history.QUAVAVANInvoiceHistory.Select(p => MapHistory(p)).ToList(),
                     FFSInvoiceHistory = history.FFSInvoiceHistory.Select(p => MapHistory(p)).ToList(),
+                    EGLInvoiceHistory = history.EGLInvoiceHistory?.Select(p => MapHistory(p)).ToList(),
+                    Appointments = history.Appointments?.Select(p => MapAppointment(p)).ToList(),
                     UserId = history.UserId
                 };
             }
