@@ -201,7 +201,10 @@ namespace Raldalio.Entity
                     // Clients are mapped with ignore true, so a client is not registered or
                     // blocked by the loop check itself. Its coordinator and lead support worker
                     // links still are. A null Clients collection leaves the list null.
-                    userMapped.Clients = user.Clients?.Select(p => MapUser(p, hashSet, ignore: true)).ToList();
+                    if (!LoadFromStats)
+                    {
+                        userMapped.Clients = user.Clients?.Select(p => MapUser(p, hashSet, ignore: true)).ToList();
+                    }
                 userMapped.UserType = user.UserType;
                 userMapped.IsRenaissanceContractor = user.IsRenaissanceContractor;
                 userMapped.PreferredCommunicationType = user.PreferredCommunicationType;
@@ -227,7 +230,7 @@ namespace Raldalio.Entity
 
                 userMapped.StaffTraining = MapStaffTraining(user.StaffTraining);
 
-                // When LoadFromStats is set, this replaces the client list built above. Here each
+                // When LoadFromStats is set, the client list is built here instead of above. Here each
                 // client goes through the loop check. A client already visited in this call, such
                 // as the user itself or its coordinator, appears as a null entry in the list
                 // rather than being dropped.
