@@ -436,8 +436,8 @@ namespace Raldalio.Entity
         /// </summary>
         public static ServiceLineEntity MapServiceLine(this ServiceLine serviceLine)
         {
-            // ServiceTypeId is taken from ServiceType.Id rather than from ServiceTypeId, so a
-            // service line with no ServiceType object throws here even if its id is set.
+            // ServiceTypeId is taken from ServiceType.Id when a ServiceType object is attached,
+            // and otherwise from ServiceTypeId.
             if (serviceLine != null)
                 return new ServiceLineEntity
                 {
@@ -445,7 +445,7 @@ namespace Raldalio.Entity
                     CurrentHours = serviceLine.CurrentHours,
                     End = serviceLine.End,
                     Id = serviceLine.Id,
-                    ServiceTypeId = serviceLine.ServiceType.Id,
+                    ServiceTypeId = serviceLine.ServiceType != null ? serviceLine.ServiceType.Id : serviceLine.ServiceTypeId,
                     Start = serviceLine.Start,
                     Status = serviceLine.Status,
                     UserId = serviceLine.UserId,
