@@ -262,9 +262,8 @@ namespace Raldalio.Entity
         }
 
         /// <summary>
-        /// ServiceDocument must be non-null, because PeriodStart and PeriodEnd read it directly
-        /// even though the other reads use "?.". A claim without its document throws here rather
-        /// than returning null. Related objects that are not loaded give null names, but the claim
+        /// ServiceDocument may be null. PeriodStart and PeriodEnd then take their default values,
+        /// and the claim is still mapped. Related objects that are not loaded give null names, but the claim
         /// is still mapped.
         /// </summary>
         public static ServiceClaim MapClaim(this ServiceClaimEntity claim, HashSet<object> hashSet = null, bool ignore = false)
@@ -308,8 +307,8 @@ namespace Raldalio.Entity
                     ServiceType = claim.ServiceDocument?.ServiceLine?.ServiceType?.Name,
                     PaymentInformation = claim.PaymentInformation.MapPaymentInformation(),
                     PaymentInformationId = claim.PaymentInformationId,
-                    PeriodStart = claim.ServiceDocument.StartDate,
-                    PeriodEnd = claim.ServiceDocument.EndDate,
+                    PeriodStart = claim.ServiceDocument != null ? claim.ServiceDocument.StartDate : default,
+                    PeriodEnd = claim.ServiceDocument != null ? claim.ServiceDocument.EndDate : default,
                     ServiceClaimBreakdown = claim.ClaimBreakdown.MapClaimBreakdown(),
                     IRDClaim = claim.IRDClaim,
                     ClaimDocuments = claim.ClaimDocuments?.Select(p => p.MapServiceClaimDocument()).ToList(),
