@@ -56,9 +56,8 @@ namespace Raldalio.WCF.Services
                         double spentMinutes = GetAppointmentsByTypeAndRange(userId, SubAppointmentType.SalaryMovement, week.Item1, week.Item2).Where(p => !p.AppointmentType.Type.HasAny(SubAppointmentType.ApplyToEeoReports) && p.Status != AppointmentStatus.Cancelled).Sum(p => p.Duration.TotalHours);
 
                         // A range with no salary-movement hours adds nothing, so it never divides
-                        // by a zero divisor. If hours exist but the divisor is zero, the quotient
-                        // is infinity or NaN and carries into the total.
-                        if (spentMinutes > 0)
+                        // by a zero divisor. A range whose divisor is zero also adds nothing.
+                        if (spentMinutes > 0 && fourWeekAverge > 0)
                         {
                             // Example: 16 hours against a divisor of 8 adds 2.0 to the total.
                             weeksApplicable = weeksApplicable + (spentMinutes / fourWeekAverge);
