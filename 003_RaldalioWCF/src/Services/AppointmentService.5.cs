@@ -85,14 +85,15 @@ namespace Raldalio.WCF.Services
 
                 if (items != null)
                 {
-                    // && binds tighter than ||, so any appointment overlapping the range is kept
-                    // whatever its status. A recurrent one outside the range is kept only when it
-                    // is not cancelled or its RecurrenceType is nonzero.
+                    // An appointment is kept when it overlaps the range or is recurrent, and only
+                    // when it is not cancelled or its RecurrenceType is nonzero.
                     appointments = items
                         .Where(p =>
-                            (p.End >= minimum && p.Start <= maximum)
-                            ||
-                            (p.RecurrenceType == Shared.Enums.Appointments.RecurrenceType.Recurrent)
+                            (
+                                (p.End >= minimum && p.Start <= maximum)
+                                ||
+                                (p.RecurrenceType == Shared.Enums.Appointments.RecurrenceType.Recurrent)
+                            )
                             &&
                             (p.Status != Shared.Enums.Appointments.AppointmentStatus.Cancelled || p.RecurrenceType != 0)
                         )
@@ -129,6 +130,11 @@ namespace Raldalio.WCF.Services
                 var period = dbContext.TimePeriods
                     .Where(p => date >= p.Start && date <= p.End)
                     .FirstOrDefault();
+
+                if (period == null)
+                {
+                    return appointments;
+                }
 
                 appointments = dbContext.Appointments
                     .Include(p => p.Staff)
