@@ -126,7 +126,7 @@ namespace Raldalio.Tests
             var unavailable = _r.Add(_r.New(_r.Type("Away", SubAppointmentType.NoStaffAppointments), new DateTime(2040, 1, 1), 1, null, _r.Client, recurrence: RecurrenceType.Pattern));
 
             Assert.Equal(new[] { booked }, Ids(_service.GetAppointmentsForConflicts(_r.Staff, null, Monday.AddDays(1).AddHours(10), Monday.AddDays(1).AddHours(12))));
-            Assert.Empty(_service.GetAppointmentsForConflicts(null, _r.Client, Monday.AddDays(1).AddHours(10), Monday.AddDays(1).AddHours(12)));
+            Assert.Equal(new[] { booked }, Ids(_service.GetAppointmentsForConflicts(null, _r.Client, Monday.AddDays(1).AddHours(10), Monday.AddDays(1).AddHours(12))));
             // Without a lock date the lock date is now, not a fault.
             Assert.Equal(new[] { unavailable }, Ids(_service.GetConflictingAppointments(_r.Client, false)));
         }

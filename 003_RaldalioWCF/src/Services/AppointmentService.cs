@@ -35,7 +35,7 @@ public partial class AppointmentService : IAppointmentContract
             // DayOfWeek counts Sunday as zero. For example, a Wednesday start goes back three days
             // to the Sunday, and the window ends on the following Sunday. periodEnd is not used
             // for staff.
-            DateTime weekStart = periodStart.AddDays(-(int)periodStart.DayOfWeek);
+            DateTime weekStart = periodStart.Date.AddDays(-(int)periodStart.DayOfWeek);
             DateTime weekEnd = weekStart.AddDays(7);
             // Non-recurring cancelled appointments are excluded, but cancelled weekly series are
             // kept, because the recurrence check is separate from the status check. Every weekly
@@ -48,9 +48,9 @@ public partial class AppointmentService : IAppointmentContract
         if (clientId.HasValue)
         {
             // Client appointments are matched against the exact requested period, not the week
-            // used for staff, and only if they lie wholly inside it.
+            // used for staff, and are returned if they overlap it.
             clientAppointments = db.Appointments.AsNoTracking().Where(p => !(p.RecurrenceType == RecurrenceType.Never && p.Status == AppointmentStatus.Cancelled) && p.ClientId == clientId &&
-                                                           (p.RecurrenceType == RecurrenceType.Weekly || (p.Start >= periodStart && p.End <= periodEnd)))
+                                                           (p.RecurrenceType == RecurrenceType.Weekly || (p.Start < periodEnd && p.End > periodStart)))
                 .Include(p => p.Exceptions).ToList();
         }
         // A booking can belong to both the staff member and the client, so the two lists are
