@@ -24,7 +24,7 @@ using System.Runtime.Remoting.Contexts;
 namespace Raldalio.WCF.Services {
     [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
     [ServiceBehavior(IncludeExceptionDetailInFaults = true, InstanceContextMode = InstanceContextMode.PerCall)]
-    public class AsyncAppointmentService : IAsyncAppointmentContract {
+    public partial class AsyncAppointmentService : IAsyncAppointmentContract {
 
         public async Task<Appointment> GetAppointmentByIdAsync(int Id) {
             var db = new RaldalioDevDB();
