@@ -22,7 +22,7 @@ namespace Raldalio.WCF.Services
             {
                 // Get all appointments when no user id is passed in, otherwise those where the user is the staff or the client.
                 // Only keep appointments inside the date range, or recurrence patterns.
-                var appoints = await ctx.Appointments.Where(p => (userId == null || p.Staff.Id == userId.Value || p.Client.Id == userId.Value) && ((p.End >= startDate && p.Start <= endDate) || p.RecurrenceType == RecurrenceType.Pattern)).Select(p => new
+                var appoints = await ctx.Appointments.Where(p => (userId == null || p.Staff.Id == userId || p.Client.Id == userId) && ((p.End >= startDate && p.Start <= endDate) || p.RecurrenceType == RecurrenceType.Pattern)).Select(p => new
                 {
                     Id = p.Id,
                     Start = p.Start,
