@@ -195,7 +195,7 @@ namespace Raldalio.WCF.Services {
 
         private async Task AddNewAppointmentAsync(RaldalioDevDB context, Appointment appointment, AppointmentEntity entity, int auditUserId) {
             AppointmentEntity? existingAppointmentEntity = await context.Appointments.AsNoTracking()
-                .SingleOrDefaultAsync(p => p.RecurrenceInfo == entity.RecurrenceInfo && entity.RecurrenceType != RecurrenceType.Once);
+                .FirstOrDefaultAsync(p => p.RecurrenceInfo == entity.RecurrenceInfo && entity.RecurrenceType != RecurrenceType.Once && p.RecurrenceType != RecurrenceType.Once);
 
             if (existingAppointmentEntity == null) {
                 AppointmentEntity? patternAppointmentEntity = await GetAppointmentPatternAsync(context, entity.PatternId);
