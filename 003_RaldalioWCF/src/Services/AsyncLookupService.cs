@@ -300,7 +300,7 @@ namespace Raldalio.WCF.Services
 
         public DateTime OtagoAnniversary(int year)
         {
-            return NearestDayOfWeekToDate(new DateTime(year, 3, 21), DayOfWeek.Monday);
+            return NearestDayOfWeekToDate(new DateTime(year, 3, 23), DayOfWeek.Monday);
         }
 
         /// <summary>
@@ -519,11 +519,11 @@ namespace Raldalio.WCF.Services
                         return date;
                     }
             }
-            // AddYears keeps the same month and day. It does not recalculate weekday-based or
-            // Easter-based dates for the following year.
+            // A passed date is calculated again for the following year, so weekday-based and
+            // Easter-based dates are recalculated rather than shifted.
             if (nextOccurrence)
                 if (dt < DateTime.Now)
-                    dt = dt.AddYears(1);
+                    return GetDateByType(holiday, false, dt.Year + 1);
             date.Date = dt;
 
             // Only a holiday that falls on a weekend gets a MondayDate: Saturday moves forward 2
