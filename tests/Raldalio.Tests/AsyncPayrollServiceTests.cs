@@ -208,10 +208,10 @@ namespace Raldalio.Tests
             var salaried = Pay.User(RoleType.Carer, salary: true);
             var test = Pay.User(RoleType.Carer, test: true);
             var tag = Pay.Tag();
-            var rostered = Pay.Type(S.Payroll | S.Travel | S.RosteredWork | S.BillableTime, "ORD" + tag, PayrollCodeType.TravelCosts);
-            var holidayWorked = Pay.Type(S.Payroll | S.Travel | S.RosteredWork | S.PublicHoliday2 | S.BillableTime, "ORD" + tag, PayrollCodeType.TravelCosts);
-            var visit = Pay.Type(S.Payroll | S.Travel | S.BillableTime | S.Mileage);
-            var zero = Pay.Type(S.Payroll | S.Travel, "ZERO" + tag, PayrollCodeType.ZeroPayAllowance);
+            var rostered = Pay.Type(S.Payroll | S.RosteredWork | S.BillableTime, "ORD" + tag, PayrollCodeType.TravelCosts);
+            var holidayWorked = Pay.Type(S.Payroll | S.RosteredWork | S.PublicHoliday2 | S.BillableTime, "ORD" + tag, PayrollCodeType.TravelCosts);
+            var visit = Pay.Type(S.Payroll | S.BillableTime | S.Mileage);
+            var zero = Pay.Type(S.Payroll, "ZERO" + tag, PayrollCodeType.ZeroPayAllowance);
             int line;
             using (var db = DbContextFactory.Create())
             {

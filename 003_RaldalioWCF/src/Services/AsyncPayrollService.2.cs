@@ -131,6 +131,7 @@ namespace Raldalio.WCF.Services
         public async Task<List<int>> UpdateLeaveAdjustmentsAsync(List<LeaveAdjustment> adjustments, int auditUserId)
         {
             var updatedIds = new List<int>();
+            var pendingAudits = new List<Action>();
 
             using (var context = DbContextFactory.Create())
             {
@@ -174,16 +175,26 @@ namespace Raldalio.WCF.Services
 
 
                     context.LeaveAdjustments.Add(entity);
-                    // entity.Id is still 0 here since nothing is saved until after the loop, so
-                    // the audit row and the returned Id for new adjustments are 0 unless the audit
-                    // or mapper fill them in.
-                    AuditTrail.Audit(context, auditUserId, null, null, entity.Id, AuditObject.LeaveAdjustment, AuditType.Create);
-
-                    updatedIds.Add(entity.Id);
+                    // entity.Id is only assigned once the batch is saved, so the audit row and the
+                    // returned Id for new adjustments are filled in after saving.
+                    var index = updatedIds.Count;
+                    updatedIds.Add(0);
+                    pendingAudits.Add(() =>
+                    {
+                        AuditTrail.Audit(context, auditUserId, null, null, entity.Id, AuditObject.LeaveAdjustment, AuditType.Create);
+                        updatedIds[index] = entity.Id;
+                    });
                 }
 
-                // One SaveChanges for the whole batch: if any balance is missing, the exception
-                // above is thrown before saving and nothing in the batch is written.
+                // The adjustments are saved together in one SaveChanges: if any balance is missing,
+                // the exception above is thrown before saving and nothing in the batch is written.
+                await context.SaveChangesAsync();
+
+                foreach (var pendingAudit in pendingAudits)
+                {
+                    pendingAudit();
+                }
+
                 await context.SaveChangesAsync();
             }
 
@@ -419,6 +430,11 @@ namespace Raldalio.WCF.Services
             if (type == LeaveBalanceType.Sick)
             {
                 var sixMonthRollover = thisYearAnniversary.AddMonths(6);
+                var earlierRollover = thisYearAnniversary.AddMonths(-6);
+                if (earlierRollover >= today.AddDays(14))
+                {
+                    return earlierRollover;
+                }
                 // A rollover falling within the next 14 days is pushed a year out, so the date
                 // returned is always at least two weeks ahead.
                 if (sixMonthRollover < today.AddDays(14))
@@ -498,9 +514,9 @@ namespace Raldalio.WCF.Services
                         var code = (appointment.AppointmentType.Type.HasFlag(SubAppointmentType.BillableTime) && appointment.AppointmentType.Type.HasNoneOf(SubAppointmentType.PublicHoliday2, SubAppointmentType.RosteredWork))
                             ? appointment.ServiceLine?.ServiceType?.PayrollCode ?? new PayrollCode()
                             : appointment.AppointmentType?.PayrollCode ?? new PayrollCode();
-                        // Only approved travel-flagged appointments with a payroll code type
+                        // Only approved appointments with a payroll code type
                         // produce rows.
-                        if (appointment.AppointmentType.Type.HasFlag(SubAppointmentType.Travel) && appointment.Status == AppointmentStatus.Approved && code.Type != PayrollCodeType.None)
+                        if (appointment.Status == AppointmentStatus.Approved && code.Type != PayrollCodeType.None)
                         {
                             var isSalaried = user.HumanResources?.IsSalary ?? false;
                             var reportItem = new PaysaucePayrollReportItem
