@@ -32,7 +32,7 @@ namespace Raldalio.WCF.Services
                     throw new InvalidOperationException($"User with ID {userId} not found.");
                 }
 
-                if (user.HumanResources.IsSalary)
+                if (user.HumanResources != null && user.HumanResources.IsSalary)
                 {
                     // A value of zero is treated as unset and falls back to a 40-hour week.
                     if (user.HumanResources.AvailableHours == 0)
