@@ -41,7 +41,7 @@ namespace Raldalio.WCF.Services
                 // The generic arguments must match the SELECT column order one for one. Each tuple
                 // argument takes the joined subquery aliased in that position, so reordering
                 // columns or tuple members breaks the mapping.
-                var rows = await db.Database.DynamicSql<int, DateTime, DateTime, int?, int?, RecurrenceType, string, int, string, AppointmentStatus, AppointmentExtras, Tuple<int, string, SubAppointmentType>, Tuple<int, string, string, UserType, string>, Tuple<int, string, string, UserType, string>>(@"
+                var rows = await db.Database.DynamicSql<int, DateTime, DateTime, int?, int?, RecurrenceType, string, int, string, AppointmentStatus, AppointmentExtras, Tuple<int, string, SubAppointmentType>, Tuple<int, string, UserType, string>, Tuple<int, string, UserType, string>>(@"
                 SELECT 
                 a.Id,
                 a.Start, 
@@ -69,14 +69,14 @@ namespace Raldalio.WCF.Services
 			    (SELECT a.Id, IFNULL(b.FullName, c.FullName) FullName, IFNULL(b.Type, c.Type) Type,  
 				    IFNULL(b.Picture, c.Picture) ProfileImage
                     FROM appointmentparticipant AS a
-				    JOIN companyuser AS b ON (b.Id = a.ParticipantCompanyUserId)
+				    LEFT JOIN companyuser AS b ON (b.Id = a.ParticipantCompanyUserId)
 				    LEFT JOIN raldaliouser AS c ON (a.ParticipantId = c.Id)
                     WHERE a.UserType = 1) AS cu_s ON (cu_s.Id = a.Id) 
             LEFT JOIN
 			    (SELECT a.Id, IFNULL(b.FullName, c.FullName) FullName, IFNULL(b.Type, c.Type) Type,  
 				    IFNULL(b.Picture, c.Picture) ProfileImage
                     FROM appointmentparticipant AS a
-				    JOIN companyuser AS b ON (b.Id = a.ParticipantCompanyUserId)
+				    LEFT JOIN companyuser AS b ON (b.Id = a.ParticipantCompanyUserId)
 				    LEFT JOIN raldaliouser AS c ON (a.ParticipantId = c.Id)
                     WHERE a.UserType = 0) AS fu_s ON (fu_s.Id = a.Id)
             WHERE (((NOT(a.End < @minimum OR a.Start > @maximum)))
@@ -87,8 +87,8 @@ namespace Raldalio.WCF.Services
         ", new { minimum, maximum });
 
                 // Each facilitator join keys on a.Id, and the "a" in those subqueries is
-                // appointmentparticipant. companyuser is an inner join there, so a participant
-                // with no company user yields no facilitator fields.
+                // appointmentparticipant. companyuser is a left join there, so a participant
+                // with no company user falls back to the raldaliouser fields.
                 var appointments = new List<Appointment>();
                 for (var i = 0; i < rows.Count; i++)
                 {
@@ -113,13 +113,13 @@ namespace Raldalio.WCF.Services
                         Extras = row.Item11,
                         SubAppointmentTemplateTitle = row.Item12?.Item2,
                         SubAppointmentLinkType = row.Item12 != null ? row.Item12.Item3 : SubAppointmentType.None,
-                        FirstFacilitatorFullName = row.Item13?.Item3,
-                        FirstFacilitatorProfilePicture = row.Item13?.Item5,
-                        FirstFacilitatorType = row.Item13?.Item4 ?? default(UserType),
+                        FirstFacilitatorFullName = row.Item13?.Item2,
+                        FirstFacilitatorProfilePicture = row.Item13?.Item4,
+                        FirstFacilitatorType = row.Item13?.Item3 ?? default(UserType),
                         FirstFacilitatorId = row.Item13?.Item1,
-                        SecondFacilitatorFullName = row.Item14?.Item3,
-                        SecondFacilitatorProfilePicture = row.Item14?.Item5,
-                        SecondFacilitatorType = row.Item14?.Item4 ?? default(UserType),
+                        SecondFacilitatorFullName = row.Item14?.Item2,
+                        SecondFacilitatorProfilePicture = row.Item14?.Item4,
+                        SecondFacilitatorType = row.Item14?.Item3 ?? default(UserType),
                         SecondFacilitatorId = row.Item14?.Item1,
                     });
                 }
