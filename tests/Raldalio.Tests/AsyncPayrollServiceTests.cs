@@ -172,7 +172,11 @@ namespace Raldalio.Tests
                 db.SaveChanges();
             }
 
-            var ids = new List<int> { salaried, hourly };
+            // A balance already brought up to mid-run accrues from there on.
+            var rerun = Pay.User(RoleType.Staff, new DateTime(2087, 6, 1), salary: true, available: 40);
+            var rerunBalance = Pay.Balance(rerun, LeaveBalanceType.Annual, 0, 0, March.AddDays(7));
+
+            var ids = new List<int> { salaried, hourly, rerun };
             var users = _service.GetUsersWithLeaveBalancesAsync(false).Result.Where(u => ids.Contains(u.Id)).ToList();
             var adjustments = _service.CalculateLeaveAdjustmentsAsync(users, _service.GetAppointmentsForLeaveAsync(ids, March, end).Result, March, end).Result;
             // Annual: 2 weeks accrue 0.154; 24/40 + 16/40 spent takes all 0.5 earned and the 0.404 of accrual
@@ -183,6 +187,7 @@ namespace Raldalio.Tests
             var spentSick = adjustments.Single(a => a.LeaveBalanceId == sickBalance);
             Assert.Equal(new object[] { -1.5, true }, new object[] { spentSick.EarnedAdjustment, spentSick.NotEnoughLeave });
             Assert.Equal(1, adjustments.Single(a => a.LeaveBalanceId == alternateBalance).EarnedAdjustment);
+            Assert.Equal(0.077, adjustments.Single(a => a.LeaveBalanceId == rerunBalance).AccruedAdjustment);
 
             // Fix: the salaried 0.75 weeks x 40 = 30 hours cover three days and 6 hours of the fourth, the
             // rest becomes type 6; the 0.5 sick day keeps 2 of the first 4 hours, the rest becomes type 42.

@@ -264,13 +264,13 @@ namespace Raldalio.WCF.Services
                     // skipped so the same span is never adjusted twice.
                     if (balance.LastUpdated >= end) continue;
 
-                    // Annual accrual runs from whichever is earlier, the last update or the period
-                    // start, so a gap since the last update is still accrued. Sick and alternate
+                    // Annual accrual runs from the last update, so a gap since the last update is
+                    // still accrued and a span already processed is not accrued again. Sick and alternate
                     // leave run from whichever is later, so days already counted before the last
                     // update are not counted again.
                     DateTime effectiveStart = balance.EntitlementId switch
                     {
-                        Shared.Enums.Leave.LeaveBalanceType.Annual => balance.LastUpdated < start ? balance.LastUpdated : start,
+                        Shared.Enums.Leave.LeaveBalanceType.Annual => balance.LastUpdated,
                         Shared.Enums.Leave.LeaveBalanceType.Sick or Shared.Enums.Leave.LeaveBalanceType.Alternate => balance.LastUpdated > start ? balance.LastUpdated : start,
                         _ => start
                     };
