@@ -67,6 +67,7 @@ InstanceContextMode = InstanceContextMode.PerCall)]
                             t.ProviderNo,
                             TimeSpans = t.JouDailyWorkHours
                                 .Where(w => w.IsEngineerTime == true)
+                                .Where(w => w.ServiceTime >= minimum && w.ServiceTime <= maximum)
                                 .Select(w => new
                                 {
                                     EngineerID = w.EngineerID,
