@@ -188,11 +188,11 @@ namespace Raldalio.WCF.Services
         /// <inheritdoc />
         public Dictionary<int, List<AppointmentEntity>> GetAppointmentsGrouped()
         {
-            // Every entry must carry a PatternId, because Value on a null throws
-            // InvalidOperationException. GetProcessingAppointments also returns one-off
-            // appointments with no PatternId, so any such entry makes this grouping throw.
+            // Only entries that carry a PatternId are grouped. GetProcessingAppointments also
+            // returns one-off appointments with no PatternId, and those are left out.
             var appointments = GetProcessingAppointments();
-            return appointments.GroupBy(a => a.PatternId.Value)
+            return appointments.Where(a => a.PatternId.HasValue)
+                               .GroupBy(a => a.PatternId.Value)
                                .ToDictionary(g => g.Key, g => g.ToList());
         }
 
