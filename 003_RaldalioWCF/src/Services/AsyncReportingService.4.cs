@@ -783,9 +783,9 @@ namespace Raldalio.WCF.Services
                             LineClaims = from c in l.LineClaims
                                          select new
                                          {
-                                             // Only non-deleted claim links are kept. Unlike the
-                                             // other loaders, this projection builds Contractor
-                                             // without checking ContractorId first.
+                                             // Only non-deleted claim links are kept. As in the
+                                             // other loaders, Contractor is null when the claim
+                                             // has no ContractorId.
                                              c.Id,
                                              c.LineId,
                                              c.ClaimId,
@@ -805,7 +805,7 @@ namespace Raldalio.WCF.Services
                                                  c.Claim.InvoiceStatus,
                                                  ServiceType = c.Claim.ServiceDocument.ServiceLine.ServiceType.Name,
                                                  c.Claim.Reference,
-                                                 Contractor = new
+                                                 Contractor = c.Claim.ContractorId == null ? null : new
                                                  {
                                                      c.Claim.Contractor.Id,
                                                      c.Claim.Contractor.FirstName,
