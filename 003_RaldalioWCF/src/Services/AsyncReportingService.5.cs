@@ -195,11 +195,11 @@ namespace Raldalio.WCF.Services
 									// reason.
 									if (AdminResources.AdminAdministrationFeePayrollMaximumLogic)
 									{
-										// The remaining allowance is the maximum minus the sum of
-										// every claim in adminClaims, not only the fee claims
-										// counted above. For example, a maximum of 1000 with
-										// claims summing to 700 leaves 300.
-										claim.Amount = AdminResources.AdminPayrollMaximumPerCareCoordinator - adminClaims.Sum(p => p.Amount);
+										// The remaining allowance is the maximum minus the fee
+										// claims counted before this one, never below zero. For
+										// example, a maximum of 1000 with earlier claims summing
+										// to 700 leaves 300.
+										claim.Amount = Math.Max(0.0, AdminResources.AdminPayrollMaximumPerCareCoordinator - (adminClaimAmount - claim.Amount));
 									}
 									else
 									{
