@@ -87,6 +87,7 @@ namespace Raldalio.WCF.Services
 					var unprocessedIds = unprocessed.Select(a => a.Id).ToList();
 
 					// Bulk update with batches through a temporary table
+					await dbContext.Database.Connection.OpenAsync();
 					await dbContext.Database.ExecuteSqlCommandAsync("CREATE TEMPORARY TABLE TempAppointmentIds (Id INT PRIMARY KEY)");
 					
 					// Ids are inserted in slices of 1000 so that each INSERT statement stays
@@ -109,6 +110,7 @@ namespace Raldalio.WCF.Services
 					// The temporary table belongs to the session. Dropping it lets a later CREATE
 					// on the same session succeed.
 					await dbContext.Database.ExecuteSqlCommandAsync("DROP TEMPORARY TABLE IF EXISTS TempAppointmentIds");
+					dbContext.Database.Connection.Close();
 
 					// Reflect in memory
 					foreach (var apt in entities.Where(a => a.ProcessingStatus == AppointmentProcessingStatus.Unprocessed))
