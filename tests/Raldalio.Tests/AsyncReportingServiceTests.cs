@@ -129,6 +129,13 @@ namespace Raldalio.Tests
             // 8 planned hours each: 2 of the 10 move to the other line, and 8 + 4 match the timesheet.
             var lines = _service.GetFFSInvoicingReportAsync(new DateTime(2030, 11, 5), "F" + r.Tag, new[] { r.Client }).Result.Items;
             Assert.Equal(new[] { (8d, 320d, false), (4d, 120d, false) }, lines.OrderByDescending(p => p.Rate).Select(p => (p.Volume, p.LineTotal, p.RequiresCheck)));
+
+            // Within the plan, hours on the timesheet that are not locked yet still flag the period.
+            var under = SilClient();
+            var planned = Line(under, InvoicingType.MonthlySIL, 40, 2);
+            Visit(under, planned, 1, 1, AppointmentStatus.Locked, AppointmentProcessingStatus.Active);
+            Visit(under, planned, 2, 1, AppointmentStatus.Completed, AppointmentProcessingStatus.Active);
+            Assert.True(_service.GetFFSInvoicingReportAsync(new DateTime(2030, 11, 5), "F" + under.Tag, new[] { under.Client }).Result.Items.Single().RequiresCheck);
         }
 
         [Fact]

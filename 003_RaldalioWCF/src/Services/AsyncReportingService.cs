@@ -214,7 +214,8 @@ namespace Raldalio.WCF.Services
             demandGE = MathUtilities.Round2(Math.Max(0, demandGE));
             supplyDiff = MathUtilities.Round2(Math.Max(0, supplyDiff));
 
-            // If no line claims more than its availability, keep the raw volumes and finish.
+            // If no line claims more than its availability, keep the raw volumes; nothing is moved
+            // below, and the period-level check still runs.
             if (demandGE <= 0)
             {
                 foreach (var it in periodItems)
@@ -222,9 +223,7 @@ namespace Raldalio.WCF.Services
                     it.Volume = MathUtilities.Round2(it.RawVolume);
                     it.LineTotal = MathUtilities.Round2(it.Volume * it.Rate);
                 }
-                // On this early return LineTotal is computed from the raw volume, and the
-                // period-level timesheet check below never runs.
-                return; // nothing else we can do
+                // LineTotal is computed from the raw volume.
             }
 
             // How much we still want to "move" to reach the target (from capped sum)
