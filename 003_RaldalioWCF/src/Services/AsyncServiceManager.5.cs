@@ -70,7 +70,7 @@ namespace Raldalio.WCF.Services
                         },
                         ScriptType = new
                         {
-                            sl.Service.ACRScriptType.Id,
+                            Id = (int?)sl.Service.ACRScriptType.Id,
                             sl.Service.ACRScriptType.Code,
                             sl.Service.ACRScriptType.Label
                         },
@@ -149,7 +149,7 @@ namespace Raldalio.WCF.Services
                         }).ToList(),
                         ACRScriptType = sl.ScriptType.Code != null ? new ACRScriptType
                         {
-                            Id = sl.ScriptType.Id,
+                            Id = sl.ScriptType.Id.Value,
                             Code = sl.ScriptType.Code,
                             Label = sl.ScriptType.Label
                         } : null
