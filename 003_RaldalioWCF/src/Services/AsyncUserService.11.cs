@@ -33,9 +33,10 @@ namespace Raldalio.WCF.Services
                     {
                         users = users.Where(u => u.Id == id);
                     }
-                    else if (role.IsStaff && !role.UserPermissions.ViewAllEmployees)
+                    else if (role.IsStaff)
                     {
                         // Staff can see the clients assigned to them
+                        var viewAllEmployees = role.UserPermissions.ViewAllEmployees;
                         var date = DateTime.Today.AddDays(-7);
                         // A client counts as assigned when one of this staff member's appointments
                         // starts on or after the cutoff, future ones included, or when a recurring
@@ -48,8 +49,9 @@ namespace Raldalio.WCF.Services
 
                         // The staff member always sees their own row as well as the assigned
                         // clients. The id list is already in memory, so EF turns Contains into an
-                        // IN list over those ids.
-                        users = users.Where(u => clientIds.Contains(u.Id) || u.Id == id);
+                        // IN list over those ids. With ViewAllEmployees, every Staff-flagged user is
+                        // included too.
+                        users = users.Where(u => clientIds.Contains(u.Id) || u.Id == id || (viewAllEmployees && u.Role.RoleType.HasFlag(RoleType.Staff)));
                     }
                     else if (!role.UserPermissions.ViewAllEmployees)
                     {
