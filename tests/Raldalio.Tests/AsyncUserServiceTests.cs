@@ -224,6 +224,9 @@ namespace Raldalio.Tests
             Assert.Equal(ninety.Id, _service.UpdateStaffReviewAsync(ninety).Result);
             var next = _service.GetStaffReviewsByUserAsync(staff.Id).Result.Last();
             Assert.Equal(new object[] { StaffReviewType.Annual, new DateTime(2025, 3, 1) }, new object[] { next.ReviewType, next.ReviewDate });
+            // Saving the completed review again schedules nothing more.
+            _service.UpdateStaffReviewAsync(ninety).Wait();
+            Assert.Equal(next.Id, _service.GetStaffReviewsByUserAsync(staff.Id).Result.Single(r => r.ReviewType == StaffReviewType.Annual).Id);
 
             // Fixing gives one yearly review per anniversary up to today, the first one reused.
             _service.FixStaffReviewsAsync().Wait();

@@ -79,8 +79,13 @@ namespace Raldalio.WCF.Services
                         nextReview.ReviewDate = d;
                     }
 
-                    db.StaffReviews.Add(nextReview);
-                    await db.SaveChangesAsync();
+                    // A follow-up already stored with that type and date, such as one made by an
+                    // earlier save of this review, is not added again.
+                    if (!await db.StaffReviews.AnyAsync(r => r.UserId == nextReview.UserId && r.ReviewType == nextReview.ReviewType && r.ReviewDate == nextReview.ReviewDate))
+                    {
+                        db.StaffReviews.Add(nextReview);
+                        await db.SaveChangesAsync();
+                    }
                 }
 
 
