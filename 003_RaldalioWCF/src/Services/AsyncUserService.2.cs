@@ -550,7 +550,7 @@ namespace Raldalio.WCF.Services
                     g.CompleteByDate,
                     g.DateStarted,
                     g.DateCreated,
-                    Status = g.SerializedStatus != null ? Serializer.Deserialize<GoalStatus>(g.SerializedStatus) : GoalStatus.NotStarted,
+                    g.SerializedStatus,
                     UserFirstName = g.User.FirstName,
                     UserLastName = g.User.LastName,
                     CoordinatorFirstName = g.User.Coordinator.FirstName,
@@ -561,7 +561,7 @@ namespace Raldalio.WCF.Services
                         s.Id,
                         s.Step,
                         s.StepOrder,
-                        Status = s.SerializedStatus != null ? Serializer.Deserialize<GoalStepStatus>(s.SerializedStatus) : GoalStepStatus.NotStarted,
+                        s.SerializedStatus,
                     }).ToList(),
                 }).ToListAsync();
 
@@ -577,7 +577,7 @@ namespace Raldalio.WCF.Services
                     CompleteByDate = g.CompleteByDate,
                     DateStarted = g.DateStarted,
                     DateCreated = g.DateCreated,
-                    Status = g.Status,
+                    Status = g.SerializedStatus != null ? Serializer.Deserialize<GoalStatus>(g.SerializedStatus) : GoalStatus.NotStarted,
                     User = new User
                     {
                         FirstName = g.UserFirstName,
@@ -594,7 +594,7 @@ namespace Raldalio.WCF.Services
                         Id = s.Id,
                         Step = s.Step,
                         StepOrder = s.StepOrder,
-                        Status = s.Status,
+                        Status = s.SerializedStatus != null ? Serializer.Deserialize<GoalStepStatus>(s.SerializedStatus) : GoalStepStatus.NotStarted,
                     }).ToList(),
                 }).FirstOrDefault();
             }
