@@ -44,15 +44,9 @@ namespace Raldalio.WCF.Services
                     c.Id,
                     c.FirstName,
                     c.LastName,
-                    Role = c.Role == null ? null : new { c.Role.Id, c.Role.RoleType, c.Role.Rank, c.Role.Value },
-                    Coordinator = c.Parent == null ? null : new
-                    {
-                        c.Parent.Id,
-                        c.Parent.FirstName,
-                        c.Parent.LastName,
-                        c.Parent.UserType,
-                    },
-                    ServiceLines = c.ServiceLines.Select(sl => sl.ServiceType == null ? null : new
+                    Role = c.Role,
+                    Coordinator = c.Parent,
+                    ServiceLines = c.ServiceLines.Where(sl => sl.ServiceType != null).Select(sl => new
                     {
                         sl.Id,
                         sl.UserId,
@@ -68,7 +62,7 @@ namespace Raldalio.WCF.Services
                             d.EndDate,
                             d.ReceiveDate
                         }).ToList()
-                    }).Where(sl => sl != null).ToList()
+                    }).ToList()
                 })
                 .ToListAsync();
 
