@@ -86,7 +86,7 @@ namespace Raldalio.WCF.Services
                 case Role.Staff:
                     var teamIds = (await DB.Set<TeamEntity>()
                         .Where(t => t.Members.Any(m => m.UserId == id))
-                        .Select(t => t.Members.Select(m => m.UserId))
+                        .SelectMany(t => t.Members.Select(m => m.UserId))
                         .ToListAsync());
 
                     if (permissionsForUser) {
@@ -96,11 +96,13 @@ namespace Raldalio.WCF.Services
                     } else if (permissionsForPatient) {
                         usersQuery = usersQuery.Where(u => u.Type == UserType.Client && u.Caseload.Any(c => c.UserId == id));
                     } else if (permissionsForAppPatient) {
-                        usersQuery = usersQuery.Where(u => u.Type == UserType.Client && u.Caseload.Any(c => c.UserId == id || teamIds.Any(t => t.Contains(c.UserId))));
+                        usersQuery = usersQuery.Where(u => u.Type == UserType.Client && u.Caseload.Any(c => c.UserId == id || teamIds.Contains(c.UserId)));
                     } else if (permissionsForService) {
                         usersQuery = usersQuery.Where(u => u.Type == UserType.Employee && u.Id == id);
                     } else if (permissionsForAppService) {
-                        usersQuery = usersQuery.Where(u => u.Type == UserType.Employee && u.Id == id || teamIds.Any(t => t.Contains(u.Id)));
+                        usersQuery = usersQuery.Where(u => u.Type == UserType.Employee && u.Id == id || teamIds.Contains(u.Id));
+                    } else {
+                        usersQuery = usersQuery.Where(u => false);
                     }
 
                     break;
@@ -117,6 +119,8 @@ namespace Raldalio.WCF.Services
                         usersQuery = usersQuery.Where(u => u.Type == UserType.Employee && u.Id == id);
                     } else if (permissionsForAppService) {
                         usersQuery = usersQuery.Where(u => u.Type == UserType.Employee && u.Id == id || u.ServiceProvider.Manager.ManagerId == id);
+                    } else {
+                        usersQuery = usersQuery.Where(u => false);
                     }
 
                     break;
