@@ -172,6 +172,7 @@ namespace Raldalio.WCF.Services
             {
                 log.AppendLine("Exception: " + ex.Message);
                 log.AppendLine(ex.StackTrace);
+                throw;
             }
 
             return log.ToString();
