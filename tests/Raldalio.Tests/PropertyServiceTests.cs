@@ -53,11 +53,15 @@ namespace Raldalio.Tests
             var garage = service.UpdatePropertyService(new PropertyServices { Value = "PR2 Garage" }, staff);
 
             var history = new PropertyHistory { PropertyId = car.Id, UserId = client, ServiceId = garage, Note = "Out", IssueDate = new DateTime(2026, 12, 1) };
-            history.Id = service.UpdateHistoryProperty(history, staff);
+            // A new row saves the property it is given too.
+            car.OwnerId = client;
+            history.Id = service.UpdateHistoryProperty(history, staff, car);
+            Assert.Equal(car.Id, service.GetAllPropertyByUserId(client).Single().Id);
             history.Note = "Back";
             history.ReturnDate = new DateTime(2026, 12, 3);
-            car.OwnerId = client;
+            car.MakeModel = "Yaris";
             Assert.Equal(history.Id, service.UpdateHistoryProperty(history, staff, car));
+            Assert.Equal("Yaris", service.GetAllCars().Single(p => p.Id == car.Id).MakeModel);
 
             var saved = service.GetAllPropertyByUserId(client).Single();
             Assert.Equal(car.Id, saved.Id);

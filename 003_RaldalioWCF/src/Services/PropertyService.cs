@@ -52,6 +52,7 @@ namespace Raldalio.WCF.Services
 
                     AuditTrail.Audit(unitOfWork, auditUserId, null, null, entity.Id,
                         AuditObject.Property, AuditType.Updated, original, entity);
+                }
 
                     if (property != null)
                     {
@@ -80,7 +81,6 @@ namespace Raldalio.WCF.Services
                                 break;
                         }
                     }
-                }
 
 
             }
