@@ -555,8 +555,11 @@ namespace Raldalio.Tests
         public void SavesSilPlansWithTheirSafetyPlans()
         {
             var client = NewUser(NewRole(RoleType.Client), "Sp");
-            var plan = new SILActionPlan { UserId = client, HopesAndAmbitions = "Travel", DateCreated = DateTime.Today, DateModified = DateTime.Today, SafetyPlan = new SafetyPlan { InCaseOfEmergency = "111" } };
+            var plan = new SILActionPlan { UserId = client, HopesAndAmbitions = "Travel", DateCreated = DateTime.Today, DateModified = DateTime.Today, SafetyPlan = null };
             plan.Id = service.UpdateSILActionPlan(plan, 1);
+            // A plan saved first without a safety plan gets one on a later save.
+            plan.SafetyPlan = new SafetyPlan { ActionPlanId = plan.Id, InCaseOfEmergency = "111" };
+            Assert.Equal(plan.Id, service.UpdateSILActionPlan(plan, 1));
             Assert.Equal("111", service.GetSafetyPlan(plan.Id).InCaseOfEmergency);
 
             plan.HopesAndAmbitions = "Travel far";

@@ -346,7 +346,7 @@ namespace Raldalio.WCF.Services
                 }
                 else
                 {
-                    addSafetyPlan = false;
+                    addSafetyPlan = !db.SafetyPlans.Any(p => p.ActionPlanId == entity.Id);
 
                     var old = db.ActionPlans.AsNoTracking().OfType<SILActionPlanEntity>().SingleOrDefault(p => p.Id == entity.Id).Clone();
 
