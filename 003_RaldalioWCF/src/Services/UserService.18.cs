@@ -223,7 +223,9 @@ namespace Raldalio.WCF.Services
                 DataContext.UnitOfWork.TeamRepository.Query(t => t.Id == id)
                     .Select(Mapper.MapTeam)
                     .Select(p => p.Users)
-                    .FirstOrDefault();
+                    .FirstOrDefault()
+                    ?.Where(u => includeTerminated || u.TerminationDate == null || u.TerminationDate == DateTime.MinValue || u.TerminationDate >= DateTime.Today)
+                    .ToList();
         }
 
         public IEnumerable<User> GetTeamUserMappings(bool includeTerminated, int id)
@@ -586,11 +588,12 @@ namespace Raldalio.WCF.Services
                                                      where items.Contains(item.Id)
                                                      select item;
 
-                foreach (var remember in remove)
-                {
-                    ethnicityEntity.Users[0].Languages.Remove(remember);
-                }
                 UserEntity user = DataContext.UnitOfWork.UserRepository.Get(filter: u => u.Id == ethnicityEntity.Users.FirstOrDefault().Id);
+
+                foreach (var remember in remove.ToList())
+                {
+                    user.Languages.Remove(remember);
+                }
 
                 ethnicityEntity.Users[0] = user;
 
@@ -901,6 +904,8 @@ namespace Raldalio.WCF.Services
                             currentManager.PrimaryDiagnosis = value.Manager.PrimaryDiagnosis;
 
                             DataContext.UnitOfWork.UserRepository.Update(currentManager);
+
+                            value.Manager = manager;
                         }
                     }
                     if (value.Role.RoleType == Shared.Enums.Administration.RoleType.Staff)
@@ -911,9 +916,11 @@ namespace Raldalio.WCF.Services
                             DataContext.UnitOfWork.UserRepository.GetUserByIdAndFirstName(entity.Manager.Id,
                                 entity.Manager.FirstName);
                             entity.Manager = manager;
+                            value.Manager = manager;
                         }
                     }
 
+                    value.Role = role;
                     value.UserId = entity.UserId;
                     value.Email = entity.Email;
                     value.WorkEmail = entity.WorkEmail;
