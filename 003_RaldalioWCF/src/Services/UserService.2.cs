@@ -45,15 +45,17 @@ namespace Raldalio.WCF.Services
                     {
                         usersFulfillUserFilters = usersFulfillUserFilters.Where(u => u.Id == id);
                     }
-                    else if (role.IsStaff && role.UserPermissions.ViewAllEmployees == false)
+                    else if (role.IsStaff)
                     {
+                        var viewAllEmployees = role.UserPermissions.ViewAllEmployees;
                         var date = DateTime.Today.AddDays(-7);
                         var clientIds = db.Appointments.Where(p => p.StaffId == id &&
                                                                    (p.Start >= date || p.RecurrenceType == AppointmentRecurrenceType.Daily &&
                                                                        p.OriginalOccerenceEnd >=
                                                                        date))
                             .Select(p => p.ClientId).Distinct().ToList();
-                        usersFulfillUserFilters = usersFulfillUserFilters.Where(u => clientIds.Contains(u.Id) || u.Id == id);
+                        usersFulfillUserFilters = usersFulfillUserFilters.Where(u => clientIds.Contains(u.Id) || u.Id == id ||
+                                                                                     (viewAllEmployees && u.Role.RoleType.HasFlag(RoleType.Staff)));
                     }
                     //filter only users with staff role
                     else if (!role.UserPermissions.ViewAllEmployees)
