@@ -63,8 +63,9 @@ namespace Raldalio.WCF.Services
                     .ToList()
                     .Select(u =>
                 {
-                    // If no referral row matches the user, userRisks is null.
-                    var userRisks = risksByUserId.FirstOrDefault(x => x.UserId == u.Id);
+                    // If no referral row of the user holds a risk, userRisks is null.
+                    var userRisks = risksByUserId.FirstOrDefault(x => x.UserId == u.Id && (x.ChoiceControlRisks || x.CommunitySocialRisks || x.CulturalRelationshipsRisks
+                        || x.DailyLivingRisks || x.EmotionalBehaviourRisks || x.EmploymentRisks || x.LivingSituationRisks || x.PhysicalHealthRisks));
                     // A null userRisks makes every comparison false, so the user is dropped. A
                     // user is kept as soon as any single category flag is true.
                     if (userRisks?.ChoiceControlRisks == true || userRisks?.CommunitySocialRisks == true || userRisks?.CulturalRelationshipsRisks == true
