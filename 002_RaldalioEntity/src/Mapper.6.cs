@@ -49,6 +49,7 @@ namespace Raldalio.Entity
                     Status = hopcard.Status,
                     History = hopcard.History?.Select(p => MapHistoryProperty(p)).ToList(),
                     Identifier = hopcard.Identifier,
+                    OwnerId = hopcard.OwnerId,
                     Owner = Mapper.MapUser(hopcard.Owner),
                     Type = hopcard.Type
                 };
@@ -71,6 +72,7 @@ namespace Raldalio.Entity
                     Status = keys.Status,
                     History = keys.History?.Select(p => MapHistoryProperty(p)).ToList(),
                     Identifier = keys.Identifier,
+                    OwnerId = keys.OwnerId,
                     Owner = Mapper.MapUser(keys.Owner),
                     Type = keys.Type
                 };
@@ -129,6 +131,7 @@ namespace Raldalio.Entity
                     Status = mobile.Status,
                     History = mobile.History?.Select(p => MapHistoryProperty(p)).ToList(),
                     Identifier = mobile.Identifier,
+                    OwnerId = mobile.OwnerId,
                     Owner = Mapper.MapUser(mobile.Owner),
                     Type = mobile.Type,
                     SerialNumber = mobile.SerialNumber,
