@@ -1304,7 +1304,7 @@ namespace Raldalio.WCF.Services
 
         public DateTime OtagoAnniversary(int year)
         {
-            return NearestDayOfWeekToDate(new DateTime(year, 3, 21), DayOfWeek.Monday);
+            return NearestDayOfWeekToDate(new DateTime(year, 3, 23), DayOfWeek.Monday);
         }
 
         public DateTime SouthlandAnniversary(int year)
