@@ -145,6 +145,10 @@ namespace Raldalio.Tests
             Assert.Equal(new[] { visited.Id, other.Id }, Mine(_service.GetPhoneClientListAsync(all, staff.Id).Result));
             Assert.Equal(new[] { staff.Id, visited.Id, other.Id }, Mine(_service.GetUserListAsync(all, staff.Id).Result));
             Assert.Empty(_service.GetUserListAsync(Role(RoleType.Administrator), staff.Id).Result.Where(u => u.Id == other.Id));
+            // Staff who may view all employees but not all clients see only their own clients.
+            var employees = Role(RoleType.Staff);
+            employees.UserPermissions.ViewAllEmployees = true;
+            Assert.Equal(new[] { visited.Id }, Mine(_service.GetPhoneClientListAsync(employees, staff.Id).Result));
 
             var row = _service.GetUserListAsync(Role(RoleType.Staff, true), staff.Id).Result.Single(u => u.Id == other.Id);
             Assert.Equal(new object[] { staff.Id, RoleType.Client, other.UserId }, new object[] { row.Coordinator.Id, row.Role.RoleType, row.UserId });

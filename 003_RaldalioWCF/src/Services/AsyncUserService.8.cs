@@ -35,16 +35,17 @@ namespace Raldalio.WCF.Services
                         // clients can only see themselves
                         users = users.Where(u => u.Id == id);
                     }
-                    else if (role.IsStaff && !role.UserPermissions.ViewAllEmployees)
+                    else if (role.IsStaff)
                     {
                         // limit the users only a to either the assignments they have, or their own profile.
+                        var viewAllEmployees = role.UserPermissions.ViewAllEmployees;
 
                         //Run first Query to get the list of the client ids that have an availability in the last 7 days
                         var date = DateTime.Today.AddDays(-7);
                         List<int?> clientIds = await context.Appointments.Where(p => p.StaffId == id && (p.Start >= date || ((int)p.RecurrenceType == 1 && p.OriginalOccerenceEnd >= date))).Select(p => p.ClientId).Distinct().ToListAsync();
 
                         // Obtain the possible list of users to check
-                        users = users.Where(u => clientIds.Contains(u.Id) || u.Id == id);
+                        users = users.Where(u => clientIds.Contains(u.Id) || u.Id == id || (viewAllEmployees && u.Role.RoleType.HasFlag(Raldalio.Shared.Enums.Administration.RoleType.Staff)));
                     } 
                     else if (!role.UserPermissions.ViewAllEmployees)
                     {

@@ -26,8 +26,9 @@ namespace Raldalio.WCF.Services
                     {
                         query = query.Where(u => u.Id == id);
                     }
-                    else if(role.IsStaff && !role.UserPermissions.ViewAllEmployees)
+                    else if(role.IsStaff)
                     {
+                        var viewAllEmployees = role.UserPermissions.ViewAllEmployees;
                         // create a date filter that gets anything either
                         // still happening, or that will be coming
                         var date = DateTime.Today.AddDays(-7);
@@ -36,7 +37,7 @@ namespace Raldalio.WCF.Services
                         var clientIds = await ctx.Appointments.Where(p => p.StaffId == id && (p.Start >= date || p.RecurrenceType == 1 && p.OriginalOccerenceEnd >= date)).Select(p => p.ClientId).Distinct().ToListAsync();
 
                         // get the clients related to those appts
-                        query = query.Where(u => clientIds.Contains(u.Id) || u.Id == id);
+                        query = query.Where(u => clientIds.Contains(u.Id) || u.Id == id || (viewAllEmployees && u.Role.RoleType.HasFlag(RoleType.Staff)));
                     }
                     else if(!role.UserPermissions.ViewAllEmployees)
                     {
