@@ -13,7 +13,8 @@ namespace Raldalio.WCF.Services
         /// <summary>
         /// The goals still open (neither Completed nor Closed), each with its steps, its client's
         /// names and termination date and the client's coordinator's names: the overview
-        /// ListGoalsAsync (AsyncUserService.7.cs) reads, which stays out of the build with that file.
+        /// ListGoalsAsync (AsyncUserService.UserGoalLists.cs) reads, which stays out of the build with
+        /// that file.
         /// </summary>
         private List<Goal> GetGoalsOverview()
         {
