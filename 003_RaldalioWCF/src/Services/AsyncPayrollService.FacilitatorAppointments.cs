@@ -20,7 +20,7 @@ namespace Raldalio.WCF.Services
 {
     [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
     [ServiceBehavior(IncludeExceptionDetailInFaults = true, InstanceContextMode = InstanceContextMode.PerCall)]
-    public class AsyncPayrollService : IAsyncPayrollContract
+    public partial class AsyncPayrollService : IAsyncPayrollContract
     {
         /// <summary>
         /// Returns appointments overlapping [minimum, maximum], plus every recurring appointment

@@ -21,7 +21,7 @@ namespace Raldalio.WCF.Services
     /// </summary>
     [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
     [ServiceBehavior(IncludeExceptionDetailInFaults = true, InstanceContextMode = InstanceContextMode.PerCall)]
-    public class AsyncReportingService : IAsyncReportingContract
+    public partial class AsyncReportingService : IAsyncReportingContract
     {
         /// <inheritdoc />
         public IEnumerable<UserEntity> GetBillable()

@@ -19,7 +19,7 @@ namespace Raldalio.WCF.Services
   /// </summary>
   [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
   [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerCall, IncludeExceptionDetailInFaults = true)]
-  public class AsyncReportingService : Contracts.IAsyncReportingContract
+  public partial class AsyncReportingService : Contracts.IAsyncReportingContract
   {
     /// <summary>
     /// The type argument is never read; the stored procedure is always called with the fixed

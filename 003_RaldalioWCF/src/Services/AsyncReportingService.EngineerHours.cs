@@ -29,7 +29,7 @@ namespace Raldalio.WCF.Services
     [ServiceBehavior(IncludeExceptionDetailInFaults = true,
 InstanceContextMode = InstanceContextMode.PerCall)]
 
-    public class AsyncReportingService : IAsyncReportingContract
+    public partial class AsyncReportingService : IAsyncReportingContract
     {
         #region Engineers
 

@@ -22,7 +22,7 @@ namespace Raldalio.WCF.Services
     /// </summary>
     [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed),
      ServiceBehavior(InstanceContextMode = InstanceContextMode.PerCall, IncludeExceptionDetailInFaults = true)]
-    public class AsyncReportingService : IAsyncReportingContract
+    public partial class AsyncReportingService : IAsyncReportingContract
     {
 
         
