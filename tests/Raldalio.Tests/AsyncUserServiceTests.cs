@@ -14,7 +14,7 @@ using Xunit;
 
 namespace Raldalio.Tests
 {
-    /// <summary>AsyncUserService (jobs US1-US4, US6-US11, US17, US20, US23); people made through UpdateUserAsync.</summary>
+    /// <summary>AsyncUserService; people made through UpdateUserAsync.</summary>
     [Collection("Service lines")]
     public class AsyncUserServiceTests
     {

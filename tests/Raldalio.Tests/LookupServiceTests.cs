@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Raldalio.Tests
 {
-    /// <summary>LookupService and AsyncLookupService (jobs LK1-LK8).</summary>
+    /// <summary>LookupService and AsyncLookupService.</summary>
     public class LookupServiceTests
     {
         private readonly LookupService _service = new LookupService();
