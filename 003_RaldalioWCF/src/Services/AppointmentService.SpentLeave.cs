@@ -51,16 +51,15 @@ namespace Raldalio.WCF.Services
                                                 user.HumanResources.FourWeekAverage * 0.2 :
                                                 GetAppointmentsByTypeAndRange(userId, SubAppointmentType.Sick, week.Item1, week.Item2).Where(p => p.RecurrenceType != RecurrenceType.Roster && p.Status != AppointmentStatus.Cancelled).Sum(p => p.Duration.TotalHours);
 
-                        // Despite the name, this sums hours, not minutes, of salary-movement
-                        // appointments not flagged for EEO reports.
-                        double spentMinutes = GetAppointmentsByTypeAndRange(userId, SubAppointmentType.SalaryMovement, week.Item1, week.Item2).Where(p => !p.AppointmentType.Type.HasAny(SubAppointmentType.ApplyToEeoReports) && p.Status != AppointmentStatus.Cancelled).Sum(p => p.Duration.TotalHours);
+                        // The hours of salary-movement appointments not flagged for EEO reports.
+                        double spentHours = GetAppointmentsByTypeAndRange(userId, SubAppointmentType.SalaryMovement, week.Item1, week.Item2).Where(p => !p.AppointmentType.Type.HasAny(SubAppointmentType.ApplyToEeoReports) && p.Status != AppointmentStatus.Cancelled).Sum(p => p.Duration.TotalHours);
 
                         // A range with no salary-movement hours adds nothing, so it never divides
                         // by a zero divisor. A range whose divisor is zero also adds nothing.
-                        if (spentMinutes > 0 && fourWeekAverge > 0)
+                        if (spentHours > 0 && fourWeekAverge > 0)
                         {
                             // Example: 16 hours against a divisor of 8 adds 2.0 to the total.
-                            weeksApplicable = weeksApplicable + (spentMinutes / fourWeekAverge);
+                            weeksApplicable = weeksApplicable + (spentHours / fourWeekAverge);
                         }
                     }
 
@@ -103,9 +102,9 @@ namespace Raldalio.WCF.Services
                     double sleepovers = 0;
                     foreach(Tuple<DateTime, DateTime> day in weeks)
                     {
-                        double spentMinutes = GetAppointmentsByTypeAndRange(userId, SubAppointmentType.Sleepover, day.Item1, day.Item2).Where(p => p.Status != AppointmentStatus.Cancelled).Sum(p => p.Duration.TotalHours);
+                        double spentHours = GetAppointmentsByTypeAndRange(userId, SubAppointmentType.Sleepover, day.Item1, day.Item2).Where(p => p.Status != AppointmentStatus.Cancelled).Sum(p => p.Duration.TotalHours);
                         // A day counts once however many sleepover appointments or hours it holds.
-                        if(spentMinutes > 0)
+                        if(spentHours > 0)
                         {
                             sleepovers++;
                         }

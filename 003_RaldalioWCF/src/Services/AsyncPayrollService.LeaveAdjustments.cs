@@ -497,8 +497,8 @@ namespace Raldalio.WCF.Services
                     continue;
                 }
 
+                float travelHours = 0;
                 float mileage = 0;
-                float cellPhoneClaim = 0;
                 for (var currentDate = minimumDate; currentDate <= maximumDate; currentDate = currentDate.AddDays(1))
                 {
                     // A day counts as a public holiday when it is the holiday itself or its Monday
@@ -575,14 +575,12 @@ namespace Raldalio.WCF.Services
                             {
                                 // Travel cost hours are totalled per user to decide the phone
                                 // allowance below.
-                                mileage += (float)appointment.Duration.TotalHours;
+                                travelHours += (float)appointment.Duration.TotalHours;
                             }
 
                             if (appointment.AppointmentType.Type.HasFlag(SubAppointmentType.Mileage))
                             {
-                                // Appointment mileage is summed into cellPhoneClaim, which is what
-                                // feeds the Mileage row, not the phone row.
-                                cellPhoneClaim += appointment.Mileage;
+                                mileage += appointment.Mileage;
                             }
                         }
                     }
@@ -605,7 +603,7 @@ namespace Raldalio.WCF.Services
                     // Staff on a phone plan get 2 units above 40 travel hours, 1 for any travel,
                     // and none otherwise; a zero total adds no row.
                     reportItem.Total = user.HumanResources.OnPhonePlan
-                        ? (mileage > 40 ? 2 : mileage > 0 ? 1 : 0)
+                        ? (travelHours > 40 ? 2 : travelHours > 0 ? 1 : 0)
                         : 0;
                     if (reportItem.Total > 0)
                     {
@@ -614,7 +612,7 @@ namespace Raldalio.WCF.Services
                 }
 
                 var mile = payrollCodes.FirstOrDefault(p => p.Mileage);
-                if (cellPhoneClaim > 0 && mile != null)
+                if (mileage > 0 && mile != null)
                 {
                     var reportItem = new PaysaucePayrollReportItem
                     {
@@ -624,7 +622,7 @@ namespace Raldalio.WCF.Services
                         PayrollCode = mile.ToString(),
                         Factor = string.Empty,
                         Allowance = "Mileage",
-                        Total = (float)Math.Round(cellPhoneClaim, 1),
+                        Total = (float)Math.Round(mileage, 1),
                         Date = maximumDate,
                     };
 
