@@ -21,7 +21,7 @@ public partial class AppointmentService : IAppointmentContract
 
         // Single throws if more than one date range has type 1. The lock date falls back to the
         // current time when no value is found.
-        DateTime earlyLockDate = database?.DateRanges?.SingleOrDefault(p => (int)p.Type == 1)?.StartDate ?? DateTime.Now;
+        DateTime earlyLockDate = database?.DateRanges?.SingleOrDefault(p => p.Type == Raldalio.Shared.Enums.Administration.DateRangeType.Payroll)?.StartDate ?? DateTime.Now;
         // Both period bounds are inclusive, so a lock date equal to Start or End still selects
         // that period. The first match in store order wins if periods overlap.
         TimePeriodEntity earlyLockPeriod = database?.TimePeriods?.Where(p => earlyLockDate >= p.Start && earlyLockDate <= p.End).FirstOrDefault();
@@ -44,7 +44,7 @@ public partial class AppointmentService : IAppointmentContract
                 .Include(p => p.AppointmentType.AppointmentColor)
                 .Where(p => (
                 (p.Start <= DateTime.MaxValue && p.End >= earlyLockPeriod.Start) &&
-                 ((int)p.RecurrenceType == 1) &&
+                 (p.RecurrenceType == RecurrenceType.Pattern) &&
                  (p.StaffId == id || p.ClientId == id) &&
                  (p.AppointmentType.Type.HasFlag((SubAppointmentType)SubAppointmentType.NoClientAppointments))))
                 .ToList();
@@ -64,7 +64,7 @@ public partial class AppointmentService : IAppointmentContract
                 .Include(p => p.AppointmentType.AppointmentColor)
                 .Where(p => (
                 (p.Start <= DateTime.MaxValue && p.End >= earlyLockPeriod.Start) &&
-                 ((int)p.RecurrenceType == 1) &&
+                 (p.RecurrenceType == RecurrenceType.Pattern) &&
                  (p.StaffId == id || p.ClientId == id) &&
                  (p.AppointmentType.Type.HasFlag((SubAppointmentType)SubAppointmentType.NoStaffAppointments))))
                 .ToList();
@@ -84,7 +84,7 @@ public partial class AppointmentService : IAppointmentContract
         using var database = DbContextFactory.Create();
         var appts = database?.Appointments.Include(p => p.AppointmentType).Include(p => p.AppointmentType.AppointmentColor)
                  .Where(p => (
-                (p.Start >= startDate || (int)p.RecurrenceType == 1) &&
+                (p.Start >= startDate || p.RecurrenceType == RecurrenceType.Pattern) &&
                  (p.StaffId == staffId || p.ClientId == clientId)));
 
         if (appts != null)

@@ -95,7 +95,7 @@ namespace Raldalio.WCF.Services
                                 (p.RecurrenceType == Shared.Enums.Appointments.RecurrenceType.Recurrent)
                             )
                             &&
-                            (p.Status != Shared.Enums.Appointments.AppointmentStatus.Cancelled || p.RecurrenceType != 0)
+                            (p.Status != Shared.Enums.Appointments.AppointmentStatus.Cancelled || p.RecurrenceType != Shared.Enums.Appointments.RecurrenceType.None)
                         )
                         
                         .ToList()

@@ -197,8 +197,8 @@ namespace Raldalio.WCF.Services
                     .Include(p => p.AppointmentType.AppointmentColor)
                     .Include(p => p.AppointmentType)
                     .Where(p => (p.StaffId == userId || p.ClientId == userId) &&
-                           ((p.Start < end && p.End > start) || (int)p.RecurrenceType == 1) &&
-                           !((int)p.RecurrenceType == 0 && (int)p.Status == 3));
+                           ((p.Start < end && p.End > start) || p.RecurrenceType == RecurrenceType.Pattern) &&
+                           !(p.RecurrenceType == RecurrenceType.None && p.Status == AppointmentStatus.Cancelled));
 
                 return result?.AsEnumerable().Select(p => p.MapAppointment(true)).ToList() ?? new List<Appointment>();
             }
@@ -221,8 +221,8 @@ namespace Raldalio.WCF.Services
                     .Include(p => p.Staff.Role)
                     .Include(p => p.Client.Role)
                     .Include(p => p.AppointmentType)
-                    .Where(p => (p.Start >= period.Start && p.Start < period.End || (int)p.RecurrenceType == 1) &&
-                         !((int)p.RecurrenceType == 0 && (int)p.Status == 3)).ToList();
+                    .Where(p => (p.Start >= period.Start && p.Start < period.End || p.RecurrenceType == RecurrenceType.Pattern) &&
+                         !(p.RecurrenceType == RecurrenceType.None && p.Status == AppointmentStatus.Cancelled)).ToList();
 
                 if (entities != null)
                 {

@@ -94,7 +94,7 @@ public partial class AsyncAppointmentService : IAsyncAppointmentContract
         NextOfKinEntity? primaryContact = null;
         if (flattenedAppointment.ClientId != null)
             primaryContact = await context.NextOfKin.Where(k =>
-                k.UserId == flattenedAppointment.ClientId.Value && (int) k.ContactOrder == 0).AsNoTracking().FirstOrDefaultAsync();
+                k.UserId == flattenedAppointment.ClientId.Value && k.ContactOrder == Raldalio.Shared.Enums.User.ContactOrder.Primary).AsNoTracking().FirstOrDefaultAsync();
 
         var appointment = new Appointment
         {

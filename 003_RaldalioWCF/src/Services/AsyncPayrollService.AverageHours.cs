@@ -58,7 +58,7 @@ namespace Raldalio.WCF.Services
     .Where(a => a.StaffId == userId
         && a.Start >= from
         && a.Start < to
-        && (int)a.RecurrenceType != 1
+        && a.RecurrenceType != RecurrenceType.Pattern
         && a.AppointmentType.Type.HasFlag((Enum)SubAppointmentType.Work))
     .ToListAsync();
 

@@ -46,7 +46,7 @@ namespace Raldalio.WCF.Services
             {
                 // Overlap test with inclusive bounds keeps appointments that only partly fall in
                 // the range; the Includes load type and staff role before the context is disposed.
-                return await db.Appointments.Where(p => p.ServiceLineId == serviceLineId && p.End >= start && p.Start <= end && (int)p.Status == 2 && (int)p.ProcessingStatus != 2 && p.AppointmentType.Type.HasFlag(SubAppointmentType.Unaccomplished)).Include(p => p.AppointmentType).Include(p => p.Staff.Role).ToListAsync();
+                return await db.Appointments.Where(p => p.ServiceLineId == serviceLineId && p.End >= start && p.Start <= end && p.Status == AppointmentStatus.Completed && (int)p.ProcessingStatus != 2 && p.AppointmentType.Type.HasFlag(SubAppointmentType.Unaccomplished)).Include(p => p.AppointmentType).Include(p => p.Staff.Role).ToListAsync();
             }
         }
     }

@@ -42,7 +42,7 @@ namespace Raldalio.WCF.Services
 
                         //Run first Query to get the list of the client ids that have an availability in the last 7 days
                         var date = DateTime.Today.AddDays(-7);
-                        List<int?> clientIds = await context.Appointments.Where(p => p.StaffId == id && (p.Start >= date || ((int)p.RecurrenceType == 1 && p.OriginalOccerenceEnd >= date))).Select(p => p.ClientId).Distinct().ToListAsync();
+                        List<int?> clientIds = await context.Appointments.Where(p => p.StaffId == id && (p.Start >= date || (p.RecurrenceType == Enums.Appointments.RecurrenceType.Pattern && p.OriginalOccerenceEnd >= date))).Select(p => p.ClientId).Distinct().ToListAsync();
 
                         // Obtain the possible list of users to check
                         users = users.Where(u => clientIds.Contains(u.Id) || u.Id == id || (viewAllEmployees && u.Role.RoleType.HasFlag(Raldalio.Shared.Enums.Administration.RoleType.Staff)));

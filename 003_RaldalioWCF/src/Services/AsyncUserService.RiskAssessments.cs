@@ -35,7 +35,7 @@ namespace Raldalio.WCF.Services
                     if (!role.UserPermissions.ViewAllClients)
                     {
                         DateTime date = DateTime.Today.AddDays(-15);
-                        List<int> recentClientIds = await db.Appointments.AsNoTracking().Where(p => p.StaffId == userId && p.Client != null && p.Start >= date && (int)p.Status != 3).Select(p => p.Client.Id).Distinct().ToListAsync();
+                        List<int> recentClientIds = await db.Appointments.AsNoTracking().Where(p => p.StaffId == userId && p.Client != null && p.Start >= date && p.Status != Raldalio.Shared.Enums.Appointments.AppointmentStatus.Cancelled).Select(p => p.Client.Id).Distinct().ToListAsync();
                         query = query.Where(u => recentClientIds.Contains(u.Id));
                     }
                 }

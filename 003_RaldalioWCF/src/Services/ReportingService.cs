@@ -747,7 +747,7 @@ namespace Raldalio.WCF.Services
                             // The cut-off for paid claims is the given date.
                             var claims = db.ServiceClaims.Include(p => p.ServiceDocument.ServiceLine).Where
                             (p => p.ServiceDocumentId == document.Id &&
-                                    ((int)p.Status == 4 || (int)p.Status == 6) &&
+                                    (p.Status == ClaimStatus.Processed || p.Status == ClaimStatus.AwaitingPay) &&
                                     p.DatePaid <= date &&
                                     p.InvoiceStatus != ClaimInvoiceStatus.Invoiced)
                             .ToList();
@@ -836,7 +836,7 @@ namespace Raldalio.WCF.Services
                         // Uses the same claim selection as the entitlements invoice: status value
                         // 4 or 6, paid by now, and not yet invoiced.
                         var claims = db.ServiceClaims.Include(p => p.ServiceDocument.ServiceLine).Include(p => p.PaymentInformation).Include(p => p.PaymentInformation.Contractor)
-                                       .Where(p => p.ServiceDocumentId == document.Id && ((int)p.Status == 4 || (int)p.Status == 6) && p.DatePaid <= DateTime.Now && p.InvoiceStatus != ClaimInvoiceStatus.Invoiced)
+                                       .Where(p => p.ServiceDocumentId == document.Id && (p.Status == ClaimStatus.Processed || p.Status == ClaimStatus.AwaitingPay) && p.DatePaid <= DateTime.Now && p.InvoiceStatus != ClaimInvoiceStatus.Invoiced)
                                        .ToList();
 
                         foreach (var item in claims)

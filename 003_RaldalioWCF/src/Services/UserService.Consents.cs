@@ -50,7 +50,7 @@ namespace Raldalio.WCF.Services
         {
             using (var db = DbContextFactory.Create())
             {
-                if (!db.ServiceLines.Where(p => p.UserId == userId).Any(p => (int)p.Status != 1))
+                if (!db.ServiceLines.Where(p => p.UserId == userId).Any(p => p.Status != Raldalio.Shared.Enums.Service.ServiceLineStatus.Terminated))
                 {
                     var user = db.Users.SingleOrDefault(p => p.Id == userId);
                     user.TerminationDate = terminateDate;
