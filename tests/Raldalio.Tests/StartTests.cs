@@ -8,6 +8,13 @@ namespace Raldalio.Tests
 {
     public class StartTests
     {
+        public StartTests()
+        {
+            // Under Mono the test process's configuration loses its connection strings once the hosts have
+            // served their metadata; Entity Framework keeps those it read before, so it reads them first.
+            TestDatabase.Create().Dispose();
+        }
+
         internal static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
