@@ -27,7 +27,7 @@ namespace Raldalio.WCF.Services
 {
     [
             AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed),
-            ServiceBehavior(IncludeExceptionDetailInFaults = true, InstanceContextMode = InstanceContextMode.PerCall)
+            ServiceBehavior(IncludeExceptionDetailInFaults = false, InstanceContextMode = InstanceContextMode.PerCall)
         ]
     public partial class AsyncUserService : IAsyncUserContract
     {
