@@ -282,8 +282,10 @@ namespace Raldalio.Tests
             Assert.Contains(open, lockable);
             Assert.DoesNotContain(completed, lockable);
             Assert.DoesNotContain(testUsers, lockable);
-            _service.BulkLockAppointmentsByIdAsync(new List<int> { open }, 1).Wait();
+            _service.BulkLockAppointmentsByIdAsync(new List<int> { open }, staff).Wait();
             Assert.Equal(AppointmentStatus.Locked, Pay.Read(db => db.Appointments.Single(a => a.Id == open).Status));
+            // The lock is audited under the given user with the status it replaced.
+            Assert.Equal("Status Attended Locked", Pay.Read(db => db.Audits.Where(a => a.UserId == staff && a.ObjectId == open).SelectMany(a => a.AuditEdits).Select(e => e.PropertyName + " " + e.OldValue + " " + e.NewValue).Single()));
 
             // Appointments with no client are kept; only test users' are dropped.
             var holiday = new DateTime(2088, 7, 1);

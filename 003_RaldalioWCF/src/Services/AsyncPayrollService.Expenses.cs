@@ -12,6 +12,7 @@ using Raldalio.Entity.ReportingItems;
 using Raldalio.Shared.Enums.Administration;
 using Raldalio.Shared.Enums.Appointments;
 using Raldalio.Shared.Enums.Forms;
+using Raldalio.Shared.Enums.General;
 using Raldalio.Shared.Enums.Leave;
 using Raldalio.Shared.Enums.User;
 using Raldalio.Utilities;
@@ -130,8 +131,9 @@ namespace Raldalio.WCF.Services
 
                 foreach (var a in appointments)
                 {
-                    a.Clone();
+                    var old = a.Clone();
                     a.Status = AppointmentStatus.Locked;
+                    await AuditTrail.AuditAsync(context, auditUserId, a.StaffId, a.ClientId, a.Id, AuditObject.Appointment, AuditType.Edit, old, a);
                 }
                 
                 await context.SaveChangesAsync();
