@@ -479,10 +479,13 @@ namespace Raldalio.Tests
             Assert.Contains(service.GetStaffReviews(staff, 1), r => r.Id == next.Id);
             Assert.Contains(service.GetAllStaffReviews(), r => r.Id == next.Id);
 
-            // A resident without reviews gets one from CalculateStaffReviews.
+            // A resident without reviews gets one from CalculateStaffReviews; one without a start date is passed over.
             var resident = NewUser(NewRole(RoleType.Client | RoleType.Resident), "Rs");
+            var undated = NewUser(NewRole(RoleType.Client | RoleType.Resident), "Ru");
+            using (var db = TestDatabase.Create()) { db.Users.Find(undated).EmploymentStartDate = null; db.SaveChanges(); }
             Assert.True(service.CalculateStaffReviews() >= 1);
             Assert.Single(service.GetStaffReviewsByUser(resident));
+            Assert.Empty(service.GetStaffReviewsByUser(undated));
         }
 
         [Fact]

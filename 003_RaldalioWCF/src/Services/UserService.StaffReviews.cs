@@ -290,7 +290,7 @@ namespace Raldalio.WCF.Services
                     // add staff reviews
                     if (user.Role.RoleType.HasFlag(RoleType.Resident))
                     {
-                        if (!db.StaffReviews.Any(p => p.UserId == user.Id))
+                        if (user.EmploymentStartDate.HasValue && !db.StaffReviews.Any(p => p.UserId == user.Id))
                         {
                             DateTime startDate = user.EmploymentStartDate.Value;
                             DateTime reviewDate = startDate;
