@@ -129,6 +129,14 @@ namespace Raldalio.Tests
             Assert.Equal(new[] { booked }, Ids(_service.GetAppointmentsForConflicts(null, _r.Client, Monday.AddDays(1).AddHours(10), Monday.AddDays(1).AddHours(12))));
             // Without a lock date the lock date is now, not a fault.
             Assert.Equal(new[] { unavailable }, Ids(_service.GetConflictingAppointments(_r.Client, false)));
+            // A lock date that no stored period holds.
+            using (var db = DbContextFactory.Create())
+            {
+                var range = db.DateRanges.Add(new DateRangeEntity { Type = DateRangeType.Payroll, StartDate = new DateTime(1901, 1, 1), EndDate = new DateTime(1901, 1, 2) });
+                db.SaveChanges();
+                try { Assert.Equal(new[] { unavailable }, Ids(_service.GetConflictingAppointments(_r.Client, false))); }
+                finally { db.DateRanges.Remove(range); db.SaveChanges(); }
+            }
         }
 
         [Fact]

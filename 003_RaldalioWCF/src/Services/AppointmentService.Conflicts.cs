@@ -23,8 +23,9 @@ public partial class AppointmentService : IAppointmentContract
         // current time when no value is found.
         DateTime earlyLockDate = database?.DateRanges?.SingleOrDefault(p => p.Type == Raldalio.Shared.Enums.Administration.DateRangeType.Payroll)?.StartDate ?? DateTime.Now;
         // Both period bounds are inclusive, so a lock date equal to Start or End still selects
-        // that period. The first match in store order wins if periods overlap.
-        TimePeriodEntity earlyLockPeriod = database?.TimePeriods?.Where(p => earlyLockDate >= p.Start && earlyLockDate <= p.End).FirstOrDefault();
+        // that period. The first match in store order wins if periods overlap. When no period
+        // holds the lock date, the lock date itself is the start.
+        TimePeriodEntity earlyLockPeriod = database?.TimePeriods?.Where(p => earlyLockDate >= p.Start && earlyLockDate <= p.End).FirstOrDefault() ?? new TimePeriodEntity { Start = earlyLockDate };
 
         List<AppointmentEntity> appointments = new List<AppointmentEntity>();
 
