@@ -239,6 +239,11 @@ namespace Raldalio.Tests
             var weeks = _service.CalculateRosterHours(_r.Staff, Monday.AddDays(2), new List<Appointment> { visit, office });
             Assert.Equal(("Weekly", 10f, 2f), (weeks[0].ServiceType, weeks[0].PlannedHours, weeks[0].ClientHours));
             Assert.Equal(("No Service", true, 1f), (weeks[1].ServiceType, weeks[1].ServiceEndsMidPeriod, weeks[1].NonClientHours));
+
+            // A date that no stored period holds.
+            var before = _r.New(support, new DateTime(1901, 1, 7, 9, 0, 0), 2, _r.Staff, _r.Client);
+            Assert.Equal(0f, _service.CalculateRosterHours(_r.Staff, before.Start, new List<Appointment> { before }, false).Single().TotalHours);
+            Assert.Equal(0f, _service.CheckRosteredHours(before).TotalHours);
         }
 
         [Fact]

@@ -61,10 +61,11 @@ namespace Raldalio.WCF.Services
                             // matched by ServiceLineId, the same key used for grouping.
                             List<Appointment> appointments1 = appointments.Where(p => p.ServiceLineId == serviceLine?.Id).ToList();
                             // When weekly is false, the stored TimePeriod containing the date is
-                            // used, and its Start and End bounds are both inclusive.
+                            // used, and its Start and End bounds are both inclusive. When none
+                            // holds the date, the period stays empty and nothing is counted.
                             if (!weekly)
                             {
-                               period = db.TimePeriods.Where(p => (startDate >= p.Start) && (startDate <= p.End)).FirstOrDefault();
+                               period = db.TimePeriods.Where(p => (startDate >= p.Start) && (startDate <= p.End)).FirstOrDefault() ?? period;
                             }
                             else
                             {
@@ -317,7 +318,7 @@ namespace Raldalio.WCF.Services
                 if (!weekly)
                 {
                     // This uses the same inclusive stored-period lookup as the list overload.
-                    period = db.TimePeriods.Where(p => (startDate >= p.Start) && (startDate <= p.End)).FirstOrDefault();
+                    period = db.TimePeriods.Where(p => (startDate >= p.Start) && (startDate <= p.End)).FirstOrDefault() ?? period;
                 }
                 else
                 {
