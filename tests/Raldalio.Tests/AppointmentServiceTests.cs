@@ -244,6 +244,11 @@ namespace Raldalio.Tests
             var before = _r.New(support, new DateTime(1901, 1, 7, 9, 0, 0), 2, _r.Staff, _r.Client);
             Assert.Equal(0f, _service.CalculateRosterHours(_r.Staff, before.Start, new List<Appointment> { before }, false).Single().TotalHours);
             Assert.Equal(0f, _service.CheckRosteredHours(before).TotalHours);
+
+            // A night from the first week's Sunday into the second week's Monday counts once.
+            var night = _r.New(_r.Type("Night", SubAppointmentType.Client | SubAppointmentType.AwakeShift), Monday.AddDays(6).AddHours(22), 8, _r.Staff, _r.Client);
+            var twoWeeks = _service.CalculateRosterHoursByAppointment(false, null, new List<Appointment> { night }, Monday, Monday.AddDays(14));
+            Assert.Equal((8f, 8f, 1), (twoWeeks.TotalHours, twoWeeks.SleepoverHours, twoWeeks.SleepoverAppointmentCount));
         }
 
         [Fact]

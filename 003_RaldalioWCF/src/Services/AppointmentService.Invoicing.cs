@@ -18,9 +18,9 @@ namespace Raldalio.WCF.Services
     public partial class AppointmentService : Raldalio.WCF.Contracts.IAppointmentContract
     {
         /// <summary>
-        /// Totals appointment hours over [start, end) one roster week at a time. Appointments that
-        /// span a week boundary fall in both weeks and are counted in each, because the overlap
-        /// test is inclusive at both ends. The isStaff argument is never read.
+        /// Totals appointment hours over [start, end) one roster week at a time. Each appointment
+        /// is counted in the week holding its start, so one that spans a week boundary is counted
+        /// once. The isStaff argument is never read.
         /// </summary>
         public Raldalio.Entity.Items.RosterInformation CalculateRosterHoursByAppointment(
             bool isStaff,
@@ -60,7 +60,7 @@ namespace Raldalio.WCF.Services
                 // Nothing is filtered by status, so cancelled appointments are still totalled here
                 // as well as in CancelledHours.
                 var filtered = appointments.Where(
-                    p => p.End >= start && p.Start <= endTime);
+                    p => p.Start >= start && p.Start <= endTime);
 
                 foreach (var entity in filtered)
                 {
