@@ -62,6 +62,15 @@ namespace Raldalio.Tests
             Assert.Null(result.SavedFormId);
             Assert.NotNull(result.Message);
             Assert.Empty(Stored<HazardDocumentEntity>(d => d.FileName == "lost.jpg"));
+
+            // A document that can't be stored leaves the form unsaved too.
+            var uploadsWithUnnamed = Uploads("floor.jpg");
+            uploadsWithUnnamed.Add(new UploadDocument { FileData = new byte[] { 1 } });
+            result = await service.UpdateHazardReportFormAsync(new HazardReportForm { UserId = p.Staff, HazardNotes = "Wet floor " + form.FullName }, uploadsWithUnnamed, null, p.Staff);
+            Assert.False(result.Success);
+            Assert.Null(result.SavedFormId);
+            using (var db = TestDatabase.Create())
+                Assert.False(db.Forms.OfType<HazardReportFormEntity>().Any(f => f.HazardNotes == "Wet floor " + form.FullName));
         }
 
         [Fact]

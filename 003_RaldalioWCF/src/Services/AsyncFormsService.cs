@@ -50,7 +50,7 @@ namespace Raldalio.WCF.Services
         /// </summary>
         public Task<FormUpdateResult> UpdateHazardReportFormAsync(HazardReportForm form, List<UploadDocument> newDocuments, List<HazardDocument> deletedDocuments, int auditUserId) =>
             UpdateFormWithDocumentsAsync<HazardDocument, HazardDocumentEntity>(form, newDocuments, deletedDocuments, auditUserId,
-                p => Task.Run(() => forms.UpdateHazardReportForm(p, auditUserId)),
+                (p, context) => Task.Run(() => forms.UpdateHazardReportForm(p, auditUserId, context)),
                 (document, fileData, context) => AddDocumentAsync(Mapper.MapToDto(document), fileData, form.FullName, auditUserId, context),
                 (document, context) => DeleteDocumentAsync(document, context),
                 (document, formId) => document.HazardReportId = formId);

@@ -151,10 +151,16 @@ namespace Raldalio.WCF.Services
         /// </summary>
         /// <param name="form"></param>
         /// <returns></returns>
-        public int UpdateHazardReportForm(Raldalio.Entity.Items.HazardReportForm form, int auditUserId)
+        public int UpdateHazardReportForm(Raldalio.Entity.Items.HazardReportForm form, int auditUserId) => UpdateHazardReportForm(form, auditUserId, null);
+
+        /// <summary>
+        /// Saves the hazard report form on the given context (and so in its transaction), or on a context of its own when given none, and returns the form's id
+        /// </summary>
+        public int UpdateHazardReportForm(Raldalio.Entity.Items.HazardReportForm form, int auditUserId, RaldalioDevDB shared)
         {
-            using (RaldalioDevDB context = DbContextFactory.Create())
+            using (RaldalioDevDB own = shared == null ? DbContextFactory.Create() : null)
             {
+                RaldalioDevDB context = shared ?? own;
                 var entity = Mapper.MapHazardReportForm(form);
 
                 if (form.Id == 0)

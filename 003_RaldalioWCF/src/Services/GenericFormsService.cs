@@ -18,7 +18,7 @@ namespace Raldalio.WCF.Services
             List<Entity.Items.UploadDocument> newDocuments,
             List<TDocument> deletedDocuments,
             int auditUserId,
-            Func<TDto, Task<int>> updateFormFunc,
+            Func<TDto, Data.RaldalioDevDB, Task<int>> updateFormFunc,
             Func<TDocumentEntity, byte[], Data.RaldalioDevDB, Task> addDocumentFunc,
             Func<TDocument, Data.RaldalioDevDB, Task> deleteDocumentFunc,
             Action<TDocumentEntity, int> setFormId)
@@ -35,7 +35,7 @@ namespace Raldalio.WCF.Services
                 try
                 {
                     log.AppendLine("Calling updateFormFunc...");
-                    int formId = await updateFormFunc(form);
+                    int formId = await updateFormFunc(form, context);
                     result.SavedFormId = formId;
                     log.AppendLine($"Form saved with ID: {formId}");
 
@@ -83,6 +83,7 @@ namespace Raldalio.WCF.Services
                 catch (Exception ex)
                 {
                     transaction.Rollback();
+                    result.SavedFormId = null;
                     result.Message = ex.Message;
                     log.AppendLine($"[ERROR] Exception: {ex.Message}");
                     log.AppendLine(ex.StackTrace);
