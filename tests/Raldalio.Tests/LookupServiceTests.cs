@@ -94,6 +94,14 @@ namespace Raldalio.Tests
             Assert.Equal(new DateTime(2093, 1, 5), asyncDates.Single(d => d.Name == "LK General").Date);
             Assert.DoesNotContain(asyncDates, d => d.Name == "LK Saturday");
             Assert.Contains(_service.GetPublicHolidays(), h => h.Name == "LK Saturday");
+
+            // Christmas on a Saturday is kept on Monday 27 December, so Boxing Day on the Sunday is kept on Tuesday 28;
+            // New Year's Day on a Sunday is kept on Tuesday 3 January, as the Monday is the day after New Year's Day.
+            PublicHoliday Kept(PublicHolidayType type) => new PublicHoliday { Type = type, IsMondayized = true };
+            Assert.Equal(new DateTime(2094, 12, 27), _async.GetDateByType(Kept(PublicHolidayType.Christmas), false, 2094).MondayDate);
+            Assert.Equal(new DateTime(2094, 12, 28), _async.GetDateByType(Kept(PublicHolidayType.Boxing), false, 2094).MondayDate);
+            Assert.Equal(new DateTime(2096, 1, 3), _async.GetDateByType(Kept(PublicHolidayType.NewYear), false, 2096).MondayDate);
+            Assert.Equal(new DateTime(2094, 12, 28), _service.GetDateByType(Kept(PublicHolidayType.Boxing), false, 2094).MondayDate);
         }
 
         private static Role NewRole(string value, RoleType type)

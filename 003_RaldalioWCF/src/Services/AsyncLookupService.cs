@@ -527,12 +527,14 @@ namespace Raldalio.WCF.Services
             date.Date = dt;
 
             // Only a holiday that falls on a weekend gets a MondayDate: Saturday moves forward 2
-            // days and Sunday moves forward 1. Otherwise MondayDate stays DateTime.MinValue.
+            // days and Sunday moves forward 1, but 2 for the Christmas and New Year pairs, whose
+            // other day holds that Monday. Otherwise MondayDate stays DateTime.MinValue.
             if (holiday.IsMondayized)
             {
                 if (dt.DayOfWeek == DayOfWeek.Saturday || dt.DayOfWeek == DayOfWeek.Sunday)
                 {
-                    date.MondayDate = dt.DayOfWeek == DayOfWeek.Saturday ? dt.AddDays(2) : dt.AddDays(1);
+                    bool pair = holiday.Type is PublicHolidayType.NewYearsDay or PublicHolidayType.DayAfterNewYearsDay or PublicHolidayType.ChristmasDayOld or PublicHolidayType.BoxingDay;
+                    date.MondayDate = dt.DayOfWeek == DayOfWeek.Saturday || pair ? dt.AddDays(2) : dt.AddDays(1);
                 }
             }
             return date;

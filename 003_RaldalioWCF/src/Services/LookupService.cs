@@ -1457,7 +1457,7 @@ namespace Raldalio.WCF.Services
                     }
                     retVal.Date = tmpBoxing;
                     if (tmpBoxing.DayOfWeek == DayOfWeek.Saturday) tmpBoxing = tmpBoxing.AddDays(2);
-                    if (tmpBoxing.DayOfWeek == DayOfWeek.Sunday) tmpBoxing = tmpBoxing.AddDays(1);
+                    if (tmpBoxing.DayOfWeek == DayOfWeek.Sunday) tmpBoxing = tmpBoxing.AddDays(2);
                     retVal.MondayDate = tmpBoxing;
                     break;
                 case Raldalio.Shared.Enums.Administration.PublicHolidayType.Christmas:
