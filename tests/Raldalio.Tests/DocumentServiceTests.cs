@@ -147,7 +147,7 @@ namespace Raldalio.Tests
         }
 
         [Fact]
-        public void PoliciesAndFormDocumentsAreStoredUpdatedAndDeleted()
+        public async Task PoliciesAndFormDocumentsAreStoredUpdatedAndDeleted()
         {
             var policy = new PoliciesDocument { FileName = "privacy " + _tag + ".pdf", FileCategory = FileCategory.SIGIDocuments };
             policy.Id = _service.AddPoliciesDocument(policy, Bytes("policy"), _user.Id);
@@ -163,14 +163,16 @@ namespace Raldalio.Tests
             var hazard = new HazardDocument { HazardReportId = _hazardId, FileName = "step " + _tag + ".jpg" };
             var expense = new ExpenseDocument { ExpenseId = _expenseId, FileName = "docket.png" };
             var review = new ClientReviewDocument { ClientReviewId = _reviewId, FileName = "review " + _tag + ".pdf" };
+            var slip = new HazardDocument { HazardReportId = _hazardId, FileName = "slip " + _tag + ".jpg" };
             hazard.Id = _service.AddHazardDocument(hazard, Bytes("hazard"), _user.Id);
+            slip.Id = await _service.AddHazardDocumentAsync(slip, Bytes("slip"), _user.Id);
             expense.Id = _service.AddExpenseDocument(expense, Bytes("expense"), _user.FullName, _user.Id);
             review.Id = _service.AddClientReviewDocument(review, Bytes("review"), _user.Id);
-            Assert.Equal(new[] { "hazard", "expense", "review" }, new[] { hazard.Id, expense.Id, review.Id }.Select(id => Encoding.UTF8.GetString(_service.DownloadFile(id))));
+            Assert.Equal(new[] { "hazard", "expense", "review", "slip" }, new[] { hazard.Id, expense.Id, review.Id, slip.Id }.Select(id => Encoding.UTF8.GetString(_service.DownloadFile(id))));
             Assert.True(Audited(review.Id, AuditObject.ClientReview));
 
-            _service.DeleteDocuments(new List<Document> { hazard, expense, review });
-            Assert.False(Stored(hazard) || Stored(expense) || Stored(review));
+            _service.DeleteDocuments(new List<Document> { hazard, expense, review, slip });
+            Assert.False(Stored(hazard) || Stored(expense) || Stored(review) || Stored(slip));
         }
     }
 }

@@ -231,10 +231,11 @@ namespace Raldalio.WCF.Services
       string filePath = ConstructFilePath(subDirectory, document.FileName);
 
       // Write file to disk
+      Directory.CreateDirectory(Path.GetDirectoryName(filePath));
       await WriteFileAsync(filePath, fileData);
 
       // Update document entity with file path
-      document.FilePath = filePath;
+      document.FilePath = Path.GetDirectoryName(filePath) + Path.DirectorySeparatorChar;
       HazardDocumentEntity entity = Mapper.MapDocument(document);
 
       using (RaldalioDevDB context = DbContextFactory.Create())
