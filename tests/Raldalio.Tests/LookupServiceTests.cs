@@ -102,6 +102,7 @@ namespace Raldalio.Tests
             Assert.Equal(new DateTime(2094, 12, 28), _async.GetDateByType(Kept(PublicHolidayType.Boxing), false, 2094).MondayDate);
             Assert.Equal(new DateTime(2096, 1, 3), _async.GetDateByType(Kept(PublicHolidayType.NewYear), false, 2096).MondayDate);
             Assert.Equal(new DateTime(2094, 12, 28), _service.GetDateByType(Kept(PublicHolidayType.Boxing), false, 2094).MondayDate);
+            Assert.Equal(new DateTime(2096, 1, 3), _service.GetDateByType(Kept(PublicHolidayType.NewYear), false, 2096).MondayDate);
         }
 
         private static Role NewRole(string value, RoleType type)

@@ -1388,11 +1388,13 @@ namespace Raldalio.WCF.Services
                     retVal.Date = new DateTime(yearToUse, 1, 1);
                     if (((DateTime.Now > retVal.Date) && NextOccurrence))
                     { retVal.Date = retVal.Date.AddYears(1); }
+                    if (retVal.Date.DayOfWeek == DayOfWeek.Saturday || retVal.Date.DayOfWeek == DayOfWeek.Sunday) retVal.MondayDate = retVal.Date.AddDays(2);
                     break;
                 case Raldalio.Shared.Enums.Administration.PublicHolidayType.AfterNewYearsDay:
                     retVal.Date = new DateTime(yearToUse, 1, 2);
                     if (((DateTime.Now > retVal.Date) && NextOccurrence))
                     { retVal.Date = retVal.Date.AddYears(1); }
+                    if (retVal.Date.DayOfWeek == DayOfWeek.Saturday || retVal.Date.DayOfWeek == DayOfWeek.Sunday) retVal.MondayDate = retVal.Date.AddDays(2);
                     break;
                 case Raldalio.Shared.Enums.Administration.PublicHolidayType.WaitangiDay:
                     DateTime tmpWaiDay = new DateTime(yearToUse, 2, 6);
