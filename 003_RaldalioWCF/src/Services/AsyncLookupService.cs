@@ -533,7 +533,7 @@ namespace Raldalio.WCF.Services
             {
                 if (dt.DayOfWeek == DayOfWeek.Saturday || dt.DayOfWeek == DayOfWeek.Sunday)
                 {
-                    bool pair = holiday.Type is PublicHolidayType.NewYearsDay or PublicHolidayType.DayAfterNewYearsDay or PublicHolidayType.ChristmasDayOld or PublicHolidayType.BoxingDay;
+                    bool pair = holiday.Type == PublicHolidayType.NewYearsDay || holiday.Type == PublicHolidayType.DayAfterNewYearsDay || holiday.Type == PublicHolidayType.ChristmasDayOld || holiday.Type == PublicHolidayType.BoxingDay;
                     date.MondayDate = dt.DayOfWeek == DayOfWeek.Saturday || pair ? dt.AddDays(2) : dt.AddDays(1);
                 }
             }
