@@ -129,13 +129,15 @@ namespace Raldalio.Tests
             Assert.Equal(new[] { booked }, Ids(_service.GetAppointmentsForConflicts(null, _r.Client, Monday.AddDays(1).AddHours(10), Monday.AddDays(1).AddHours(12))));
             // Without a lock date the lock date is now, not a fault.
             Assert.Equal(new[] { unavailable }, Ids(_service.GetConflictingAppointments(_r.Client, false)));
-            // A lock date that no stored period holds.
+            // A lock date that no stored period holds: the periods holding now are moved away for the call.
             using (var db = DbContextFactory.Create())
             {
-                var range = db.DateRanges.Add(new DateRangeEntity { Type = DateRangeType.Payroll, StartDate = new DateTime(1901, 1, 1), EndDate = new DateTime(1901, 1, 2) });
+                var now = DateTime.Now;
+                var holding = db.TimePeriods.Where(p => p.Start <= now && p.End >= now).ToList();
+                holding.ForEach(p => { p.Start = p.Start.AddDays(-36500); p.End = p.End.AddDays(-36500); });
                 db.SaveChanges();
                 try { Assert.Equal(new[] { unavailable }, Ids(_service.GetConflictingAppointments(_r.Client, false))); }
-                finally { db.DateRanges.Remove(range); db.SaveChanges(); }
+                finally { holding.ForEach(p => { p.Start = p.Start.AddDays(36500); p.End = p.End.AddDays(36500); }); db.SaveChanges(); }
             }
         }
 
