@@ -81,6 +81,10 @@ namespace Raldalio.Tests
             Assert.Equal("face", Encoding.UTF8.GetString(_service.DownloadFromFilePath(photo.FilePath, photo.FileName)));
             File.Delete(file.FilePath + file.FileName);
             File.Delete(photo.FilePath + photo.FileName);
+            // A photo of no user keeps its file in the general folder.
+            photo = _service.UploadPhoto(Bytes("anyone"), "general.jpg", null);
+            Assert.Equal("anyone", Encoding.UTF8.GetString(_service.DownloadFromFilePath(photo.FilePath, photo.FileName)));
+            File.Delete(photo.FilePath + photo.FileName);
         }
 
         [Fact]

@@ -391,14 +391,18 @@ namespace Raldalio.WCF.Services
 
       using (RaldalioDevDB context = DbContextFactory.Create())
       {
-        UserEntity userEntity = context.Users.Include(p => p.PhotoId).Where(p => p.Id == user.Id).FirstOrDefault();
+        UserEntity userEntity = user == null ? null : context.Users.Include(p => p.PhotoId).Where(p => p.Id == user.Id).FirstOrDefault();
         PhotoIdEntity photoIdEntity = new PhotoIdEntity
         {
           FileName = fileName,
           FilePath = filePath,
-          UserId = user.Id
+          UserId = userEntity?.Id ?? 0
         };
-        userEntity.PhotoId = photoIdEntity;
+        // A photo of no stored user has no row to hold it: only its file is kept.
+        if (userEntity != null)
+        {
+          userEntity.PhotoId = photoIdEntity;
+        }
 
         context.SaveChanges();
 
