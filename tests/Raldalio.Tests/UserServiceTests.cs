@@ -316,6 +316,10 @@ namespace Raldalio.Tests
             Assert.Equal(12, info.EarnedBalance);
             Assert.Equal(15, info.LeaveAvailable);
             Assert.True(info.RolloverDate >= DateTime.Today.AddDays(14) && info.RolloverDate.Day == 5);
+            // A start in the other half of the year: the rollover six months on comes first, not a year after it.
+            var start = DateTime.Today.AddDays(30).AddMonths(-6);
+            var late = NewUser(NewRole(RoleType.Staff), "Lw", edit: u => { u.HumanResources.IsSalary = true; u.EmploymentStartDate = start; });
+            Assert.Equal(start.AddMonths(6), service.GetLeaveInformation(late, LeaveBalanceType.Annual).RolloverDate);
             Assert.Equal(40, service.GetAverageHours(staff, 4));
             Assert.Equal("Correction", service.GetManualAdjustments(staff).Single().Description);
             Assert.Contains(staff, Ids(service.GetUsersWithLeaveBalances(false)));
