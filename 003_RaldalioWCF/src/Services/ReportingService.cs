@@ -708,7 +708,7 @@ namespace Raldalio.WCF.Services
                 // lines.
                 reportItem.DirectFundholdingPercentage = Math.Round(reportItem.DirectFundholdingTotal / (double)users.Count(), 2) * 100.00;
 
-                reportItem.FlexibleSupportTotal = serviceLines.Where(p => p.Status != ServiceLineStatus.Exited && p.Funding.BulkFundingType.HasFlag(BulkFundingType.DirectFundFlexibleFund) || p.Funding.BulkFundingType == BulkFundingType.None).Count();
+                reportItem.FlexibleSupportTotal = serviceLines.Where(p => p.Status != ServiceLineStatus.Exited && (p.Funding.BulkFundingType.HasFlag(BulkFundingType.DirectFundFlexibleFund) || p.Funding.BulkFundingType == BulkFundingType.None)).Count();
                 reportItem.FlexibleSupportPercentage = Math.Round(reportItem.FlexibleSupportTotal / (double)users.Count(), 2) * 100.00;
 
                 reportItem.FacilitatedBuyingTotal = serviceLines.Where(p => p.Status != ServiceLineStatus.Exited && p.Funding.BulkFundingType.HasFlag(BulkFundingType.DirectFundFacilitatedBuying)).Count();
