@@ -22,8 +22,6 @@ using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Contexts;
 
 namespace Raldalio.WCF.Services {
-    [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
-    [ServiceBehavior(IncludeExceptionDetailInFaults = true, InstanceContextMode = InstanceContextMode.PerCall)]
     public partial class AsyncAppointmentService : IAsyncAppointmentContract {
 
         public async Task<Appointment> GetAppointmentByIdAsync(int Id) {

@@ -18,8 +18,6 @@ using System.Threading.Tasks;
 
 namespace Raldalio.WCF.Services
 {
-    [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
-    [ServiceBehavior(IncludeExceptionDetailInFaults = true, InstanceContextMode = InstanceContextMode.PerCall)]
     public partial class AsyncPayrollService : IAsyncPayrollContract
     {
         /// <summary>

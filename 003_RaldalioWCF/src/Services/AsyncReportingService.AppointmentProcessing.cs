@@ -19,8 +19,6 @@ namespace Raldalio.WCF.Services
     /// PerCall gives each request its own service instance. Exception details are returned to
     /// clients in faults.
     /// </summary>
-    [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
-    [ServiceBehavior(IncludeExceptionDetailInFaults = true, InstanceContextMode = InstanceContextMode.PerCall)]
     public partial class AsyncReportingService : IAsyncReportingContract
     {
         /// <inheritdoc />

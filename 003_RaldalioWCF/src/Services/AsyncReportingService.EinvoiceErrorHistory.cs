@@ -17,8 +17,6 @@ namespace Raldalio.WCF.Services
   /// ASP.NET compatibility is allowed but not required, so the service runs whether or not the host
   /// enables it.
   /// </summary>
-  [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
-  [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerCall, IncludeExceptionDetailInFaults = true)]
   public partial class AsyncReportingService : Contracts.IAsyncReportingContract
   {
     /// <summary>

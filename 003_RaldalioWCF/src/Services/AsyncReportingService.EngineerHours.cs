@@ -25,9 +25,6 @@ namespace Raldalio.WCF.Services
     /// PerCall gives every request its own instance. Nothing is shared between calls, and each call
     /// opens its own database context.
     /// </summary>
-    [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
-    [ServiceBehavior(IncludeExceptionDetailInFaults = true,
-InstanceContextMode = InstanceContextMode.PerCall)]
 
     public partial class AsyncReportingService : IAsyncReportingContract
     {

@@ -20,8 +20,6 @@ namespace Raldalio.WCF.Services
     /// IncludeExceptionDetailInFaults sends server exception details back to the client in faults,
     /// which this service's callers may see.
     /// </summary>
-    [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed),
-     ServiceBehavior(InstanceContextMode = InstanceContextMode.PerCall, IncludeExceptionDetailInFaults = true)]
     public partial class AsyncReportingService : IAsyncReportingContract
     {
 

@@ -14,7 +14,6 @@ using System.Threading.Tasks;
 
 namespace Raldalio.WCF.Services
 {
-    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerCall, IncludeExceptionDetailInFaults = true), AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
     public partial class AsyncServiceManager : IAsyncServiceContract
     {
         /// <summary>

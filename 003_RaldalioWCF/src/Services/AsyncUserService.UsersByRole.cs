@@ -20,8 +20,6 @@ using Raldalio.Shared.Enums.User;
 
 namespace Raldalio.WCF.Services
 {
-    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerCall, IncludeExceptionDetailInFaults = true)]
-    [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
     public partial class AsyncUserService : IAsyncUserContract
     {
         /// <summary>

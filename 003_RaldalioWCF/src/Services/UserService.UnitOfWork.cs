@@ -34,8 +34,6 @@ using Raldalio.Entity.Entity;
 
 namespace Raldalio.WCF.Services
 {
-    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerCall, IncludeExceptionDetailInFaults = true)]
-    [System.ServiceModel.Activation.AspNetCompatibilityRequirements(RequirementsMode = System.ServiceModel.Activation.AspNetCompatibilityRequirementsMode.Allowed)]
     public partial class UserService : IUserContract
     {
         public IEnumerable<User> GetClients()
