@@ -50,8 +50,8 @@ namespace Raldalio.WCF.Services
 
                     // Figure out when the applicable rollover period is
 
-                    var startDate = user.EmploymentStartDate.Value.AddMonths(6);
-                    var date = new DateTime(DateTime.Today.Year, startDate.Month, Math.Min(startDate.Day, DateTime.DaysInMonth(DateTime.Today.Year, startDate.Month)));
+                    var rolloverDay = user.EmploymentStartDate.Value.AddMonths(6);
+                    var date = new DateTime(DateTime.Today.Year, rolloverDay.Month, Math.Min(rolloverDay.Day, DateTime.DaysInMonth(DateTime.Today.Year, rolloverDay.Month)));
 
                     // If the date is in the past or within 2 weeks from now then it cannot be used and we make it effective from next year.
 
